@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using MvvmCross.Core.ViewModels;
+
+namespace VELDAZA.Mobile.Core.ViewModels
+{
+  /// <summary>
+  /// Tabs of the home screen, in display order.
+  /// </summary>
+  public enum SelectedTab
+  {
+    Feed,
+    Search,
+    Profile
+  }
+  
+  /// <summary>
+  /// Holds one view model for each tab.
+  /// </summary>
+  public interface ITabbedHomeViewModel
+  {
+    void Init();
+    IReadOnlyList<MvxViewModel> ViewModels { get; }
+  }
+}

@@ -1,0 +1,11 @@
+namespace VELDAZA.Mobile.Core.ViewModels
+{
+  /// <summary>
+  /// Whether navigation shows a loading indicator.
+  /// </summary>
+  public enum LoaderOptions
+  {
+    None,
+    Show
+  }
+}

@@ -1,0 +1,11 @@
+namespace VELDAZA.Mobile.Core.ViewModels.Tabs
+{
+    /// <summary>
+    /// Distinguishes the donations view from the pages view of the profile.
+    /// </summary>
+    public enum ProfileViewModelContext
+    {
+        Donation,
+        Pages
+    }
+}
