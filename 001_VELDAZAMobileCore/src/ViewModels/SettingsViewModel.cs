@@ -197,7 +197,7 @@ namespace VELDAZA.Mobile.Core.ViewModels
                     Messenger.Publish(analyticsEventMessage);
                     ShowViewModel<JGWebViewModel>(new
                     {
-                        webUrl = _appInfoService.GetTermsOfServiceUrl()
+                        url = _appInfoService.GetTermsOfServiceUrl()
                     });
                 });
             }
@@ -215,7 +215,7 @@ namespace VELDAZA.Mobile.Core.ViewModels
                     Messenger.Publish(analyticsEventMessage);
                     ShowViewModel<JGWebViewModel>(new
                     {
-                        webUrl = _appInfoService.GetPrivacyPolicyUrl()
+                        url = _appInfoService.GetPrivacyPolicyUrl()
                     });
                    
                 });

@@ -205,7 +205,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
                 return new MvxCommand(() =>
                 {
                     if (CanViewMoreDonations)
-                        ShowViewModel<DonationsForActivityViewModel>(new { donations = _serializationHelper.SerializeObject(Donations) });
+                        ShowViewModel<DonationsForActivityViewModel>(new { serializedDonations = _serializationHelper.SerializeObject(Donations) });
                 });
             }
         }

@@ -101,7 +101,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
 					messenger.Publish<AnalyticsEventMessage>(campaignAnalytics);
 					// Campaign and Cause must both be non-null when the command runs, as their
 					// members are read without checks.
-					ShowViewModel<CampaignViewModel>(new { campaignUrl = activity.Campaign.Url, campaignImage = CampaignImage, 
+					ShowViewModel<CampaignViewModel>(new { pageUrl = activity.Campaign.Url, campaignImageUrl = CampaignImage, 
 						campaignName = CampaginName, campaignSummary = CampaignSummary, 
 						charityName = CharityName, charityUrl = activity.Cause.Url,
 						charityId = activity.Cause.CharityId, campaignId = activity.Campaign.CampaignId }

@@ -128,7 +128,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Profile
                         analyticsMessage.EventProperties.Add("projectShortName", crowdfundingPageViewModel.PageShortName);
 
                         Messenger.Publish(analyticsMessage);
-                        ShowViewModel<CrowdfundingViewModel>(new { pageShortName = crowdfundingPageViewModel.PageShortName });
+                        ShowViewModel<CrowdfundingViewModel>(new { projectShortName = crowdfundingPageViewModel.PageShortName });
 
 						return;
 					}
@@ -164,7 +164,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Profile
 							// opens then.
 							Messenger.Publish(analyticsMessage);
 							if (!String.IsNullOrEmpty(donationViewModel.PageShortName))
-								ShowViewModel<CrowdfundingViewModel>(new { pageShortName = donationViewModel.PageShortName });
+								ShowViewModel<CrowdfundingViewModel>(new { projectShortName = donationViewModel.PageShortName });
 
 							return;
 						}

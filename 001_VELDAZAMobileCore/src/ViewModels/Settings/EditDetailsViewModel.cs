@@ -129,7 +129,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Settings
                                           var modalNavigationBundle = new MvxBundle(new Dictionary<string, string> { { "PUSH_ONTO_MODAL_NAV", string.Empty } });
                                           // The editor validates against the email pattern itself,
                                           // so only values that passed it come back here.
-                                          ShowViewModel<EditDetailViewModel>(new { detailName = EditEmailAddressItemName, detailValue = Account.Email, validationPattern = Regexes.Email.ToString(), validationFailureMessage = Strings.InvalidEmailAddress }, modalNavigationBundle);
+                                          ShowViewModel<EditDetailViewModel>(new { title = EditEmailAddressItemName, detail = Account.Email, validationRegex = Regexes.Email.ToString(), validationErrorMessage = Strings.InvalidEmailAddress }, modalNavigationBundle);
                                       });
             }
         }

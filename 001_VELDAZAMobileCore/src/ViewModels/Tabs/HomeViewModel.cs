@@ -367,7 +367,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                         {
                             // The results are passed as a serialized string through the navigation
                             // parameters.
-                            ShowViewModelSwitchingTab<SearchViewModel>(new { results = _serializationHelper.SerializeObject(searchResponse.Data) });
+                            ShowViewModelSwitchingTab<SearchViewModel>(new { existingSearchResults = _serializationHelper.SerializeObject(searchResponse.Data) });
                         }
                         else
                         {
