@@ -30,6 +30,10 @@ namespace VELDAZA.Mobile.Core
         [EnumMember(Value = "YIM_AC")]
         CrowdFundingActive,
         [EnumMember(Value = "YIM_PD")]
-        CrowdFundingFunded
+        CrowdFundingFunded,
+        CurrencyEvent,
+        PersonalFundraisingPage = Fundraising,
+        SponsoredDonation = SupporterDonation,
+        CrowdfundingPage = CrowdFundingActive
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using VELDAZA.Mobile.Core.Resources;
 
 namespace VELDAZA.Mobile.Core.Extensions
 {

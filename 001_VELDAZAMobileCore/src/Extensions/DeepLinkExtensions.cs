@@ -10,5 +10,10 @@ namespace VELDAZA.Mobile.Core.Extensions
 		{
 			return value.Trim(trim.ToCharArray());
 		}
+
+		public static bool IsNullOrEmpty(this string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
 	}
 }

@@ -8,6 +8,7 @@ namespace VELDAZA.Mobile.Core.Models
         Unknown = 0,
         OneOff,
         Weekly,
-        Monthly
+        Monthly,
+        SingleDonation = OneOff
     }
 }

@@ -11,6 +11,9 @@ namespace VELDAZA.Mobile.Core.Models
 		Sms,
 		DirectDonations,
 		DirectDonationCampaign,
-		Crowdfunding
+		Crowdfunding,
+		PersonalFundraisingPageManuallyAdded,
+		ManuallyAdded,
+		Other
 	}
 }

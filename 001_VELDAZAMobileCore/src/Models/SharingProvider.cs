@@ -11,6 +11,8 @@ namespace VELDAZA.Mobile.Core.Models
 		Twitter,
 		Message,
 		Email,
-		Whatsapp
+		Whatsapp,
+		AddToAny = Default,
+		NA = Default
 	}
 }

@@ -6,6 +6,7 @@ namespace VELDAZA.Mobile.Core.Services
 	public enum FieldType
 	{
 		Default,
-		Email
+		Email,
+		Normal = Default
 	}
 }

@@ -12,7 +12,6 @@ using VELDAZA.Mobile.Core.Messages.Api;
 using VELDAZA.Mobile.Core.Services.DataAccess;
 using System.Net.Http;
 using VELDAZA.Mobile.Core.Models.Responses;
-using VELDAZA.Mobile.Core.Extensions.API;
 using VELDAZA.Mobile.Core.Helpers;
 using VELDAZA.Mobile.Core.Services.Interfaces;
 

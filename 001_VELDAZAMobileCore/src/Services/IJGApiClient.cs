@@ -44,7 +44,7 @@
 		/// </summary>
 		Task<IHttpClientResponse<DonationList>> GetDonationListForPageAsync(string pageShortName, int pageNumber, int pageSize);
  
-		Task<IHttpClientResponse<List<Image>>> GetFundraisingPageImagesAsync(string pageShortName);
+		Task<IHttpClientResponse<List<Models.Image>>> GetFundraisingPageImagesAsync(string pageShortName);
  
 		Task<IHttpClientResponse<object>> SendResetPasswordLinkAsync(string email);
  

@@ -5,8 +5,8 @@ using System.Threading.Tasks;
 using VELDAZA.Mobile.Core.Configuration;
 using VELDAZA.Mobile.Core.Messages;
 using VELDAZA.Mobile.Core.Models;
-using VELDAZA.Mobile.Core.Resources;
 using VELDAZA.Mobile.Core.Services.Interfaces;
+using VELDAZA.Mobile.Core.ThreadsafeCollections;
 using MvvmCross.Plugins.Messenger;
 
 namespace VELDAZA.Mobile.Core.Services

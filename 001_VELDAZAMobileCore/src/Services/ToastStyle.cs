@@ -10,6 +10,8 @@
 	    Info,
 	    Notice,
 	    Warning,
-	    Error
+	    Error,
+	    Normal = Notice,
+	    Bad = Error
 	}
  }

@@ -7,7 +7,9 @@ namespace VELDAZA.Mobile.Core.ViewModels
   {
     None,
     Donations,
-    Updates
+    Updates,
+    TopOfSupportersStatements = Donations,
+    TopOfFeedStatements = None
   }
 }
 
@@ -19,7 +21,11 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
   public enum FundraisingViewModelContext
   {
     Donation,
-    Update
+    Update,
+    Donations = Donation,
+    Updates = Update,
+    MyDonations = Donation,
+    MyUpdates = Update
   }
 
   /// <summary>

@@ -10,7 +10,9 @@ namespace VELDAZA.Mobile.Core.ViewModels
   {
     Feed,
     Search,
-    Profile
+    Profile,
+    Supporters,
+    Modal
   }
   
   /// <summary>

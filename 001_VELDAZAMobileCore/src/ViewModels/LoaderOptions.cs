@@ -6,6 +6,7 @@ namespace VELDAZA.Mobile.Core.ViewModels
   public enum LoaderOptions
   {
     None,
-    Show
+    Show,
+    HideTabbar
   }
 }

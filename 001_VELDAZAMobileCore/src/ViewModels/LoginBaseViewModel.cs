@@ -1,4 +1,3 @@
-using VELDAZA.Mobile.Core.Exceptions;
 using VELDAZA.Mobile.Core.Extensions;
 using VELDAZA.Mobile.Core.Messages;
 using VELDAZA.Mobile.Core.Messages.UI;

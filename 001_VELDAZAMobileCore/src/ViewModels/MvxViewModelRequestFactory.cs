@@ -2,7 +2,6 @@ using VELDAZA.Mobile.Core.ThreadsafeCollections;
 using VELDAZA.Mobile.Core.ViewModels.Crowdfunding;
 using VELDAZA.Mobile.Core.ViewModels.Fundraising;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
-using VELDAZA.Mobile.Core.ViewModels.Tabs.Widgets;
 using MvvmCross.Core.ViewModels;
 using System.Collections.Generic;
 

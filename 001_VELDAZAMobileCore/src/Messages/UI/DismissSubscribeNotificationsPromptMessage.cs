@@ -12,7 +12,9 @@ namespace VELDAZA.Mobile.Core.Messages.UI
         {
             Success,
             Failed,
-            Cancelled
+            Cancelled,
+            Error = Failed,
+            Subscribed = Success
         }
         public NotificationsSubcriptionResult Result { get; set; }
 

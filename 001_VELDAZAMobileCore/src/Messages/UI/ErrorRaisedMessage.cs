@@ -1,4 +1,3 @@
-using VELDAZA.Mobile.Core.Resources;
 using MvvmCross.Plugins.Messenger;
 
 namespace VELDAZA.Mobile.Core.Messages.UI

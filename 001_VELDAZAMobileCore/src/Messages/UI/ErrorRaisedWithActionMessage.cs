@@ -1,5 +1,4 @@
 using System;
-using VELDAZA.Mobile.Core.Resources;
 using MvvmCross.Plugins.Messenger;
 
 namespace VELDAZA.Mobile.Core.Messages.UI

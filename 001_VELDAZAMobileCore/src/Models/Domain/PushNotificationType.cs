@@ -12,6 +12,7 @@ namespace VELDAZA.Mobile.Core.Models.Domain
         Crowdfunding,
         Campaign,
         OwnFundraising,
-        OwnCrowdfunding
+        OwnCrowdfunding,
+        None = Unknown
     }
 }

@@ -172,6 +172,10 @@
 	    Website_Single_Use_SignOn_Token_Requested,
 	    Campaign_Shown_From_Tapping_Push_Notification,
 	    SharedCredentialAccessed,
-	    SharedCredentialSet
+	    SharedCredentialSet,
+	    AppLaunch,
+	    ViewDisplayed,
+	    ProfileImageSelected,
+	    ShortcutNotification
 	}
  }

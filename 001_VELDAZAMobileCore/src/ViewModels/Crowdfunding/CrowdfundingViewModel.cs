@@ -3,7 +3,6 @@ using VELDAZA.Mobile.Core.Models;
 using VELDAZA.Mobile.Core.Models.Responses;
 using VELDAZA.Mobile.Core.Services;
 using VELDAZA.Mobile.Core.Services.Interfaces;
-using VELDAZA.Mobile.Core.ViewModels.Base;
 using VELDAZA.Mobile.Core.ViewModels.Contracts;
 using VELDAZA.Mobile.Core.ViewModels.Settings;
 using MvvmCross.Plugins.Messenger;

@@ -42,7 +42,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
 					// resolution.
 					var url = activity.Campaign.HeroImage.StartsWith("//") ? string.Format("http:{0}", activity.Campaign.HeroImage) : activity.Campaign.HeroImage;
 					CampaignImage = 
-					url.UpdateUrlQuerystring("template", appInfoService.Resolution == AppResolution.Normal ? NormalResolutionTemplate : HighResolutionTemplate);
+					url.UpdateUrlQuerystring("template", appInfoService.Resolution == DeviceResolution.Normal ? NormalResolutionTemplate : HighResolutionTemplate);
 				}
 
 				CampaginName = activity.Campaign.CampaignName;

@@ -55,7 +55,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
 				if (activity.Project.Media != null && !string.IsNullOrWhiteSpace(activity.Project.Media.InitialImageUrl))
 				{
 					string url = activity.Project.Media.InitialImageUrl.StartsWith("//") ? "http:" + activity.Project.Media.InitialImageUrl : activity.Project.Media.InitialImageUrl;
-					PrimaryImage = url.UpdateUrlQuerystring("template", appInfoService.Resolution == AppResolution.Normal ? NormalResolutionTemplate : HighResolutionTemplate);
+					PrimaryImage = url.UpdateUrlQuerystring("template", appInfoService.Resolution == DeviceResolution.Normal ? NormalResolutionTemplate : HighResolutionTemplate);
 				}
 			}
 		}

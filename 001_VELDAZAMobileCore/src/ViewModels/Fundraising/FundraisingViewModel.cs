@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using VELDAZA.Mobile.Core.Annotations;
 using VELDAZA.Mobile.Core.Configuration;
 using VELDAZA.Mobile.Core.Extensions;
 using VELDAZA.Mobile.Core.Helpers;
@@ -59,7 +58,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
         private readonly IEnvironmentConfigurationSettings _config;
         private readonly IPushNotificationsService _pushNotificationService;
         private readonly INotificationsRegistrationService _notificationRegistrationService;
-        private readonly Interfaces.IAppInfoService _appInfoService;
+        private readonly IAppInfoService _appInfoService;
         private readonly ILinkService _linkService;
         private bool _pageSettingsUpdated;
         private bool _profilePictureRemoved;
@@ -1356,7 +1355,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
         {
             get
             {
-                return new MvxCommand(() => _userInteraction.Toast("Thank you for your donation.", ToastStyle.Notice, duration: ToastDuration.Normal, position: ToastPosition.Top, offset: 80));
+                return new MvxCommand(() => _userInteraction.Toast("Thank you for your donation.", ToastStyle.Notice, duration: ToastDuration.Normal, position: ToastPosition.Top, positionOffset: 80));
             }
         }
 
@@ -1642,7 +1641,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
             {
                 // An empty file name is sent, and the default image is never changed by a gallery
                 // upload.
-                var uploadResponse = await FundraisingService.UploadImage(pageShortName: PageShortName, imageFileName: string.Empty, imageByteArray: image.RawImage, updateDefaultImage: false);
+                var uploadResponse = await FundraisingService.UploadImage(pageShortName: PageShortName, caption: string.Empty, image: image.RawImage, isDefaultImage: false);
                 
                     // The result is applied on the main thread, so the state of image changes
                     // after this method returns. Callers that read UploadFailed straight away may
@@ -1798,7 +1797,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
             {
                 // Only the first 50 donations are fetched. ProcessGetDonationsResponse uses the
                 // pagination data to set MoreDonationsExist.
-                var donationList = await FundraisingService.GetDonationListAsync(pageShortName: PageShortName, pageNumber: 1, donationsPerPage: 50);
+                var donationList = await FundraisingService.GetDonationListAsync(pageShortName: PageShortName, pageNumber: 1, pageSize: 50);
                 ProcessGetDonationsResponse(donationList);
             }
             catch (Exception ex)

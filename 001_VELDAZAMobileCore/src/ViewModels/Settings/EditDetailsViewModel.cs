@@ -9,7 +9,6 @@ using VELDAZA.Mobile.Core.Models;
 using VELDAZA.Mobile.Core.Models.Responses;
 using VELDAZA.Mobile.Core.Services;
 using VELDAZA.Mobile.Core.Services.Interfaces;
-using VELDAZA.Mobile.Core.Utility.Helpers;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
 

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using VELDAZA.Mobile.Core.Services;
 using MvvmCross.Core.ViewModels;
-using PCLExceptionHandling;
 using VELDAZA.Mobile.Core.Models;
 using MvvmCross.Plugins.Messenger;
 using VELDAZA.Mobile.Core.Services.Interfaces;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using VELDAZA.Mobile.Core.Cache;
 using VELDAZA.Mobile.Core.Configuration;
 using VELDAZA.Mobile.Core.Extensions;
 using VELDAZA.Mobile.Core.Helpers;

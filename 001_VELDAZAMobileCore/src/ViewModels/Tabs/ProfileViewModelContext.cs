@@ -6,6 +6,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
     public enum ProfileViewModelContext
     {
         Donation,
-        Pages
+        Pages,
+        Donations = Donation,
+        Mypages = Pages,
+        MyDonations = Donation
     }
 }
