@@ -187,12 +187,12 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
                     if (_activity.Page != null)
                     {
 						var message = new AnalyticsEventMessage (this, AnalyticsEvent.Card_Click);
-                        // The tap is published before navigation. The page URL serves as the slug.
+                        // The tap is published before navigation. The page URL serves as the page short name.
                         message.EventProperties = BuildProperties();
                         
                         Mvx.Resolve<IMvxMessenger>().Publish(message);
                                                  
-						ShowViewModel<FundraisingViewModel>(new { slug = _activity.Page.Url });
+						ShowViewModel<FundraisingViewModel>(new { pageShortName = _activity.Page.Url });
                     }
                 });
             }

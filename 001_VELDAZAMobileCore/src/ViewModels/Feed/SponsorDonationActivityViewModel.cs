@@ -33,9 +33,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
         }
 
         /// <summary>
-        /// displayDonations asks the page screen to open on its donations, and the title is passed
+        /// showDonationsImmediately asks the page screen to open on its donations, and the title is passed
         /// so it can show before the page loads.
         /// </summary>
-        public ICommand ShowDonationsOnFundraisingPage => new MvxCommand(() => ShowViewModel<FundraisingViewModel>(new { slug = Activity.Page.Url, displayDonations = true, pageTitle = Activity.Page.Title }));
+        public ICommand ShowDonationsOnFundraisingPage => new MvxCommand(() => ShowViewModel<FundraisingViewModel>(new { pageShortName = Activity.Page.Url, showDonationsImmediately = true, pageTitle = Activity.Page.Title }));
     }
 }

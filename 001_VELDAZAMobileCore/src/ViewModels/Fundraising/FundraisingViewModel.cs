@@ -657,7 +657,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                             if (selectedImage != null)
                                 selectedImageId = FundraisingPage.Media.Images.IndexOf(selectedImage);
                         }
-                        ShowViewModel<FundraisingGalleryViewModel>(new { galleryViewModelJson = SerializationHelper.SerializeObject(FundraisingPage), selectedImagePosition = selectedImageId });
+                        ShowViewModel<FundraisingGalleryViewModel>(new { serializedFundraisingPage = SerializationHelper.SerializeObject(FundraisingPage), selectedImageIndex = selectedImageId });
                             // These subscriptions are made on every open and overwrite the
                             // previous tokens. They are released when a GalleryDismissedMessage
                             // arrives for this page.
@@ -682,7 +682,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                     if (selectedImage != null)
                         selectedImageId = FundraisingPage.Media.Images.IndexOf(selectedImage);
                 }
-                ShowViewModel<FundraisingGalleryViewModel>(new { galleryViewModelJson = SerializationHelper.SerializeObject(FundraisingPage), selectedImagePosition = selectedImageId });
+                ShowViewModel<FundraisingGalleryViewModel>(new { serializedFundraisingPage = SerializationHelper.SerializeObject(FundraisingPage), selectedImageIndex = selectedImageId });
                     _imageDeletedToken = Messenger.Subscribe<FundraisingPageImageDeletedMessage>(HandleImageDeletedMessage);
                     _defaultImageUpdatedToken = Messenger.Subscribe<FundraisingPageDefaultImageUpdatedMessage>(HandleDefaultImageUpdatedMessage);
                     _galleryDismissedToken = Messenger.Subscribe<GalleryDismissedMessage>(HandleGalleryDismissedMessage);
@@ -790,7 +790,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                     analyticsEvent.EventProperties.Add("source", source);
                     Messenger?.Publish(analyticsEvent);
 
-                    ShowViewModel<EditStoryViewModel>(new { fundraisingPageShortName = PageShortName, content = Story });
+                    ShowViewModel<EditStoryViewModel>(new { pageShortName = PageShortName, story = Story });
                 });
             }
         }
@@ -1187,7 +1187,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                         analyticsEvent.EventProperties.Add("pageShortName", FundraisingPage.PageShortName);
                         analyticsEvent.EventProperties.Add("source", source);
                         Messenger.Publish(analyticsEvent);
-                    ShowViewModel<PostFundraisingUpdateViewModel>(new { fundraisingPageDetailsJson = SerializationHelper.SerializeObject(FundraisingPage) });
+                    ShowViewModel<PostFundraisingUpdateViewModel>(new { fundraisingPage = SerializationHelper.SerializeObject(FundraisingPage) });
                 });
             }
         }
@@ -1217,7 +1217,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
             get
             {
                 return new MvxCommand(
-                                      () => ShowViewModel<SecondaryFundraisingPageViewModel>(new { fundraisingPageDetailsJson = SerializationHelper.SerializeObject(FundraisingPage) }));
+                                      () => ShowViewModel<SecondaryFundraisingPageViewModel>(new { fundraisingPage = SerializationHelper.SerializeObject(FundraisingPage) }));
             }
         }
 
@@ -1239,7 +1239,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                                 // matching message. If the options screen closes without sending
                                 // one, the subscription stays.
                                 _pageOptionsToken = Messenger.Subscribe<FundraisingPageOptionsUpdatedMessage>(PageOptionsUpdated);
-                                ShowViewModel<FundraisingPageOptionsViewModel>(new { fundraisingPageDetailsJson = SerializationHelper.SerializeObject(FundraisingPage) });
+                                ShowViewModel<FundraisingPageOptionsViewModel>(new { fundraisingPage = SerializationHelper.SerializeObject(FundraisingPage) });
                         }
                     }
                 );
@@ -1346,8 +1346,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                 return new MvxCommand(() => ShowViewModel<AllFundraisingPageDonationsViewModel>(new
                                                                                                 {
                                                                                                     pageShortName = PageShortName,
-                                                                                                    donationsListJson = SerializationHelper.SerializeObject(Donations.Donations), 
-                                                                                                    pageImageUrl = FundraisingPage.Image.AbsoluteUrl
+                                                                                                    donations = SerializationHelper.SerializeObject(Donations.Donations), 
+                                                                                                    coverImageUrl = FundraisingPage.Image.AbsoluteUrl
                                                                                                 }));
             }
         }
