@@ -104,6 +104,16 @@ namespace VELDAZA.Mobile.Core.Configuration
             GoogleAnalyticsKey = "PRODUCTION_GOOGLE_ANALYTICS_KEY";
             LinkServiceRootUrl = "https://link.giving-platform.example";
             DonateDomain = "donate.giving-platform.example";
+
+            // VELDAZA_SERVER_URL, when set, points the API and image hosts at that server.
+            var server = System.Environment.GetEnvironmentVariable("VELDAZA_SERVER_URL");
+            if (!string.IsNullOrEmpty(server))
+            {
+                JGApiUrl = server + "/v1/";
+                BraneNoImageUrlPrefix = server + "/Utils/imaging.ashx?imageType=frpphoto&img=";
+                BraneNoCharityLogoImageUrlPrefix = server + "/Utils/imaging.ashx?imageType=charitybrandinglogo&img=";
+                ImageServiceRootUrl = server + "/images/";
+            }
         }
     }
 }
