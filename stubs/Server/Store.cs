@@ -11,6 +11,7 @@ using Newtonsoft.Json.Linq;
 using VELDAZA.Mobile.Core;
 using VELDAZA.Mobile.Core.Models;
 using VELDAZA.Mobile.Core.Models.Campaign;
+using Image = VELDAZA.Mobile.Core.Models.Image;
 
 namespace LocalServer
 {

@@ -428,11 +428,6 @@ namespace VELDAZA.Mobile.Core.Services
             return content;
         }
 
-        private Task<IHttpClientResponse<T>> Read<T>(Func<Task<HttpResponseMessage>> send)
-        {
-            return Read<T>(send);
-        }
-
         private async Task<IHttpClientResponse> Read(Func<Task<HttpResponseMessage>> send)
         {
             var response = await Read<object>(send).ConfigureAwait(false);

@@ -116,7 +116,12 @@ namespace Core.Tests.Harness
                 _harness = harness;
             }
 
-            protected override IMvxApplication CreateApp() => new App();
+            /// <summary>The core's App; InterimApp (Interim.cs) while App.cs is out of the build.</summary>
+            protected override IMvxApplication CreateApp()
+            {
+                var app = typeof(JGApiClient).Assembly.GetType("VELDAZA.Mobile.Core.App");
+                return app == null ? new InterimApp() : (IMvxApplication)Activator.CreateInstance(app);
+            }
 
             protected override IMvxViewDispatcher CreateViewDispatcher() => _harness.Dispatcher = new TestViewDispatcher();
 
