@@ -6,7 +6,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Threading.Tasks;
-using SQLite.Net.Attributes;
 
 namespace SQLite.Net.Attributes
 {
@@ -60,7 +59,7 @@ namespace SQLite.Net.Async
         private async Task<(TableMapping, TableMapping.Column)> KeyOf(Type type)
         {
             var mapping = await GetMappingAsync(type).ConfigureAwait(false);
-            var property = type.GetProperties().FirstOrDefault(p => p.GetCustomAttribute<PrimaryKeyAttribute>() != null);
+            var property = type.GetProperties().FirstOrDefault(p => p.GetCustomAttribute<Attributes.PrimaryKeyAttribute>() != null);
             return (mapping, property == null ? null : mapping.Columns.First(c => c.PropertyName == property.Name));
         }
     }

@@ -18,13 +18,15 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
     {
         private ISerializationHelper _serializationHelper;
         private SQLiteAsyncConnection _connection;
+        // Every call waits for the tables, so none can run before they exist.
+        private readonly Task _initialization;
 
         public JGMobileDBAsync(ISerializationHelper serializationHelper, ISQLite sqlite)
         {
             _serializationHelper = serializationHelper;
             _connection = sqlite.GetAsyncConnection();
 
-            Initialize();
+            _initialization = Initialize();
         }
         
         public async Task Initialize()
@@ -37,6 +39,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
 
         public async Task<User> GetUserAsync(string email)
         {
+            await _initialization;
             var storage = await _connection.Table<Storage>().Where(s => s.Email == email).FirstOrDefaultAsync();
             return storage != null ?_serializationHelper.DeserializeObject<User>(storage.UserJson) : null;
         }
@@ -46,6 +49,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
         /// </summary>
         public async Task SaveUserAsync(User user)
         {
+            await _initialization;
             var storage = await _connection.Table<Storage>().Where(s => s.Email == user.Email).FirstOrDefaultAsync();
             var insert = false;
             if (storage == null)
@@ -71,6 +75,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
 
         public async Task SaveFundraisingPages(string email, ThreadSafeList<FundraisingPage> pages)
         {
+            await _initialization;
             var fpStorage = await _connection.Table<FundraisingPagesStorage>().Where(s => s.Email == email).FirstOrDefaultAsync();
             var insert = false;
             if (fpStorage == null)
@@ -89,6 +94,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
 
         public async Task<ThreadSafeList<FundraisingPage>> GetFundraisingPages(string email)
         {
+            await _initialization;
             ThreadSafeList<FundraisingPage> pages = null;
             var fundraisingPagesStorage = await _connection.Table<FundraisingPagesStorage>().Where(s => s.Email == email).FirstOrDefaultAsync();
             if (fundraisingPagesStorage != null)
@@ -101,6 +107,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
 
         public async Task SaveImage(string id, byte[] image)
         {
+            await _initialization;
             var storage = await _connection.Table<ImageStorage>().Where(s => s.Id == id).FirstOrDefaultAsync();
             if (storage == null)
             {
@@ -120,6 +127,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
 
         public async Task<byte[]> GetImage(string id)
         {
+            await _initialization;
             var image = await _connection.Table<ImageStorage>().Where(s => s.Id == id).FirstOrDefaultAsync();
             return image != null ? image.Image : null;
         }
@@ -130,6 +138,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
         /// </summary>
         public async Task Save<T>(string key, T data) where T : new()
         {
+            await _initialization;
             key = this.PrependKeyWithObjectName<T>(key);
             // Creating the table on every call ensures a Storage<T> table exists before the first
             // save or read for that type.
@@ -153,6 +162,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
 
         public async Task<T> Get<T>(string key) where T : new()
         {
+            await _initialization;
             key = this.PrependKeyWithObjectName<T>(key);
             await _connection.CreateTableAsync<Storage<T>>();
             var item = await _connection.Table<Storage<T>>().Where(s => s.Key == key).FirstOrDefaultAsync();
@@ -162,6 +172,7 @@ namespace VELDAZA.Mobile.Core.Services.DataAccess
 
         public async Task<int> CountAsync<T>() where T : class
         {
+            await _initialization;
             return await _connection.Table<T>().CountAsync();
         }
 
