@@ -376,6 +376,29 @@ namespace Java.Lang
 		public void Dispose () => peer.Dispose ();
 	}
 
+	public class IllegalStateException : Throwable
+	{
+		public IllegalStateException (string message) : base (message) { }
+	}
+
+	[Register ("java/lang/String")]
+	public sealed class String : Object, ICharSequence
+	{
+		readonly string value;
+		public String (string value) { this.value = value; }
+		public override string ToString () => value;
+		public override bool Equals (object obj) => obj is String s && s.value == value;
+		public override int GetHashCode () => value?.GetHashCode () ?? 0;
+	}
+
+	[Register ("java/lang/Integer")]
+	public sealed class Integer : Object
+	{
+		public Integer (int value) { IntValue = value; }
+		public int IntValue { get; }
+		public override string ToString () => IntValue.ToString ();
+	}
+
 	public class OutOfMemoryError : Throwable
 	{
 		public OutOfMemoryError () { }

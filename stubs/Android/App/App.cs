@@ -1,0 +1,335 @@
+// Stand-in for the Android platform (Mono.Android): Android.App and Android.OS.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.App
+{
+	public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+
+	[Flags]
+	public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
+
+	[AttributeUsage (AttributeTargets.Class)]
+	public sealed class ActivityAttribute : Attribute
+	{
+		public string Name { get; set; }
+		public string Label { get; set; }
+		public string Icon { get; set; }
+		public string Theme { get; set; }
+		public bool MainLauncher { get; set; }
+		public bool NoHistory { get; set; }
+		public bool Exported { get; set; }
+		public ScreenOrientation ScreenOrientation { get; set; }
+		public SoftInput WindowSoftInputMode { get; set; }
+		public ConfigChanges ConfigurationChanges { get; set; }
+		public LaunchMode LaunchMode { get; set; }
+	}
+
+	[AttributeUsage (AttributeTargets.Class)]
+	public sealed class ApplicationAttribute : Attribute
+	{
+		public string Name { get; set; }
+		public string Label { get; set; }
+		public string Icon { get; set; }
+		public string Theme { get; set; }
+		public bool AllowBackup { get; set; }
+		public bool Debuggable { get; set; }
+	}
+
+	[AttributeUsage (AttributeTargets.Class)]
+	public sealed class ServiceAttribute : Attribute
+	{
+		public string Name { get; set; }
+		public bool Exported { get; set; }
+	}
+
+	[Register ("android/app/Application")]
+	public class Application : ContextWrapper
+	{
+		public Application () { }
+		protected Application (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		public static Context Context => AndroidHost.Application;
+		public virtual void OnCreate () { }
+		public virtual void OnLowMemory () { }
+		public virtual void OnTerminate () { }
+	}
+
+	[Register ("android/app/Service")]
+	public abstract class Service : ContextWrapper
+	{
+		protected Service () { }
+		protected Service (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		public virtual void OnCreate () { }
+		public virtual StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
+		public virtual void OnDestroy () { }
+		public void StopSelf () => OnDestroy ();
+	}
+
+	public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
+
+	[Flags]
+	public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+
+	/// <summary>Handles each intent in turn; the stand-in runs it at once, on the caller's thread.</summary>
+	[Register ("android/app/IntentService")]
+	public abstract class IntentService : Service
+	{
+		protected IntentService () { }
+		protected IntentService (string name) { }
+		protected IntentService (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		protected abstract void OnHandleIntent (Intent intent);
+
+		public override StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId)
+		{
+			OnHandleIntent (intent);
+			OnDestroy ();
+			return StartCommandResult.NotSticky;
+		}
+	}
+
+	[Register ("android/app/Activity")]
+	public class Activity : ContextWrapper
+	{
+		Window window;
+		LayoutInflater inflater;
+		internal Activity caller;
+		internal int requestCode = -1;
+		internal Result resultCode = Result.Canceled;
+		internal Intent resultData;
+		internal bool created, resumed, stopped;
+
+		public Activity () { }
+		protected Activity (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public Intent Intent { get; set; }
+		public Application Application => AndroidHost.Application;
+		public bool IsFinishing { get; private set; }
+		public bool IsDestroyed { get; internal set; }
+		public string Title { get; set; }
+		public virtual Window Window => window ??= new Window (this);
+		public virtual IWindowManager WindowManager => new WindowManager ();
+		public virtual LayoutInflater LayoutInflater => inflater ??= LayoutInflater.From (this);
+		public virtual MenuInflater MenuInflater => new MenuInflater (this);
+		public virtual View CurrentFocus => null;
+
+		protected internal virtual void OnCreate (Bundle savedInstanceState) { }
+		protected internal virtual void OnStart () { }
+		protected internal virtual void OnRestart () { }
+		protected internal virtual void OnResume () { }
+		protected internal virtual void OnPause () { }
+		protected internal virtual void OnStop () { }
+		protected internal virtual void OnDestroy () { }
+		protected internal virtual void OnNewIntent (Intent intent) { }
+		protected internal virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
+		public virtual void OnRequestPermissionsResult (int requestCode, string[] permissions, Permission[] grantResults) { }
+		public virtual bool OnCreateOptionsMenu (IMenu menu) => true;
+		public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
+		public virtual void OnBackPressed () => Finish ();
+		public virtual void OnLowMemory () { }
+
+		public virtual void SetContentView (int layoutResID)
+		{
+			Window.Content.RemoveAllViews ();
+			LayoutInflater.Inflate (layoutResID, Window.Content, true);
+		}
+
+		public virtual void SetContentView (View view)
+		{
+			Window.Content.RemoveAllViews ();
+			Window.Content.AddView (view);
+		}
+
+		public virtual void AddContentView (View view, ViewGroup.LayoutParams @params) => Window.Content.AddView (view, @params);
+
+		public View FindViewById (int id) => Window.Content.FindViewById (id);
+		public T FindViewById<T> (int id) where T : View => Window.Content.FindViewById<T> (id);
+
+		public void RunOnUiThread (Action action) => action ();
+		public void SetResult (Result resultCode) => SetResult (resultCode, null);
+		public void SetResult (Result resultCode, Intent data) { this.resultCode = resultCode; resultData = data; }
+		public virtual void StartActivityForResult (Intent intent, int requestCode) => AndroidHost.Start (this, intent, requestCode);
+		public void RequestPermissions (string[] permissions, int requestCode) =>
+			OnRequestPermissionsResult (requestCode, permissions, permissions.Select (p => Permission.Granted).ToArray ());
+
+		public virtual void Finish ()
+		{
+			if (IsFinishing)
+				return;
+			IsFinishing = true;
+			AndroidHost.Finish (this);
+		}
+	}
+
+	[Register ("android/app/Dialog")]
+	public class Dialog : Java.Lang.Object, IDialogInterface
+	{
+		public Dialog (Context context) { Context = context; }
+		public Context Context { get; }
+		public bool IsShowing { get; private set; }
+		public virtual void Show () { IsShowing = true; }
+		public void Dismiss () { IsShowing = false; }
+		public void Cancel () => Dismiss ();
+		public void SetCancelable (bool flag) { }
+	}
+
+	/// <summary>A dialog the stand-in prints and records (AndroidHost.Dialogs); a test picks an item or button with Click.</summary>
+	[Register ("android/app/AlertDialog")]
+	public class AlertDialog : Dialog
+	{
+		internal string title, message;
+		internal string[] items;
+		internal EventHandler<DialogClickEventArgs> itemsHandler;
+		internal readonly Dictionary<DialogButtonType, KeyValuePair<string, EventHandler<DialogClickEventArgs>>> buttons = new Dictionary<DialogButtonType, KeyValuePair<string, EventHandler<DialogClickEventArgs>>> ();
+
+		protected AlertDialog (Context context) : base (context) { }
+
+		public IReadOnlyList<string> Items => items ?? new string [0];
+		public string Title => title;
+		public string Message => message;
+
+		public override void Show ()
+		{
+			base.Show ();
+			AndroidHost.Record (this);
+		}
+
+		/// <summary>What the user's tap does: an item index (0, 1, ...) or a DialogButtonType.</summary>
+		public void Click (int which)
+		{
+			if (which >= 0)
+				itemsHandler?.Invoke (this, new DialogClickEventArgs (which));
+			else if (buttons.TryGetValue ((DialogButtonType) which, out var b))
+				b.Value?.Invoke (this, new DialogClickEventArgs (which));
+			Dismiss ();
+		}
+
+		public override string ToString () => string.Join (": ", new [] { title, message, items == null ? null : string.Join (", ", items) }.Concat (buttons.Values.Select (b => "[" + b.Key + "]")).Where (s => !string.IsNullOrEmpty (s)));
+
+		public class Builder : Java.Lang.Object
+		{
+			readonly AlertDialog dialog;
+			public Builder (Context context) { dialog = new AlertDialog (context); }
+			public Builder SetTitle (string title) { dialog.title = title; return this; }
+			public Builder SetMessage (string message) { dialog.message = message; return this; }
+			public Builder SetItems (string[] items, EventHandler<DialogClickEventArgs> handler) { dialog.items = items; dialog.itemsHandler = handler; return this; }
+			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons [DialogButtonType.Positive] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>> (text, handler); return this; }
+			public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons [DialogButtonType.Negative] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>> (text, handler); return this; }
+			public Builder SetNeutralButton (string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons [DialogButtonType.Neutral] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>> (text, handler); return this; }
+			public Builder SetCancelable (bool cancelable) => this;
+			public AlertDialog Create () => dialog;
+			public AlertDialog Show () { dialog.Show (); return dialog; }
+		}
+	}
+
+	public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+
+	[Register ("android/app/PendingIntent")]
+	public sealed class PendingIntent : Java.Lang.Object
+	{
+		PendingIntent (Intent intent) { Intent = intent; }
+		internal Intent Intent { get; }
+		public IntentSender IntentSender { get; } = new IntentSender ();
+		public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent);
+		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent);
+	}
+}
+
+namespace Android.OS
+{
+	public sealed class Bundle : Java.Lang.Object
+	{
+		readonly Dictionary<string, object> map = new Dictionary<string, object> ();
+		public Bundle () { }
+		public Bundle (Bundle b) { PutAll (b); }
+		public ICollection<string> KeySet () => map.Keys.ToList ();
+		public bool ContainsKey (string key) => map.ContainsKey (key);
+		public bool IsEmpty => map.Count == 0;
+		public int Size () => map.Count;
+		public void Remove (string key) => map.Remove (key);
+		public void Clear () => map.Clear ();
+		public void PutAll (Bundle b) { if (b != null) foreach (var p in b.map) map [p.Key] = p.Value; }
+		internal void Put (string key, object value) => map [key] = value;
+		public Java.Lang.Object Get (string key) => map.TryGetValue (key, out var v) ? v as Java.Lang.Object ?? new JavaValue (v) : null;
+		T Get<T> (string key, T defaultValue) => map.TryGetValue (key, out var v) && v is T t ? t : defaultValue;
+		public void PutString (string key, string value) => map [key] = value;
+		public void PutBoolean (string key, bool value) => map [key] = value;
+		public void PutInt (string key, int value) => map [key] = value;
+		public void PutLong (string key, long value) => map [key] = value;
+		public void PutDouble (string key, double value) => map [key] = value;
+		public void PutBundle (string key, Bundle value) => map [key] = value;
+		public void PutStringArrayList (string key, IList<string> value) => map [key] = value;
+		public string GetString (string key) => Get<string> (key, null);
+		public string GetString (string key, string defaultValue) => Get (key, defaultValue);
+		public bool GetBoolean (string key) => Get (key, false);
+		public bool GetBoolean (string key, bool defaultValue) => Get (key, defaultValue);
+		public int GetInt (string key) => Get (key, 0);
+		public int GetInt (string key, int defaultValue) => Get (key, defaultValue);
+		public long GetLong (string key) => Get (key, 0L);
+		public long GetLong (string key, long defaultValue) => Get (key, defaultValue);
+		public double GetDouble (string key) => Get (key, 0.0);
+		public Bundle GetBundle (string key) => Get<Bundle> (key, null);
+		public IList<string> GetStringArrayList (string key) => Get<IList<string>> (key, null);
+		public override string ToString () => "Bundle[" + string.Join (", ", map.Select (p => p.Key + "=" + p.Value)) + "]";
+
+		sealed class JavaValue : Java.Lang.Object
+		{
+			readonly object value;
+			public JavaValue (object value) { this.value = value; }
+			public override string ToString () => Convert.ToString (value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+	}
+
+	public enum BuildVersionCodes { Kitkat = 19, KitkatWatch = 20, Lollipop = 21, LollipopMr1 = 22, M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28 }
+
+	public static class Build
+	{
+		public static string Manufacturer => "unknown";
+		public static string Model => "Android host";
+		public static string Brand => "generic";
+
+		public static class VERSION
+		{
+			public static BuildVersionCodes SdkInt => BuildVersionCodes.M;
+			public static string Release => "6.0";
+		}
+	}
+
+	public interface IBinder : IJavaObject { }
+
+	public class Binder : Java.Lang.Object, IBinder { }
+
+	public sealed class Looper : Java.Lang.Object
+	{
+		static readonly Looper main = new Looper ();
+		public static Looper MainLooper => main;
+		public static Looper MyLooper () => main;
+	}
+
+	/// <summary>Posts run at once on the caller's thread; delayed posts run after their delay.</summary>
+	public class Handler : Java.Lang.Object
+	{
+		public Handler () { }
+		public Handler (Looper looper) { }
+		public bool Post (Action action) { action (); return true; }
+		public bool PostDelayed (Action action, long delayMillis)
+		{
+			Task.Delay (TimeSpan.FromMilliseconds (delayMillis)).ContinueWith (_ => action ());
+			return true;
+		}
+		public void RemoveCallbacksAndMessages (Java.Lang.Object token) { }
+	}
+
+	public static class Environment
+	{
+		public const string DirectoryPictures = "Pictures";
+		public static Java.IO.File ExternalStorageDirectory => new Java.IO.File (System.IO.Directory.CreateDirectory (System.IO.Path.Combine (App.AndroidHost.DataDirectory, "sdcard")).FullName);
+		public static Java.IO.File GetExternalStoragePublicDirectory (string type) => new Java.IO.File (System.IO.Directory.CreateDirectory (System.IO.Path.Combine (ExternalStorageDirectory.Path, type)).FullName);
+	}
+}
