@@ -169,8 +169,11 @@ namespace Android.App
 			}
 			activity.OnCreate (null);
 			activity.created = true;
-			if (activity.IsFinishing)
+			if (activity.IsFinishing) {
+				Stop (activity);
+				activity.OnDestroy ();
 				return;
+			}
 			activity.OnStart ();
 			Resume (activity);
 			if (previous != null)
@@ -190,8 +193,9 @@ namespace Android.App
 		static void Resume (Activity activity)
 		{
 			activity.resumed = true;
-			activity.OnResume ();
 			ShowScreen (activity.GetType ().Name);
+			(activity as Android.Support.V4.App.FragmentActivity)?.ShowFragments ();
+			activity.OnResume ();
 		}
 
 		internal static void Finish (Activity activity)

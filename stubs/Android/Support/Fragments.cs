@@ -80,6 +80,7 @@ namespace Android.Support.V4.App
 		public FragmentActivity () { }
 		protected FragmentActivity (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 		public FragmentManager SupportFragmentManager => manager ??= new FragmentManager (this, null);
+		internal void ShowFragments () => manager?.ShowAll ();
 
 		internal void StartActivityFromFragment (Fragment fragment, Intent intent, int requestCode)
 		{
@@ -195,8 +196,16 @@ namespace Android.Support.V4.App
 				f.IsResumed = true;
 				f.OnResume ();
 			}
-			if (!f.IsHidden)
-				AndroidHost.ShowScreen (activity.GetType ().Name + " > " + f.GetType ().Name);
+			if (!f.IsHidden && activity.resumed)
+				Show (f);
+		}
+
+		internal void Show (Fragment f) => AndroidHost.ShowScreen (activity.GetType ().Name + " > " + f.GetType ().Name);
+
+		internal void ShowAll ()
+		{
+			foreach (var f in added.Where (f => !f.IsHidden && f.View != null))
+				Show (f);
 		}
 
 		void DestroyView (Fragment f)
@@ -240,8 +249,8 @@ namespace Android.Support.V4.App
 			if (f.View != null)
 				f.View.Visibility = hidden ? ViewStates.Gone : ViewStates.Visible;
 			f.OnHiddenChanged (hidden);
-			if (!hidden)
-				AndroidHost.ShowScreen (activity.GetType ().Name + " > " + f.GetType ().Name);
+			if (!hidden && activity.resumed)
+				Show (f);
 		}
 
 		internal void Commit (FragmentTransaction t)

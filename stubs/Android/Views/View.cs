@@ -514,7 +514,6 @@ namespace Android.Views.Animations
 		public IInterpolator Interpolator { get; set; }
 		public event EventHandler<AnimationStartEventArgs> AnimationStart;
 		public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-		public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
 		protected virtual void ApplyTransformation (float interpolatedTime, Transformation t) { }
 
 		internal void Run ()
@@ -533,12 +532,6 @@ namespace Android.Views.Animations
 		public class AnimationEndEventArgs : EventArgs
 		{
 			public AnimationEndEventArgs (Animation animation) { Animation = animation; }
-			public Animation Animation { get; }
-		}
-
-		public class AnimationRepeatEventArgs : EventArgs
-		{
-			public AnimationRepeatEventArgs (Animation animation) { Animation = animation; }
 			public Animation Animation { get; }
 		}
 	}
@@ -614,7 +607,7 @@ namespace Android.Animation
 		public static ObjectAnimator OfInt (Java.Lang.Object target, string propertyName, params int[] values) =>
 			new ObjectAnimator { target = target, property = propertyName, values = values };
 
-		public new ObjectAnimator SetDuration (long duration) { Duration = duration; return this; }
+		public ObjectAnimator SetDuration (long duration) { Duration = duration; return this; }
 
 		protected override void Apply ()
 		{
