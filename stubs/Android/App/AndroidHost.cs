@@ -49,9 +49,18 @@ namespace Android.App
 
 		public static string PackageName { get; set; } = "com.braneno.app";
 
-		/// <summary>Launches the app: registrations, Application.OnCreate, then the main-launcher activity.</summary>
+		/// <summary>Launches the app (afresh: no activities, nothing recorded): registrations, Application.OnCreate, then the main-launcher activity.</summary>
 		public static Application Start ()
 		{
+			lock (stack)
+				stack.Clear ();
+			lock (pending)
+				pending.Clear ();
+			Screens.Clear ();
+			Toasts.Clear ();
+			Dialogs.Clear ();
+			Urls.Clear ();
+			Intents.Clear ();
 			var assemblies = LoadAll ();
 			foreach (var asm in assemblies)
 				asm.GetType ("Java.Interop.__TypeRegistrations")?.GetMethod ("RegisterPackages", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.Invoke (null, null);

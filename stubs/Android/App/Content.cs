@@ -46,6 +46,7 @@ namespace Android.Content
 		};
 
 		public virtual void StartActivity (Intent intent) => AndroidHost.Start (this, intent, -1);
+		public void StartActivity (Type type) => StartActivity (new Intent (this, type));
 		public virtual ComponentName StartService (Intent intent) => AndroidHost.StartService (this, intent);
 		public virtual void SendBroadcast (Intent intent) { }
 		public virtual ISharedPreferences GetSharedPreferences (string name, FileCreationMode mode) => SharedPreferences.Open (name);
