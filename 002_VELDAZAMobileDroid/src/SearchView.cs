@@ -2,6 +2,7 @@ using Android.OS;
 using Android.Views;
 using Android.Views.InputMethods;
 using VELDAZA.Mobile.Droid.Views;
+using VELDAZA.Mobile.Droid.Controls;
 using Android.Widget;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
 using MvvmCross.Binding.Droid.BindingContext;

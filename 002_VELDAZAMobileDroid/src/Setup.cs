@@ -40,7 +40,6 @@ using VELDAZA.Mobile.Core.ViewModels;
 using VELDAZA.Mobile.Droid.Messages;
 using MvvmCross.Platform.WeakSubscription;
 using MvvmCross.Plugins.Messenger;
-using VELDAZA.Mobile.Core.Donation;
 
 namespace VELDAZA.Mobile.Droid
 {

@@ -73,7 +73,7 @@ namespace VELDAZA.Mobile.Droid.Views
             _listView = _view.FindViewById<MvvmCross.Droid.Support.V7.AppCompat.Widget.MvxAppCompatListView> (Resource.Id.fundraising_donations_listview);
             _listView.Scroll += ListView_Scroll;
             _listView.ScrollStateChanged += ListView_ScrollStateChanged;
-            _listAdapter = new FundraisingDontationsAdapter(this.Context, this.BindingContext);
+            _listAdapter = new FundraisingDontationsAdapter(this.Context, (MvvmCross.Binding.Droid.BindingContext.IMvxAndroidBindingContext)this.BindingContext);
             _listView.Adapter = _listAdapter;
 
             return _view;

@@ -9,7 +9,6 @@ using Android.Support.V7.Widget.Helper;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using VELDAZA.Mobile.Core.Constants;
 using VELDAZA.Mobile.Core.Helpers;
 using VELDAZA.Mobile.Core.Models;
 using VELDAZA.Mobile.Core.Services;
@@ -235,7 +234,7 @@ namespace VELDAZA.Mobile.Droid.Views
             {
                 var browserService = Mvx.Resolve<IBrowserService>();
 
-                var uriBuilder = new UriBuilder(CrowdfundingViewModel.GetPageSharingDetails().Url);
+                var uriBuilder = new UriBuilder(CrowdfundingViewModel.GetPageSharingDetails(SharingProvider.Default).Url);
                 if (CrowdfundingViewModel.OwnPage)
                 {
                     // The tracking value differs between the owner sharing their own page and

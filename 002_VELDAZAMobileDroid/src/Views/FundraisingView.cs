@@ -290,7 +290,7 @@ namespace VELDAZA.Mobile.Droid.Views
 			set.Bind (this).For (v => v.EditingPageOfflineAmountMode).To (vm => vm.EditingPageOfflineAmountMode);
 			set.Bind (this).For (v => v.EditingPageSummaryMode).To (vm => vm.EditingPageSummaryMode);
 			set.Bind (this).For (v => v.FundraisingPage).To (vm => vm.FundraisingPage);
-			set.Bind (DonationsTabCount).For (v => v.Text).To (vm => vm.NumberOfDonations).WithConversion(new NumberToKConverter(), null);
+			set.Bind (DonationsTabCount).For (v => v.Text).To (vm => vm.NumberOfDonations).WithConversion(new VELDAZA.Mobile.Core.NumberToKConverter(), null);
 
 			set.Apply();
 		}

@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Opengl;
-using Android.Os;
+using Android.OS;
 using Android.Runtime;
 using Android.Support.V4.Content;
 using Android.Text;

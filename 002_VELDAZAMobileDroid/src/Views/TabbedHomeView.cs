@@ -110,7 +110,7 @@ namespace VELDAZA.Mobile.Droid.Views
                             // Receive silent payload
                             if (!string.IsNullOrEmpty(payload.Message) && payload.PushNotificationType != PushNotificationType.None)
                             {
-                                Mvx.Resolve<IPushNotificationsService>().ReceivedRemoteNotification(payload);
+                                Mvx.Resolve<IPushNotificationsService>().ReceivedRemoteNotification(payload, false);
                             }
 
                             // Fire analytics event
@@ -189,11 +189,11 @@ namespace VELDAZA.Mobile.Droid.Views
                     }
                     catch (NullReferenceException)
                     {
-                        this.UIInteraction.Alert("Sorry we could not upload your picture. Please try again later.", null);
+                        this.UIInteraction.Alert("Sorry we could not upload your picture. Please try again later.", (Action)null);
                     }
                     catch (Exception ex)
                     {
-                        this.UIInteraction.Alert("Sorry we could not add your picture. Please try again later.", null);
+                        this.UIInteraction.Alert("Sorry we could not add your picture. Please try again later.", (Action)null);
                         LogException(ex);
                     }    
                 }
@@ -266,11 +266,11 @@ namespace VELDAZA.Mobile.Droid.Views
                     }
                     catch (NullReferenceException)
                     {
-                        this.UIInteraction.Alert("Sorry we could not upload your picture. Please try again later.", null);
+                        this.UIInteraction.Alert("Sorry we could not upload your picture. Please try again later.", (Action)null);
                     }
                     catch (Exception ex)
                     {
-                        this.UIInteraction.Alert("Sorry we could not add your picture. Please try again later.", null);
+                        this.UIInteraction.Alert("Sorry we could not add your picture. Please try again later.", (Action)null);
                         LogException(ex);
                     }
                 }
@@ -304,11 +304,11 @@ namespace VELDAZA.Mobile.Droid.Views
                     }
                     catch (NullReferenceException)
                     {
-                        this.UIInteraction.Alert("Sorry we could not upload your picture. Please try again later.", null);
+                        this.UIInteraction.Alert("Sorry we could not upload your picture. Please try again later.", (Action)null);
                     }
                     catch (Exception ex)
                     {
-                        this.UIInteraction.Alert("Sorry we could not add your picture. Please try again later.", null);
+                        this.UIInteraction.Alert("Sorry we could not add your picture. Please try again later.", (Action)null);
                         LogException(ex);
                     }    
                 }
@@ -387,11 +387,11 @@ namespace VELDAZA.Mobile.Droid.Views
                     }
                     catch (NullReferenceException)
                     {
-                        this.UIInteraction.Alert("Sorry we could not upload your picture. Please try again later.", null);
+                        this.UIInteraction.Alert("Sorry we could not upload your picture. Please try again later.", (Action)null);
                     }
                     catch (Exception ex)
                     {
-                        this.UIInteraction.Alert("Sorry we could not add your picture. Please try again later.", null);
+                        this.UIInteraction.Alert("Sorry we could not add your picture. Please try again later.", (Action)null);
                         LogException(ex);
                     }
                 }
