@@ -12,7 +12,6 @@ using MvvmCross.Platform;
 using MvvmCross.Plugins.File;
 using MvvmCross.Plugins.Json;
 using VELDAZA.Mobile.Core;
-using VELDAZA.Mobile.Core.Repositories;
 using Android.Graphics;
 using Android.Content.Res;
 using Android.Support.V4.Graphics.Drawable;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using VELDAZA.Mobile.Core.Services;
-using VELDAZA.Mobile.Droid.Views.Dialogs;
 using Android.Support.V7.App;
 using Android.App;
 using System.Threading;

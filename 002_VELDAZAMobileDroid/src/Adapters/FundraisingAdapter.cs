@@ -15,7 +15,6 @@ using MvvmCross.Platform.Core;
 using Android.Support.V4.App;
 using Android.App;
 using Android.Webkit;
-using VELDAZA.Mobile.Core.Infrastructure;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.Hardware;

@@ -7,14 +7,12 @@ using Android.Views;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
-using VELDAZA.Mobile.Droid.AndroidViews;
 using VELDAZA.Mobile.Core.Messages;
 using VELDAZA.Mobile.Core.Services.Interfaces;
 using VELDAZA.Mobile.Core.ViewModels.Profile;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
 using Android.Support.V4.Content;
 using VELDAZA.Mobile.Droid.Controls;
-using VELDAZA.Mobile.Droid.AndroidViews.Tabs;
 using MvvmCross.Binding.Droid.Views;
 
 namespace VELDAZA.Mobile.Droid.Adapters

@@ -17,7 +17,6 @@ using Fragment = Android.Support.V4.App.Fragment;
 
 using VELDAZA.Mobile.Core;
 using VELDAZA.Mobile.Core.Messages.Api;
-using VELDAZA.Mobile.Core.Messages.Fundraising;
 using VELDAZA.Mobile.Core.ViewModels;
 using VELDAZA.Mobile.Core.ViewModels.Fundraising;
 using VELDAZA.Mobile.Droid.Adapters;
