@@ -4,6 +4,7 @@ using Android.Runtime;
 
 namespace Com.Miratra.Sdk
 {
+#if MIRATRA_INTERNAL_TRACKING_RUNNABLES // a second copy of ITrackingRunnables: the public one in MiraTra.Android.cs is built (README)
 	// Metadata.xml XPath interface reference: path="/api/package[@name='com.miratra.sdk']/interface[@name='TrackingRunnables']"
 	[Register ("com/miratra/sdk/TrackingRunnables", "", "Com.Miratra.Sdk.ITrackingRunnablesInvoker")]
         internal interface ITrackingRunnables : global::Java.Lang.IRunnable {
@@ -37,6 +38,7 @@ namespace Com.Miratra.Sdk
 		Java.Lang.IRunnable SetDistinct (string p0, string p1, global::Com.Miratra.Sdk.IArchiver p2, global::Com.Miratra.Sdk.MiraTraAPI p3);
 
 	}
+#endif
 
 	[global::Android.Runtime.Register ("com/miratra/sdk/TrackingRunnables", DoNotGenerateAcw=true)]
 	internal class ITrackingRunnablesInvoker : global::Java.Lang.Object, ITrackingRunnables {
