@@ -1,0 +1,79 @@
+// Plain stand-in for the Mixpanel analytics SDK binding (Mixpanel.Android), not the SDK itself:
+// only the members the app's code calls. Nothing is sent anywhere and no in-app notification or
+// survey is ever available. Compiled into 004's assembly, next to the type registrations that name
+// these types. Inside namespace Mixpanel.Android.*, Android.X would mean Mixpanel.Android.X, so the
+// platform types are written global::Android.X.
+using System.Collections.Generic;
+
+namespace Mixpanel.Android.MpMetrics
+{
+	public class MixpanelAPI
+	{
+		static readonly Dictionary<string, MixpanelAPI> instances = new Dictionary<string, MixpanelAPI> ();
+
+		readonly PeopleImpl people = new PeopleImpl ();
+
+		/// <summary>One instance per project token, as every caller with the same token shares it.</summary>
+		public static MixpanelAPI GetInstance (global::Android.Content.Context context, string token)
+		{
+			lock (instances) {
+				if (!instances.TryGetValue (token ?? "", out var api))
+					instances [token ?? ""] = api = new MixpanelAPI ();
+				return api;
+			}
+		}
+
+		public IPeople People => people;
+
+		public void Identify (string distinctId)
+		{
+		}
+
+		/// <summary>Forgets the identity set by Identify.</summary>
+		public void Reset ()
+		{
+		}
+
+		public void Track (string eventName, IDictionary<string, string> properties)
+		{
+		}
+
+		public void Flush ()
+		{
+		}
+
+		public interface IPeople
+		{
+			InAppNotification NotificationIfAvailable { get; }
+
+			void ShowNotificationIfAvailable (global::Android.App.Activity activity);
+
+			void ShowSurveyIfAvailable (global::Android.App.Activity activity);
+
+			void TrackNotification (string eventName, InAppNotification notification);
+
+			void TrackNotificationSeen (InAppNotification notification);
+		}
+
+		public class PeopleImpl : IPeople
+		{
+			public InAppNotification NotificationIfAvailable => null;
+
+			public void ShowNotificationIfAvailable (global::Android.App.Activity activity)
+			{
+			}
+
+			public void ShowSurveyIfAvailable (global::Android.App.Activity activity)
+			{
+			}
+
+			public void TrackNotification (string eventName, InAppNotification notification)
+			{
+			}
+
+			public void TrackNotificationSeen (InAppNotification notification)
+			{
+			}
+		}
+	}
+}
