@@ -5,7 +5,6 @@ using VELDAZA.Mobile.Core;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
 using MvvmCross.Binding;
-using VELDAZA.Mobile.Core.Controls;
 using MvvmCross.Platform.IoC;
 using System.Collections.Generic;
 
@@ -15,15 +14,12 @@ using MvvmCross.Droid.Views;
 using VELDAZA.Mobile.Core.Messages;
 using System.Resources;
 using VELDAZA.Mobile.Core.Services.Interfaces;
-using VELDAZA.Mobile.Core.DataAccess;
 using System;
 using VELDAZA.Mobile.Droid.DataAccess;
 using System.Threading.Tasks;
 using Android.Util;
 using VELDAZA.Mobile.Droid.Views;
 using Android.Content;
-using VELDAZA.Mobile.Core.ExtensionMethods;
-using VELDAZA.Mobile.Core.Repositories;
 using Newtonsoft.Json;
 using Xamarin.Facebook;
 using Android.Gms.Analytics;
@@ -33,14 +29,12 @@ using SQLite.Net.Interop;
 using SQLite.Net.Platform.XamarinAndroid;
 using VELDAZA.Mobile.Core.Helpers;
 using VELDAZA.Mobile.Core.Configuration;
-using VELDAZA.Mobile.Core.ViewModels.MyProfile;
 using VELDAZA.Mobile.Droid.Controls;
 using VELDAZA.Mobile.Droid.Configuration;
 using VELDAZA.Mobile.Core.ViewModels;
 using VELDAZA.Mobile.Droid.Messages;
 using MvvmCross.Platform.WeakSubscription;
 using MvvmCross.Plugins.Messenger;
-using VELDAZA.Mobile.Core.Donation;
 
 namespace VELDAZA.Mobile.Droid
 {
