@@ -12,6 +12,7 @@ using System.Reflection;
 using System.Windows.Input;
 using MvvmCross.Binding.Droid.ResourceHelpers;
 using MvvmCross.Platform.Converters;
+using MvvmCross.Platform.Core;
 
 namespace MvvmCross.Binding
 {
@@ -306,7 +307,10 @@ namespace MvvmCross.Binding.BindingContext
                     var name = _path[i];
                     PropertyChangedEventHandler handler = (s, e) =>
                     {
-                        if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name) Rewatch();
+                        if (!string.IsNullOrEmpty(e.PropertyName) && e.PropertyName != name) return;
+                        var dispatcher = MvxSingleton<IMvxMainThreadDispatcher>.Instance;
+                        if (dispatcher == null) Rewatch();
+                        else dispatcher.RequestMainThreadAction(Rewatch);
                     };
                     notifier.PropertyChanged += handler;
                     _watched.Add((notifier, handler));
@@ -326,25 +330,29 @@ namespace MvvmCross.Binding.BindingContext
 
         private static object ReadProperty(object owner, string name)
         {
-            var property = FindProperty(owner.GetType(), name);
-            return property?.GetValue(owner);
+            return FindProperty(owner.GetType(), name)?.GetValue(owner);
         }
 
-        private object ReadSource()
+        /// <summary>False when the path can't be walked (a null on the way or no such property): the target then keeps its value.</summary>
+        private bool TryReadSource(out object value)
         {
-            object current = _source;
+            value = _source;
             _leafOwner = null;
-            for (var i = 0; i < _path.Length && current != null; i++)
+            if (_source == null) return false;
+            for (var i = 0; i < _path.Length; i++)
             {
-                if (i == _path.Length - 1) _leafOwner = current;
-                current = ReadProperty(current, _path[i]);
+                if (value == null) return false;
+                var property = FindProperty(value.GetType(), _path[i]);
+                if (property == null) return false;
+                if (i == _path.Length - 1) _leafOwner = value;
+                value = property.GetValue(value);
             }
-            return current;
+            return true;
         }
 
         private void UpdateTarget()
         {
-            var value = ReadSource();
+            if (!TryReadSource(out var value)) return;
             if (_d.Converter != null)
             {
                 var targetType = _targetProperty?.PropertyType ?? typeof(object);
@@ -376,8 +384,7 @@ namespace MvvmCross.Binding.BindingContext
         private void OnTargetChanged(object sender, EventArgs e)
         {
             if (_updatingTarget) return;
-            ReadSource();
-            if (_leafOwner == null) return;
+            if (!TryReadSource(out _) || _leafOwner == null) return;
             var leaf = FindProperty(_leafOwner.GetType(), _path[_path.Length - 1]);
             if (leaf == null || !leaf.CanWrite) return;
             var value = _targetProperty.GetValue(_d.Target);

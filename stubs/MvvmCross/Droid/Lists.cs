@@ -235,18 +235,24 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
 {
     using MvvmCross.Binding.Droid.Views;
 
-    /// <summary>Builds one bound row per item of ItemsSource, rebuilt when the collection changes.</summary>
-    public class MvxRecyclerAdapter
+    public class MvxRecyclerViewHolder : Android.Support.V7.Widget.RecyclerView.ViewHolder
     {
-        private readonly Context _context;
-        private IEnumerable _itemsSource;
-
-        public MvxRecyclerAdapter(Context context)
+        public MvxRecyclerViewHolder(MvxListItemView itemView)
+            : base(itemView)
         {
-            _context = context;
         }
 
-        public event EventHandler DataSetChanged;
+        public object DataContext
+        {
+            get { return ((MvxListItemView)ItemView).DataContext; }
+            set { ((MvxListItemView)ItemView).DataContext = value; }
+        }
+    }
+
+    /// <summary>One bound row per item of ItemsSource; a tap on a row runs ItemClick with its item.</summary>
+    public class MvxRecyclerAdapter : Android.Support.V7.Widget.RecyclerView.Adapter
+    {
+        private IEnumerable _itemsSource;
 
         public int ItemTemplateId { get; set; }
 
@@ -264,78 +270,68 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
             }
         }
 
-        public int ItemCount => MvxItemTemplate.Count(_itemsSource);
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => NotifyDataSetChanged();
+
+        public override int ItemCount => ItemTemplateId == 0 ? 0 : MvxItemTemplate.Count(_itemsSource);
 
         public object GetItem(int position) => MvxItemTemplate.ElementAt(_itemsSource, position);
 
-        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => NotifyDataSetChanged();
-
-        public void NotifyDataSetChanged() => DataSetChanged?.Invoke(this, EventArgs.Empty);
-
-        public virtual View CreateItemView(int position)
+        public override Android.Support.V7.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            var item = GetItem(position);
-            var view = new MvxListItemView(_context, null, item, ItemTemplateId);
-            view.Click += (sender, e) =>
+            var holder = new MvxRecyclerViewHolder(new MvxListItemView(parent.Context, null, null, ItemTemplateId));
+            holder.ItemView.Click += (sender, e) =>
             {
-                if (ItemClick != null && ItemClick.CanExecute(item)) ItemClick.Execute(item);
+                if (ItemClick != null && ItemClick.CanExecute(holder.DataContext)) ItemClick.Execute(holder.DataContext);
             };
-            return view;
+            return holder;
+        }
+
+        public override void OnBindViewHolder(Android.Support.V7.Widget.RecyclerView.ViewHolder holder, int position)
+        {
+            ((MvxRecyclerViewHolder)holder).DataContext = GetItem(position);
         }
     }
 
     public class MvxRecyclerView : Android.Support.V7.Widget.RecyclerView
     {
-        private MvxRecyclerAdapter _adapter;
-
         public MvxRecyclerView(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
-            Adapter = new MvxRecyclerAdapter(context) { ItemTemplateId = MvxItemTemplate.Read(context, attrs) };
+            SetAdapter(new MvxRecyclerAdapter { ItemTemplateId = MvxItemTemplate.Read(context, attrs) });
         }
 
-        public new MvxRecyclerAdapter Adapter
+        public MvxRecyclerAdapter Adapter
         {
-            get { return _adapter; }
+            get { return GetAdapter() as MvxRecyclerAdapter; }
             set
             {
-                if (_adapter != null) _adapter.DataSetChanged -= OnDataSetChanged;
-                if (_adapter != null && value != null)
+                var existing = Adapter;
+                if (existing != null && value != null)
                 {
-                    value.ItemsSource = _adapter.ItemsSource;
-                    value.ItemTemplateId = _adapter.ItemTemplateId;
-                    value.ItemClick = _adapter.ItemClick;
+                    value.ItemsSource = existing.ItemsSource;
+                    value.ItemTemplateId = existing.ItemTemplateId;
+                    value.ItemClick = existing.ItemClick;
                 }
-                _adapter = value;
-                if (_adapter != null) _adapter.DataSetChanged += OnDataSetChanged;
-                OnDataSetChanged(this, EventArgs.Empty);
+                SetAdapter(value);
             }
         }
 
         public IEnumerable ItemsSource
         {
-            get { return _adapter.ItemsSource; }
-            set { _adapter.ItemsSource = value; }
+            get { return Adapter.ItemsSource; }
+            set { Adapter.ItemsSource = value; }
         }
 
         public int ItemTemplateId
         {
-            get { return _adapter.ItemTemplateId; }
-            set { _adapter.ItemTemplateId = value; }
+            get { return Adapter.ItemTemplateId; }
+            set { Adapter.ItemTemplateId = value; }
         }
 
         public ICommand ItemClick
         {
-            get { return _adapter.ItemClick; }
-            set { _adapter.ItemClick = value; }
-        }
-
-        private void OnDataSetChanged(object sender, EventArgs e)
-        {
-            RemoveAllViews();
-            if (_adapter == null || _adapter.ItemTemplateId == 0) return;
-            for (var i = 0; i < _adapter.ItemCount; i++)
-                AddView(_adapter.CreateItemView(i));
+            get { return Adapter.ItemClick; }
+            set { Adapter.ItemClick = value; }
         }
     }
 }
