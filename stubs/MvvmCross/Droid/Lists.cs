@@ -300,7 +300,7 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
             SetAdapter(new MvxRecyclerAdapter { ItemTemplateId = MvxItemTemplate.Read(context, attrs) });
         }
 
-        public MvxRecyclerAdapter Adapter
+        public new MvxRecyclerAdapter Adapter
         {
             get { return GetAdapter() as MvxRecyclerAdapter; }
             set
