@@ -80,7 +80,7 @@ namespace Android.App
 			try { return asm.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null); }
 		}
 
-		static List<Assembly> LoadAll ()
+		internal static List<Assembly> LoadAll ()
 		{
 			var seen = new HashSet<string> ();
 			var queue = new Queue<Assembly> (AppDomain.CurrentDomain.GetAssemblies ());

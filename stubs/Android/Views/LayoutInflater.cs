@@ -139,8 +139,17 @@ namespace Android.Views
 			}
 		}
 
-		/// <summary>The view type a layout tag names.</summary>
+		/// <summary>The view type a layout tag names, among the loaded assemblies and then those they reference.</summary>
 		public static Type FindViewType (string name)
+		{
+			var type = Find (name);
+			if (type != null)
+				return type;
+			Android.App.AndroidHost.LoadAll ();
+			return Find (name);
+		}
+
+		static Type Find (string name)
 		{
 			var assemblies = AppDomain.CurrentDomain.GetAssemblies ();
 			lock (shortNamespaces) {
