@@ -292,13 +292,6 @@ namespace Android.Graphics.Drawables
 		public override int IntrinsicWidth => Bitmap?.Width ?? -1;
 		public override int IntrinsicHeight => Bitmap?.Height ?? -1;
 	}
-
-	public class GradientDrawable : Drawable
-	{
-		public void SetColor (int argb) { }
-		public void SetCornerRadius (float radius) { }
-		public void SetStroke (int width, Color color) { }
-	}
 }
 
 namespace Android.Renderscripts

@@ -60,43 +60,11 @@ namespace Android.Text
 		public AfterTextChangedEventArgs (IEditable editable) { Editable = editable; }
 		public IEditable Editable { get; }
 	}
-
-	public static class TextUtils
-	{
-		public static bool IsEmpty (string str) => string.IsNullOrEmpty (str);
-	}
-
-	public static class Html
-	{
-		public static ISpanned FromHtml (string source) => new SpannableString (System.Text.RegularExpressions.Regex.Replace (source ?? "", "<[^>]+>", ""));
-	}
 }
 
 namespace Android.Text.Method
 {
 	public interface ITransformationMethod : IJavaObject { }
-
-	public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod
-	{
-		public static PasswordTransformationMethod Instance { get; } = new PasswordTransformationMethod ();
-	}
-
-	public class HideReturnsTransformationMethod : Java.Lang.Object, ITransformationMethod
-	{
-		public static HideReturnsTransformationMethod Instance { get; } = new HideReturnsTransformationMethod ();
-	}
-
-	public class SingleLineTransformationMethod : Java.Lang.Object, ITransformationMethod
-	{
-		public static SingleLineTransformationMethod Instance { get; } = new SingleLineTransformationMethod ();
-	}
-
-	public interface IMovementMethod : IJavaObject { }
-
-	public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
-	{
-		public static LinkMovementMethod Instance { get; } = new LinkMovementMethod ();
-	}
 }
 
 namespace Android.Text.Style
@@ -111,17 +79,5 @@ namespace Android.Text.Style
 	{
 		public TypefaceSpan (string family) { Family = family; }
 		public string Family { get; }
-	}
-
-	public class ForegroundColorSpan : Java.Lang.Object
-	{
-		public ForegroundColorSpan (Color color) { ForegroundColor = color; }
-		public Color ForegroundColor { get; }
-	}
-
-	public class StyleSpan : Java.Lang.Object
-	{
-		public StyleSpan (TypefaceStyle style) { Style = style; }
-		public TypefaceStyle Style { get; }
 	}
 }

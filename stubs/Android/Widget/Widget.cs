@@ -87,7 +87,6 @@ namespace Android.Widget
 		public InputTypes InputType { get; set; }
 		public Typeface Typeface { get; set; }
 		public ITransformationMethod TransformationMethod { get; set; }
-		public IMovementMethod MovementMethod { get; set; }
 		public int MaxLines { get; set; } = int.MaxValue;
 		public int CurrentTextColor { get; private set; } = Color.Black;
 		public float TextSize { get; private set; } = 14f;
@@ -144,35 +143,6 @@ namespace Android.Widget
 		public Button (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public Button (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
 		protected Button (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-	}
-
-	public class CompoundButton : Button
-	{
-		public CompoundButton (Context context) : base (context) { }
-		public CompoundButton (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		protected CompoundButton (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-		bool isChecked;
-		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-		public bool Checked { get => isChecked; set { if (isChecked == value) return; isChecked = value; CheckedChange?.Invoke (this, new CheckedChangeEventArgs (value)); } }
-		public override bool PerformClick () { Checked = !Checked; return base.PerformClick (); }
-
-		public class CheckedChangeEventArgs : EventArgs
-		{
-			public CheckedChangeEventArgs (bool isChecked) { IsChecked = isChecked; }
-			public bool IsChecked { get; }
-		}
-	}
-
-	public class CheckBox : CompoundButton
-	{
-		public CheckBox (Context context) : base (context) { }
-		public CheckBox (Context context, IAttributeSet attrs) : base (context, attrs) { }
-	}
-
-	public class Switch : CompoundButton
-	{
-		public Switch (Context context) : base (context) { }
-		public Switch (Context context, IAttributeSet attrs) : base (context, attrs) { }
 	}
 
 	[Register ("android/widget/ImageView")]
@@ -248,15 +218,6 @@ namespace Android.Widget
 			public LayoutParams (int width, int height, GravityFlags gravity) : base (width, height) { Gravity = gravity; }
 			public GravityFlags Gravity { get; set; }
 		}
-	}
-
-	public class ScrollView : FrameLayout
-	{
-		public ScrollView (Context context) : base (context) { }
-		public ScrollView (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public int ScrollY { get; private set; }
-		public void ScrollTo (int x, int y) => ScrollY = y;
-		public void SmoothScrollTo (int x, int y) => ScrollY = y;
 	}
 
 	[Register ("android/widget/LinearLayout")]
@@ -606,16 +567,6 @@ namespace Android.Webkit
 
 	public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8 }
 
-	public class WebChromeClient : Java.Lang.Object
-	{
-		public virtual void OnProgressChanged (WebView view, int newProgress) { }
-	}
-
-	public interface IValueCallback : IJavaObject
-	{
-		void OnReceiveValue (Java.Lang.Object value);
-	}
-
 	/// <summary>Records each URL it is asked to load (AndroidHost.Urls) and hands it to its WebViewClient: OnPageStarted, then OnPageFinished.</summary>
 	[Register ("android/webkit/WebView")]
 	public class WebView : ViewGroup
@@ -630,9 +581,7 @@ namespace Android.Webkit
 		public WebSettings Settings { get; } = new WebSettings ();
 		public string Url { get; private set; }
 		public WebViewClient WebViewClient => client;
-		public WebChromeClient WebChromeClient { get; private set; }
 		public void SetWebViewClient (WebViewClient client) => this.client = client;
-		public void SetWebChromeClient (WebChromeClient client) => WebChromeClient = client;
 		public void LoadUrl (string url) => Load (url);
 		public void LoadUrl (string url, IDictionary<string, string> additionalHttpHeaders) => Load (url);
 		public void LoadData (string data, string mimeType, string encoding) => Load ("data:" + mimeType + "," + data);
@@ -651,7 +600,6 @@ namespace Android.Webkit
 			Url = url;
 			history.Add (url);
 			client?.OnPageStarted (this, url, null);
-			WebChromeClient?.OnProgressChanged (this, 100);
 			client?.OnPageFinished (this, url);
 		}
 
@@ -672,30 +620,5 @@ namespace Android.Webkit
 		public void ClearCache (bool includeDiskFiles) { }
 		public void ClearHistory () => history.Clear ();
 		public void AddJavascriptInterface (Java.Lang.Object @object, string name) { }
-		public void EvaluateJavascript (string script, IValueCallback resultCallback) => resultCallback?.OnReceiveValue (null);
-	}
-
-	public class CookieManager : Java.Lang.Object
-	{
-		readonly Dictionary<string, List<string>> cookies = new Dictionary<string, List<string>> ();
-		public static CookieManager Instance { get; } = new CookieManager ();
-		static string Host (string url) => System.Uri.TryCreate (url, UriKind.Absolute, out var u) ? u.Host : url;
-		public void SetAcceptCookie (bool accept) { }
-
-		public void SetCookie (string url, string value)
-		{
-			lock (cookies) {
-				if (!cookies.TryGetValue (Host (url), out var list))
-					cookies [Host (url)] = list = new List<string> ();
-				var name = value.Split ('=') [0];
-				list.RemoveAll (c => c.Split ('=') [0] == name);
-				list.Add (value.Split (';') [0]);
-			}
-		}
-
-		public string GetCookie (string url) { lock (cookies) return cookies.TryGetValue (Host (url), out var list) ? string.Join ("; ", list) : null; }
-		public void RemoveAllCookie () { lock (cookies) cookies.Clear (); }
-		public void RemoveAllCookies (IValueCallback callback) { RemoveAllCookie (); callback?.OnReceiveValue (null); }
-		public void Flush () { }
 	}
 }
