@@ -210,3 +210,9 @@ namespace MvvmCross.Droid.Views
         }
     }
 }
+
+namespace MvvmCross.Platform.WeakSubscription
+{
+    // The namespace is imported by Setup.cs; nothing in it is called.
+    internal static class NamespaceMarker { }
+}
