@@ -253,9 +253,9 @@ namespace MvvmCross.Droid.Support.V4
             return BindingContext.BindingInflate(resourceId, viewGroup);
         }
 
-        public override void OnDestroy()
+        public override void OnDestroyView()
         {
-            base.OnDestroy();
+            base.OnDestroyView();
             BindingContext.ClearAllBindings();
         }
     }
