@@ -111,25 +111,3 @@ namespace MvvmCross.Platform.Plugins
         public virtual void Run() => new TLoader().EnsureLoaded();
     }
 }
-
-namespace MvvmCross.Plugins.File
-{
-    /// <summary>The File plugin's loader, named by the app's bootstrap; no code resolves the file store, so it registers nothing.</summary>
-    public class PluginLoader : MvvmCross.Platform.Plugins.IMvxPluginLoader
-    {
-        public static readonly PluginLoader Instance = new PluginLoader();
-
-        public void EnsureLoaded() { }
-    }
-}
-
-namespace MvvmCross.Plugins.Visibility
-{
-    /// <summary>The Visibility plugin's loader, named by the app's bootstrap; its converters belong to the Android binding.</summary>
-    public class PluginLoader : MvvmCross.Platform.Plugins.IMvxPluginLoader
-    {
-        public static readonly PluginLoader Instance = new PluginLoader();
-
-        public void EnsureLoaded() { }
-    }
-}
