@@ -106,6 +106,7 @@ namespace Android.Runtime
 		}
 
 		static readonly Dictionary<IntPtr, Entry> refs = new Dictionary<IntPtr, Entry> ();
+		static readonly Dictionary<Type, string> classNames = new Dictionary<Type, string> ();
 		static long last;
 
 		/// <summary>Every Java method call made through this layer, in order.</summary>
@@ -140,8 +141,11 @@ namespace Android.Runtime
 		internal static IntPtr NewPeer (IJavaObject peer)
 		{
 			var type = peer.GetType ();
-			var reg = type.GetCustomAttributes<RegisterAttribute> (true).FirstOrDefault ();
-			return Add (new Entry { Class = reg?.Name ?? type.FullName, Peer = new WeakReference<IJavaObject> (peer) });
+			string name;
+			lock (classNames)
+				if (!classNames.TryGetValue (type, out name))
+					classNames [type] = name = type.GetCustomAttributes<RegisterAttribute> (true).FirstOrDefault ()?.Name ?? type.FullName;
+			return Add (new Entry { Class = name, Peer = new WeakReference<IJavaObject> (peer) });
 		}
 
 		/// <summary>A handle of the peer's own for an existing Java object, bound to the peer.</summary>
@@ -299,13 +303,25 @@ namespace Java.Lang
 	[Register ("java/lang/Object")]
 	public class Object : IJavaObject
 	{
-		public IntPtr Handle { get; private set; }
+		IntPtr handle;
+		bool disposed;
 
-		public Object () { Handle = JNIEnv.NewPeer (this); }
+		/// <summary>The Java peer's handle, made when first asked for; zero once disposed.</summary>
+		public IntPtr Handle {
+			get {
+				if (disposed)
+					return IntPtr.Zero;
+				if (handle == IntPtr.Zero)
+					handle = JNIEnv.NewPeer (this);
+				return handle;
+			}
+		}
+
+		public Object () { }
 
 		public Object (IntPtr handle, JniHandleOwnership transfer)
 		{
-			Handle = JNIEnv.Bind (handle, this);
+			this.handle = JNIEnv.Bind (handle, this);
 			JNIEnv.Release (handle, transfer);
 		}
 
@@ -342,10 +358,10 @@ namespace Java.Lang
 
 		protected virtual void Dispose (bool disposing)
 		{
-			if (Handle == IntPtr.Zero)
-				return;
-			JNIEnv.Unbind (Handle);
-			Handle = IntPtr.Zero;
+			if (handle != IntPtr.Zero)
+				JNIEnv.Unbind (handle);
+			handle = IntPtr.Zero;
+			disposed = true;
 		}
 	}
 
