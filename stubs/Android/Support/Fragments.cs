@@ -153,7 +153,8 @@ namespace Android.Support.V4.App
 
 		public bool PopBackStackImmediate (string name, int flags)
 		{
-			var index = name == null ? (flags & PopBackStackInclusive) != 0 ? 0 : backStack.Count : backStack.FindLastIndex (t => t.name == name);
+			// a null name pops the top entry, or every entry when inclusive; a name pops the entries above it (and it, when inclusive)
+			var index = name == null ? (flags & PopBackStackInclusive) != 0 ? 0 : backStack.Count - 1 : backStack.FindLastIndex (t => t.name == name);
 			if (index < 0)
 				return false;
 			if ((flags & PopBackStackInclusive) == 0 && name != null)
