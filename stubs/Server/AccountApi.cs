@@ -58,7 +58,10 @@ namespace LocalServer
                 var facebookUserId = (string)body["FacebookUserId"];
                 if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty((string)body["AccessToken"]))
                     return Error(400, "An e-mail address and a Facebook access token are required.");
-                var account = store.FindAccount(email) ?? NewAccount(store, email, email.Split('@')[0], "", "Facebook");
+                // Only an account already joined to Facebook (seeded so, or connected) can sign in this way.
+                var account = store.FindAccount(email);
+                if (account == null || account.FacebookUserId == null && account.FacebookAccessToken == null)
+                    return Error(404, "Not Found");
                 if (account.FacebookUserId != null && account.FacebookUserId != facebookUserId)
                     return Error(401, "This Facebook login belongs to another account.");
                 account.FacebookUserId = facebookUserId;
