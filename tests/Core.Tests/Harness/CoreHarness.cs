@@ -116,12 +116,7 @@ namespace Core.Tests.Harness
                 _harness = harness;
             }
 
-            /// <summary>The core's App; InterimApp (Interim.cs) while App.cs is out of the build.</summary>
-            protected override IMvxApplication CreateApp()
-            {
-                var app = typeof(JGApiClient).Assembly.GetType("VELDAZA.Mobile.Core.App");
-                return app == null ? new InterimApp() : (IMvxApplication)Activator.CreateInstance(app);
-            }
+            protected override IMvxApplication CreateApp() => new App();
 
             protected override IMvxViewDispatcher CreateViewDispatcher() => _harness.Dispatcher = new TestViewDispatcher();
 
