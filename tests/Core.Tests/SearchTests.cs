@@ -35,6 +35,20 @@ namespace Core.Tests
         }
 
         [Fact]
+        public async Task ACampaignResultOpensTheCampaign()
+        {
+            using var h = await CoreHarness.StartAsync();
+            var vm = h.Load<SearchViewModel>(new { searchTerm = "winter" });
+            await CoreHarness.WaitUntil(() => vm.SearchGroups.Any());
+            var campaign = vm.SearchGroups.Single(g => g.GroupType == SearchGroupType.Campaign).Results.Single();
+
+            vm.ShowDetails.Execute(new ShowSearchItemDetails { Id = campaign.Id.ToString(), Link = campaign.PageLinkName, ItemType = SearchGroupType.Campaign });
+
+            var page = (CampaignViewModel)h.Load(h.Dispatcher.Shown.Single());
+            Assert.EndsWith("/charity/riverside-rescue/winter-shelter", page.CampaignPageUrl);
+        }
+
+        [Fact]
         public async Task AGroupOpensOnItsOwnWithAllItsResults()
         {
             using var h = await CoreHarness.StartAsync();

@@ -175,7 +175,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
 
         /// <summary>
         /// Opens the page of a result. Links may be paths or full addresses; their last part is
-        /// the page's short name.
+        /// the page's short name, and a campaign's last two parts are its charity and campaign
+        /// names, the form CampaignViewModel.Init takes.
         /// </summary>
         public ICommand ShowDetails
         {
@@ -186,7 +187,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                     if (item == null)
                         return;
 
-                    var shortName = item.Link?.TrimEnd('/').Split('/').Last();
+                    var parts = (item.Link ?? string.Empty).TrimEnd('/').Split('/');
+                    var shortName = parts.Last();
                     switch (item.ItemType)
                     {
                         case SearchGroupType.Charity:
@@ -199,7 +201,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                             ShowViewModel<CrowdfundingViewModel>(new { projectShortName = shortName });
                             break;
                         case SearchGroupType.Campaign:
-                            ShowViewModel<CampaignViewModel>(new { pageUrl = item.Link, campaignImageUrl = item.ImageUrl });
+                            ShowViewModel<CampaignViewModel>(new { pageUrl = string.Join("/", parts.Skip(parts.Length - 2)), campaignImageUrl = item.ImageUrl });
                             break;
                     }
                 });
