@@ -175,6 +175,8 @@ namespace VELDAZA.Mobile.Core.ViewModels
                     try
                     {
                         var response = await _authenticationService.CheckAccountAvailabilityAsync(Email);
+                        // Cleared before EmailExists: the view locks the e-mail field when
+                        // EmailExists changes, and clearing CheckingEmail after would unlock it.
                         CheckingEmail = false;
                         if (response.Success && response.Data != null)
                         {

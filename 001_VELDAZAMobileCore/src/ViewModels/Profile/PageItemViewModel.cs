@@ -10,6 +10,11 @@ namespace VELDAZA.Mobile.Core.ViewModels.Profile
     /// </summary>
     public abstract class PageItemViewModel : MvxViewModel
     {
+        private string _charityLogoUrl;
+        private string _charityName;
+        private string _summary;
+        private decimal _percentage;
+
         public string PageShortName { get; set; }
         public string Title { get; set; }
         public bool IsActive { get; set; }
@@ -17,10 +22,34 @@ namespace VELDAZA.Mobile.Core.ViewModels.Profile
         public DateTime CreatedDate { get; set; }
         public AmountWithCurrency RaisedAmountWithCurrency { get; set; }
         public AmountWithCurrency TargetAmountWithCurrency { get; set; }
-        public string CharityLogoUrl { get; set; }
-        public string CharityName { get; set; }
-        public string Summary { get; set; }
-        public decimal Percentage { get; set; }
+
+        /// <summary>
+        /// The charity, summary and progress come with the page's details, which may arrive after
+        /// the item is shown, so these notify.
+        /// </summary>
+        public string CharityLogoUrl
+        {
+            get { return _charityLogoUrl; }
+            set { _charityLogoUrl = value; RaisePropertyChanged(() => CharityLogoUrl); }
+        }
+
+        public string CharityName
+        {
+            get { return _charityName; }
+            set { _charityName = value; RaisePropertyChanged(() => CharityName); }
+        }
+
+        public string Summary
+        {
+            get { return _summary; }
+            set { _summary = value; RaisePropertyChanged(() => Summary); }
+        }
+
+        public decimal Percentage
+        {
+            get { return _percentage; }
+            set { _percentage = value; RaisePropertyChanged(() => Percentage); }
+        }
 
         public abstract bool PageCompleted { get; }
     }
