@@ -1,24 +1,13 @@
-// Replacement of MvvmCross's Android part (stand-in, see README): the File, Json and Visibility
-// plugins the Droid code names. The app resolves nothing from File or Json; the Visibility plugin
-// gives the "Visibility" and "InvertedVisibility" converters that layouts use by name.
+// Replacement of MvvmCross's Android part (stand-in, see README): the Json plugin SearchView.cs
+// imports and the Visibility plugin's converters, "Visibility" and "InvertedVisibility", that
+// layouts use by name. The File and Visibility plugin loaders are in the core part
+// (stubs/MvvmCross/Platform/Core.cs); the app resolves nothing from File or Json.
 using System;
 using System.Collections;
 using System.Globalization;
 using Android.Views;
 using MvvmCross.Platform.Converters;
 using MvvmCross.Platform.Plugins;
-
-namespace MvvmCross.Plugins.File
-{
-    public class PluginLoader : IMvxPluginLoader
-    {
-        public static readonly PluginLoader Instance = new PluginLoader();
-
-        public void EnsureLoaded()
-        {
-        }
-    }
-}
 
 namespace MvvmCross.Plugins.Json
 {
@@ -34,16 +23,6 @@ namespace MvvmCross.Plugins.Json
 
 namespace MvvmCross.Plugins.Visibility
 {
-    /// <summary>Its converters are found by name among the loaded assemblies' converters.</summary>
-    public class PluginLoader : IMvxPluginLoader
-    {
-        public static readonly PluginLoader Instance = new PluginLoader();
-
-        public void EnsureLoaded()
-        {
-        }
-    }
-
     /// <summary>Visible for true, a non-empty text or collection, a non-zero number or any other object; else Gone.</summary>
     public class MvxVisibilityValueConverter : IMvxValueConverter
     {
