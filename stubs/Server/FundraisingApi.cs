@@ -154,7 +154,7 @@ namespace LocalServer
             Edit("/reopen", (page, body) =>
             {
                 var expiry = (DateTime)body["ExpiryDate"];
-                if (page.Details.Status != FundraisingPageStatus.Completed) return Error(400, "Only a closed page can be reopened.");
+                if (page.Details.Status == FundraisingPageStatus.Cancelled) return Error(400, "A cancelled page can't be reopened.");
                 if (expiry <= DateTime.UtcNow) return Error(400, "The expiry date must be in the future.");
                 page.Details.Status = FundraisingPageStatus.Active;
                 return Json(page.Details.ExpiryDate = expiry);
