@@ -106,7 +106,7 @@ namespace VELDAZA.Mobile.Core.Configuration
             DonateDomain = "donate.giving-platform.example";
 
             // VELDAZA_SERVER_URL, when set, points the API and image hosts at that server.
-            var server = System.Environment.GetEnvironmentVariable("VELDAZA_SERVER_URL");
+            var server = System.Environment.GetEnvironmentVariable("VELDAZA_SERVER_URL")?.TrimEnd('/');
             if (!string.IsNullOrEmpty(server))
             {
                 JGApiUrl = server + "/v1/";

@@ -26,7 +26,7 @@ namespace VELDAZA.Mobile.Core.Services
             // The postcode is inserted into the path without escaping, so spaces or other reserved
             // characters are sent as given.
             var response =
-                await _httpClient.GetAsync(string.Format("{0}/uk/{1}", System.Environment.GetEnvironmentVariable("VELDAZA_SERVER_URL") ?? "https://api.getAddress.io", postCode));
+                await _httpClient.GetAsync(string.Format("{0}/uk/{1}", System.Environment.GetEnvironmentVariable("VELDAZA_SERVER_URL")?.TrimEnd('/') ?? "https://api.getAddress.io", postCode));
 
             if (!response.IsSuccessStatusCode) return new HttpClientResponse<List<string>>(response.StatusCode, response.ReasonPhrase);
 
