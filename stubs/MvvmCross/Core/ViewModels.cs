@@ -215,7 +215,7 @@ namespace MvvmCross.Core.ViewModels
         public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 
         private static T ToT(object parameter)
-            => parameter == null || parameter is T ? (T)parameter : (T)MvxValueParser.Parse(parameter.ToString(), typeof(T));
+            => parameter == null ? default(T) : parameter is T value ? value : (T)MvxValueParser.Parse(parameter.ToString(), typeof(T));
     }
 
     /// <summary>Turns the text of a navigation value into the type an Init parameter wants.</summary>
