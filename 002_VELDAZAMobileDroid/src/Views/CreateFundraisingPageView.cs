@@ -8,6 +8,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Webkit; 
 using Android.Widget;
+using VELDAZA.Mobile.Droid.Controls;
 
 using VELDAZA.Mobile.Core.ViewModels.PageCreation; 
 using VELDAZA.Mobile.Core.Messages.Api;

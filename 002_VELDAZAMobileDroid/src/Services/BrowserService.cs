@@ -1,0 +1,94 @@
+using System;
+using Android.App;
+using Android.Content;
+using VELDAZA.Mobile.Core.Configuration;
+using VELDAZA.Mobile.Core.Models;
+using VELDAZA.Mobile.Core.Services;
+
+namespace VELDAZA.Mobile.Droid.Services
+{
+    /// <summary>
+    /// Opens web pages in the device's browser. A view showing a page that takes donations gives
+    /// it its Activity and the page (SetupFor...Donation), so the donation page opens for a result
+    /// that comes back to that activity with the IntentRequestCode of its kind.
+    /// </summary>
+    public class BrowserService : IBrowserService
+    {
+        private readonly IEnvironmentConfigurationSettings _config;
+        private IntentRequestCode _requestCode = IntentRequestCode.Unknown;
+
+        public BrowserService(IEnvironmentConfigurationSettings config)
+        {
+            _config = config;
+        }
+
+        public Context Context { get; set; }
+
+        public string PageShortName { get; private set; }
+
+        public int CharityId { get; private set; }
+
+        public string CrowdfundingPageName { get; private set; }
+
+        public void SetupForFundraisingDonation(string pageShortName)
+        {
+            PageShortName = pageShortName;
+            _requestCode = IntentRequestCode.RequestBrowserForFundraisingDonation;
+        }
+
+        public void SetupForCharityDonation(int charityId)
+        {
+            CharityId = charityId;
+            _requestCode = IntentRequestCode.RequestBrowserForCharityDonation;
+        }
+
+        public void SetupForCrowdfundingDonation(string crowdfundingPageName)
+        {
+            CrowdfundingPageName = crowdfundingPageName;
+            _requestCode = IntentRequestCode.RequestBrowserForCrowdfundingDonation;
+        }
+
+        public void LoadUrl(string url)
+        {
+            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
+            var activity = Context as Activity;
+            if (activity != null && _requestCode != IntentRequestCode.Unknown)
+            {
+                activity.StartActivityForResult(intent, (int)_requestCode);
+                return;
+            }
+            intent.AddFlags(ActivityFlags.NewTask);
+            (Context ?? Application.Context).StartActivity(intent);
+        }
+
+        public void AddGATrackingInfoToQueryString(UriBuilder uriBuilder, string trackingId)
+        {
+            uriBuilder.Query = Add(uriBuilder.Query, "utm_id", trackingId);
+        }
+
+        public void AddExitUrlToQueryString(UriBuilder uriBuilder, DonationDestination destination)
+        {
+            uriBuilder.Query = Add(uriBuilder.Query, "exitUrl", string.Format("{0}://{1}", _config.JGUrlScheme, destination.ToString().ToLowerInvariant()));
+        }
+
+        public void AddDonationReferenceToQueryString(UriBuilder builder)
+        {
+            builder.Query = Add(builder.Query, "reference", Guid.NewGuid().ToString("N"));
+        }
+
+        public string WithParameter(string url, string paramName, string paramValue)
+        {
+            if (url == null)
+                return null;
+            var builder = new UriBuilder(url);
+            builder.Query = Add(builder.Query, paramName, paramValue);
+            return builder.Uri.ToString();
+        }
+
+        private static string Add(string query, string name, string value)
+        {
+            var rest = string.IsNullOrEmpty(query) ? string.Empty : query.TrimStart('?') + "&";
+            return rest + Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(value ?? string.Empty);
+        }
+    }
+}
