@@ -8,6 +8,7 @@ using MvvmCross.Platform.IoC;
 using MvvmCross.Plugins.Messenger;
 using VELDAZA.Mobile.Core;
 using VELDAZA.Mobile.Core.Messages.Api;
+using VELDAZA.Mobile.Core.Messages.UI;
 using VELDAZA.Mobile.Core.Services;
 using Xunit;
 
@@ -60,6 +61,17 @@ namespace Core.Tests
             _messenger.Publish(new ShowNetworkActivityIndicatorMessage(this));
             _messenger.Publish(new HideNetworkActivityIndicatorMessage(this));
             Assert.Equal(3, Hides);
+        }
+
+        [Fact]
+        public void ErrorsAndPopupsReachTheUserWhileTheAppHoldsItsTokens()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            _messenger.Publish(new ErrorRaisedMessage(this, "Sorry", "It failed"));
+            _messenger.Publish(new ShowPopupMessage(this) { Message = "Saved" });
+
+            Assert.Equal(new[] { "Alert", "Toast" }, ((UiCalls)(object)_ui).Calls);
         }
 
         public void Dispose() => GC.KeepAlive(_app);
