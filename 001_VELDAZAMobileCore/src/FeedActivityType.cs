@@ -31,9 +31,6 @@ namespace VELDAZA.Mobile.Core
         CrowdFundingActive,
         [EnumMember(Value = "YIM_PD")]
         CrowdFundingFunded,
-        CurrencyEvent,
-        PersonalFundraisingPage = Fundraising,
-        SponsoredDonation = SupporterDonation,
-        CrowdfundingPage = CrowdFundingActive
+        CurrencyEvent
     }
 }

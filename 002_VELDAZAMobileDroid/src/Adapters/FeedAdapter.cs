@@ -108,17 +108,17 @@ namespace VELDAZA.Mobile.Droid.Adapters
             // Activity types other than these three fall through and return -1.
             if (item is ActivityViewModel)
             {
-                if ((item as ActivityViewModel).Activity.ActivityType == FeedActivityType.PersonalFundraisingPage)
+                if ((item as ActivityViewModel).Activity.ActivityType == FeedActivityType.Fundraising)
                 {
                     return FeedFundraisingiewType;
                 }
                 else if (
-                    (item as ActivityViewModel).Activity.ActivityType == FeedActivityType.SponsoredDonation)
+                    (item as ActivityViewModel).Activity.ActivityType == FeedActivityType.SupporterDonation)
                 {
                     return FeedSponsoredDonationViewType;
                 }
                 else if (
-                    (item as ActivityViewModel).Activity.ActivityType == FeedActivityType.CrowdfundingPage)
+                    (item as ActivityViewModel).Activity.ActivityType == FeedActivityType.CrowdFundingActive)
                 {
                     return FeedCrowdfundingPageViewType;
                 }
@@ -148,15 +148,15 @@ namespace VELDAZA.Mobile.Droid.Adapters
             {
                 var viewModel = source as ActivityViewModel;
 
-                if (viewModel.Activity.ActivityType == FeedActivityType.PersonalFundraisingPage)
+                if (viewModel.Activity.ActivityType == FeedActivityType.Fundraising)
                 {
                     retView = SetupFundraisingView(retView, viewModel);
                 }
-                else if (viewModel.Activity.ActivityType == FeedActivityType.SponsoredDonation)
+                else if (viewModel.Activity.ActivityType == FeedActivityType.SupporterDonation)
                 {
                     retView = SetupSponsoredDonationFundraisingView(retView, viewModel);
                 }
-                else if (viewModel.Activity.ActivityType == FeedActivityType.CrowdfundingPage)
+                else if (viewModel.Activity.ActivityType == FeedActivityType.CrowdFundingActive)
                 {
                     // The crowdfunding activity type is assumed to be a
                     // CrowdFundingActivityViewModel; any other subclass throws
