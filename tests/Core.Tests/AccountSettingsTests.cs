@@ -142,6 +142,18 @@ namespace Core.Tests
         }
 
         [Fact]
+        public async Task TheSettingsTermsLinkOpensTheWebViewOnTheTerms()
+        {
+            using var h = await CoreHarness.StartAsync();
+            await h.SignInAsync();
+
+            h.Load<SettingsViewModel>().ShowTermsAndConditionsCommand.Execute(null);
+
+            var web = (JGWebViewModel)h.Load(h.Dispatcher.Shown.Single());
+            Assert.Equal(h.Resolve<IAppInfoService>().GetTermsOfServiceUrl(), web.Url);
+        }
+
+        [Fact]
         public async Task EditedNamesAreSavedAndBothAreRequired()
         {
             using var h = await CoreHarness.StartAsync();
