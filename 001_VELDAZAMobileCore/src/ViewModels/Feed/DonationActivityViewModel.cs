@@ -28,11 +28,14 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
 
 		/// <summary>
 		/// Leaves Donation unset and the user Guid empty, so Amount, DonorName and
-		/// AnonymousDonationDisclaimer need Donation assigned before they are read.
+		/// AnonymousDonationDisclaimer need Donation assigned before they are read. JSON (the
+		/// donations handed to the donations screen) builds the card through this one, with the
+		/// app's currency service.
 		/// </summary>
+		[Newtonsoft.Json.JsonConstructor]
 		public DonationActivityViewModel(ICurrencyService currencyService)
 		{
-			_currencyService = currencyService;
+			_currencyService = currencyService ?? Mvx.Resolve<ICurrencyService>();
 		}
 
 		public FeedDonation Donation { get; set; }
