@@ -150,12 +150,20 @@ namespace VELDAZA.Mobile.Droid.Views
 
 		public int GetStatusBarHeight()
 		{
+			return GetStatusBarHeight(Resources);
+		}
+
+		/// <summary>
+		/// Shared with the activities (BaseView).
+		/// </summary>
+		internal static int GetStatusBarHeight(Android.Content.Res.Resources resources)
+		{
 			var result = 0;
-			var resourceId = Resources.GetIdentifier("status_bar_height", "dimen", "android");
+			var resourceId = resources.GetIdentifier("status_bar_height", "dimen", "android");
 			// Gives 0 when the platform has no status bar height resource.
 			if (resourceId > 0)
 			{
-				result = Resources.GetDimensionPixelSize(resourceId);
+				result = resources.GetDimensionPixelSize(resourceId);
 			}
 			return result;
 		}
