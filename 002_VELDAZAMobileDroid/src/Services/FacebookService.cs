@@ -4,6 +4,7 @@ using Android.App;
 using Android.Content;
 using MvvmCross.Platform;
 using VELDAZA.Mobile.Core.Models;
+using VELDAZA.Mobile.Core.Services;
 using VELDAZA.Mobile.Core.Services.Interfaces;
 using Xamarin.Facebook;
 using Xamarin.Facebook.Login;

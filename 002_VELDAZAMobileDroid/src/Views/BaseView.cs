@@ -5,7 +5,7 @@ using MvvmCross.Droid.Support.V7.AppCompat;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using VELDAZA.Mobile.Core.Messages;
-using VELDAZA.Mobile.Core.Services.Interfaces;
+using VELDAZA.Mobile.Core.Services;
 
 namespace VELDAZA.Mobile.Droid.Views
 {
