@@ -1,0 +1,114 @@
+// Droid test harness: the app as the example starts it, against stubs/Server run in-process.
+//
+//   using var app = DroidHarness.Start();                          // signed out: GetStartedView
+//   using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password); // token stored first
+//   var home = await app.WaitFor<TabbedHomeView>();                 // the activity, once on top
+//   app.Click(Resource.Id.getStartedLoginButton);                   // a view of the top activity
+//   await app.SignInAsync(email, password);                         // through GetStarted and LoginView
+//   FacebookSdk.SetDeviceUser("10001", "sam.lee@example.com");      // the Facebook stand-in's user
+//   AndroidHost.Screens / Dialogs / Urls; DroidHarness.WaitUntil(() => ...)
+//
+// Each Start is a fresh launch: a new server with the seed's state on a free loopback port
+// (VELDAZA_SERVER_URL), a new data folder (AndroidHost.DataDirectory), no Facebook user, then
+// AndroidHost.Start(). MvvmCross runs Setup once per process, at the first launch; later launches
+// build the app's Setup themselves first, as a new process would, so each starts from a fresh IoC.
+// Tests run one at a time (the host is static), see the attribute below.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Views.InputMethods;
+using Android.Widget;
+using Microsoft.AspNetCore.Builder;
+using VELDAZA.Mobile.Core.Models;
+using VELDAZA.Mobile.Core.Services;
+using VELDAZA.Mobile.Droid;
+using VELDAZA.Mobile.Droid.Services;
+using Xamarin.Facebook;
+using Xamarin.Facebook.Login;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Droid.Tests.Harness
+{
+    public sealed class DroidHarness : IDisposable
+    {
+        /// <summary>The seeded account with pages and donations (stubs/Server/seed.json).</summary>
+        public const string Email = "jane.doe@example.com";
+        public const string Password = "Passw0rd!";
+
+        private WebApplication _server;
+
+        public string ServerUrl { get; private set; }
+
+        public static DroidHarness Start(string tokenEmail = null, string tokenPassword = null)
+        {
+            var harness = new DroidHarness { ServerUrl = "http://127.0.0.1:" + FreePort() };
+            harness._server = LocalServer.ServerApp.Build(harness.ServerUrl);
+            harness._server.StartAsync().Wait();
+            Environment.SetEnvironmentVariable("VELDAZA_SERVER_URL", harness.ServerUrl);
+            AndroidHost.DataDirectory = Directory.CreateTempSubdirectory("droid-tests").FullName;
+            FacebookSdk.SetDeviceUser(null, null);
+            LoginManager.Instance.LogOut();
+            if (tokenEmail != null)
+                new TokenService(new SecureStorageService(new Android.Content.ContextWrapper())).CreateAndSaveToken(new Credentials(tokenEmail, tokenPassword));
+            if (AndroidHost.Application != null)
+                new Setup(AndroidHost.Application).Initialize();
+            AndroidHost.Start();
+            return harness;
+        }
+
+        public Activity Current => AndroidHost.CurrentActivity;
+
+        /// <summary>Waits (up to 10 s) until an activity of type T is on top.</summary>
+        public async Task<T> WaitFor<T>() where T : Activity
+        {
+            await WaitUntil(() => Current is T);
+            return (T)Current;
+        }
+
+        public void Click(int id) => Current.FindViewById(id).PerformClick();
+
+        /// <summary>As a user: Log in on the get-started screen, then e-mail and password on the log-in screen.</summary>
+        public async Task SignInAsync(string email, string password)
+        {
+            Click(Resource.Id.getStartedLoginButton);
+            var login = await WaitFor<VELDAZA.Mobile.Droid.Views.LoginView>();
+            var emailField = login.FindViewById<EditText>(Resource.Id.loginEmailField);
+            emailField.Text = email;
+            emailField.OnEditorAction(ImeAction.Next);
+            var passwordField = login.FindViewById<EditText>(Resource.Id.loginPasswordField);
+            await WaitUntil(() => passwordField.Visibility == Android.Views.ViewStates.Visible);
+            passwordField.Text = password;
+            passwordField.OnEditorAction(ImeAction.Go);
+        }
+
+        /// <summary>Waits (up to 10 s) for work the app started without awaiting.</summary>
+        public static async Task WaitUntil(Func<bool> condition)
+        {
+            for (var waited = 0; !condition(); waited += 20)
+            {
+                if (waited > 10000) throw new TimeoutException("The condition did not come true; screens: " + string.Join(", ", AndroidHost.Screens));
+                await Task.Delay(20);
+            }
+        }
+
+        public void Dispose()
+        {
+            _server?.StopAsync().Wait();
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
