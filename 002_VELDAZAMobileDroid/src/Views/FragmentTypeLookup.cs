@@ -15,6 +15,9 @@ namespace VELDAZA.Mobile.Droid.Views
             { typeof(HomeViewModel), typeof(HomeView) },
             { typeof(SearchViewModel), typeof(SearchView) },
             { typeof(ProfileViewModel), typeof(ProfileView) },
+            { typeof(CampaignViewModel), typeof(CampaignView) },
+            { typeof(Core.ViewModels.Feed.DonationsForActivityViewModel), typeof(DonationsForActivityView) },
+            { typeof(Core.ViewModels.Fundraising.SecondaryFundraisingPageViewModel), typeof(SecondaryFundraisingPageView) },
         };
 
         public bool TryGetFragmentType(Type viewModelType, out Type fragmentType)
