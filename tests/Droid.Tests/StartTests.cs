@@ -1,10 +1,23 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using Android.App;
+using Android.Views;
+using Android.Widget;
 using Droid.Tests.Harness;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using VELDAZA.Mobile.Core;
+using VELDAZA.Mobile.Core.Services.Interfaces;
+using VELDAZA.Mobile.Core.ViewModels;
+using VELDAZA.Mobile.Droid;
 using VELDAZA.Mobile.Droid.Views;
+using Xamarin.Facebook;
 using Xunit;
 
 namespace Droid.Tests
 {
+    /// <summary>The start (J1), get started (J2), log in with Facebook (J6) and log out (J9).</summary>
     public class StartTests
     {
         [Fact]
@@ -12,13 +25,71 @@ namespace Droid.Tests
         {
             using var app = DroidHarness.Start();
             await app.WaitFor<GetStartedView>();
+            Assert.Equal(new[] { "SplashScreen", "GetStartedView" }, AndroidHost.Screens);
         }
 
         [Fact]
-        public async Task StoredTokenStartEndsOnTabbedHome()
+        public async Task SignedInStartEndsOnTheTabbedHomeWithTheServersFeed()
+        {
+            using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
+            var home = await app.WaitFor<TabbedHomeView>();
+            var feed = home.SupportFragmentManager.Fragments.OfType<HomeView>().Single().View.FindViewById<ListView>(Resource.Id.feed_list);
+            await DroidHarness.WaitUntil(() => Texts(feed).Contains("Tom cycles to Paris"));
+            Assert.Contains("Jane runs London", Texts(feed));
+        }
+
+        [Fact]
+        public async Task GetStartedLeadsToLogIn()
+        {
+            using var app = DroidHarness.Start();
+            await app.WaitFor<GetStartedView>();
+            app.Click(Resource.Id.getStartedLoginButton);
+            await app.WaitFor<LoginView>();
+        }
+
+        [Fact]
+        public async Task FacebookLoginOfALinkedAccountEndsOnTheTabbedHome()
+        {
+            using var app = DroidHarness.Start();
+            await app.WaitFor<GetStartedView>();
+            FacebookSdk.SetDeviceUser("10001", "sam.lee@example.com");
+            app.Click(Resource.Id.getStartedFacebookButton);
+            await app.WaitFor<TabbedHomeView>();
+            Assert.NotNull(Mvx.Resolve<ITokenService>().GetToken().FacebookCredentials.JGAccessToken);
+        }
+
+        [Fact]
+        public async Task FacebookLoginLinkedToAnotherAccountIsRefused()
+        {
+            using var app = DroidHarness.Start();
+            var getStarted = await app.WaitFor<GetStartedView>();
+            FacebookSdk.SetDeviceUser("20002", "sam.lee@example.com");
+            app.Click(Resource.Id.getStartedFacebookButton);
+            await DroidHarness.WaitUntil(() => AndroidHost.Toasts.Contains(Strings.DefaultErrorMessageText));
+            Assert.Same(getStarted, app.Current);
+            Assert.Null(Mvx.Resolve<ITokenService>().GetToken());
+        }
+
+        [Fact]
+        public async Task LogOutReturnsToGetStarted()
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
             await app.WaitFor<TabbedHomeView>();
+            var settings = (SettingsViewModel)Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(new MvxViewModelRequest(typeof(SettingsViewModel), null, null, MvxRequestedBy.UserAction), null);
+            settings.LogoutCommand.Execute(null);
+            await app.WaitFor<GetStartedView>();
+            await DroidHarness.WaitUntil(() => AndroidHost.Activities.Count == 1);
+            Assert.Null(Mvx.Resolve<ITokenService>().GetToken());
+        }
+
+        private static List<string> Texts(View view)
+        {
+            var texts = new List<string>();
+            if (view is TextView text) texts.Add(text.Text);
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    texts.AddRange(Texts(group.GetChildAt(i)));
+            return texts;
         }
     }
 }

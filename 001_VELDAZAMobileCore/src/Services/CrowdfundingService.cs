@@ -39,7 +39,7 @@ namespace VELDAZA.Mobile.Core.Services
 		public async Task<ThreadSafeList<CrowdfundingPage>> GetCrowdfundingPagesFromDBAsync(string email)
 		{
 			var pages = await _storageRepository.GetAsync<List<CrowdfundingPage>> (email).ConfigureAwait (false);
-			return pages.ToThreadSafeList ();
+			return pages?.ToThreadSafeList ();
 		}
 
         /// <summary>

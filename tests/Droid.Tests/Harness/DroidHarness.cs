@@ -1,7 +1,8 @@
 // Droid test harness: the app as the example starts it, against stubs/Server run in-process.
 //
 //   using var app = DroidHarness.Start();                          // signed out: GetStartedView
-//   using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password); // token stored first
+//   using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password); // signed in before:
+//                                                     // the app's token and local user are stored
 //   var home = await app.WaitFor<TabbedHomeView>();                 // the activity, once on top
 //   app.Click(Resource.Id.getStartedLoginButton);                   // a view of the top activity
 //   await app.SignInAsync(email, password);                         // through GetStarted and LoginView
@@ -9,9 +10,9 @@
 //   AndroidHost.Screens / Dialogs / Urls; DroidHarness.WaitUntil(() => ...)
 //
 // Each Start is a fresh launch: a new server with the seed's state on a free loopback port
-// (VELDAZA_SERVER_URL), a new data folder (AndroidHost.DataDirectory), no Facebook user, then
-// AndroidHost.Start(). MvvmCross runs Setup once per process, at the first launch; later launches
-// build the app's Setup themselves first, as a new process would, so each starts from a fresh IoC.
+// (VELDAZA_SERVER_URL), a new data folder (AndroidHost.DataDirectory), no Facebook user, the app's
+// Setup (a fresh IoC, as in a new process: MvvmCross runs Setup itself only once per process),
+// optionally a sign-in through the app's AuthenticationService, then AndroidHost.Start().
 // Tests run one at a time (the host is static), see the attribute below.
 using System;
 using System.IO;
@@ -23,10 +24,9 @@ using Android.App;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Microsoft.AspNetCore.Builder;
-using VELDAZA.Mobile.Core.Models;
+using MvvmCross.Platform;
 using VELDAZA.Mobile.Core.Services;
 using VELDAZA.Mobile.Droid;
-using VELDAZA.Mobile.Droid.Services;
 using Xamarin.Facebook;
 using Xamarin.Facebook.Login;
 using Xunit;
@@ -45,7 +45,7 @@ namespace Droid.Tests.Harness
 
         public string ServerUrl { get; private set; }
 
-        public static DroidHarness Start(string tokenEmail = null, string tokenPassword = null)
+        public static DroidHarness Start(string signInEmail = null, string signInPassword = null)
         {
             var harness = new DroidHarness { ServerUrl = "http://127.0.0.1:" + FreePort() };
             harness._server = LocalServer.ServerApp.Build(harness.ServerUrl);
@@ -54,10 +54,13 @@ namespace Droid.Tests.Harness
             AndroidHost.DataDirectory = Directory.CreateTempSubdirectory("droid-tests").FullName;
             FacebookSdk.SetDeviceUser(null, null);
             LoginManager.Instance.LogOut();
-            if (tokenEmail != null)
-                new TokenService(new SecureStorageService(new Android.Content.ContextWrapper())).CreateAndSaveToken(new Credentials(tokenEmail, tokenPassword));
-            if (AndroidHost.Application != null)
-                new Setup(AndroidHost.Application).Initialize();
+            // What a new process does (MvvmCross runs Setup itself only at the first launch).
+            new Setup(AndroidHost.Application ?? new Android.Content.ContextWrapper()).Initialize();
+            if (signInEmail != null)
+            {
+                var auth = Mvx.Resolve<IAuthenticationService>().AuthenticateAsync(signInEmail, signInPassword).Result;
+                if (!auth.Success || !auth.Data.Authorized) throw new InvalidOperationException("Sign-in failed: " + auth.ErrorText);
+            }
             AndroidHost.Start();
             return harness;
         }
