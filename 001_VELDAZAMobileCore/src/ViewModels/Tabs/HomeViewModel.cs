@@ -957,9 +957,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
 
                 if (FeedActivities != null)
                 {
-                    var sortedItems = FeedActivities.OrderByDescending(a => a.Activity?.ActivityDate).Where(a => a.Activity.ActivityType != FeedActivityType.Fundraising &&
-                                                                                                                 a.Activity.ActivityType != FeedActivityType.SupporterDonation &&
-                                                                                                                 a.Activity.ActivityType != FeedActivityType.CrowdFundingActive &&
+                    var sortedItems = FeedActivities.OrderByDescending(a => a.Activity?.ActivityDate).Where(a => a.Activity?.ActivityType != FeedActivityType.Fundraising &&
+                                                                                                                 a.Activity?.ActivityType != FeedActivityType.SupporterDonation &&
+                                                                                                                 a.Activity?.ActivityType != FeedActivityType.CrowdFundingActive &&
                                                                                                                  !(a is SubscribeNotificationsViewModel) &&
                                                                                                                  !(a is PromptToCreatePageViewModel) &&
                                                                                                                  !(a is ConnectWithFacebookViewModel));

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Core.Tests.Harness;
+using VELDAZA.Mobile.Core.Services;
+using VELDAZA.Mobile.Core.ViewModels.Feed;
+using VELDAZA.Mobile.Core.ViewModels.PageCreation;
+using VELDAZA.Mobile.Core.ViewModels.Tabs;
+using Xunit;
+
+namespace Core.Tests
+{
+    /// <summary>The home feed (J15-J17, J19-J21) through HomeViewModel, as HomeView and TabbedHomeView use it.</summary>
+    public class FeedTests
+    {
+        private static async Task<HomeViewModel> LoadHomeAsync(CoreHarness h, List<LoginTokenEventArgs> tokens = null)
+        {
+            var home = h.Load<HomeViewModel>();
+            if (tokens != null)
+                home.HandleLoginToken += (s, e) => tokens.Add(e);
+            await CoreHarness.WaitUntil(() => home.FeedActivities?.Count > 0 && !home.IsLoadingFeed);
+            return home;
+        }
+
+        [Fact] // J16, J17
+        public async Task TheFeedShowsTheServersCardsAndARefreshKeepsThem()
+        {
+            using var h = await CoreHarness.StartAsync();
+            await h.SignInAsync();
+            var home = await LoadHomeAsync(h);
+            var count = home.ItemsSource.Count;
+            Assert.Contains(home.ItemsSource, i => i is CampaignActivityViewModel);
+
+            home.RefreshFeedCommand.Execute(null);
+            await CoreHarness.WaitUntil(() => !home.IsLoadingFeed);
+
+            Assert.Equal(count, home.ItemsSource.Count);
+            Assert.False(home.AdditionalFeedItemsAvailable);
+        }
+
+        [Fact] // J21
+        public async Task TheHomeTabAsksOnceADayForTheWebsitesSignOnToken()
+        {
+            using var h = await CoreHarness.StartAsync();
+            await h.SignInAsync();
+            var tokens = new List<LoginTokenEventArgs>();
+            await LoadHomeAsync(h, tokens);
+            await CoreHarness.WaitUntil(() => tokens.Count == 1);
+            Assert.False(string.IsNullOrEmpty(tokens[0].Token));
+            await Task.Delay(200); // the next request date is saved after the token is handed on
+
+            await LoadHomeAsync(h, tokens);
+            Assert.Single(tokens);
+        }
+
+        [Fact] // J19, J41
+        public async Task TheCreatePagePromptOpensPageCreationOnTheWebsite()
+        {
+            using var h = await CoreHarness.StartAsync();
+            await h.SignInAsync("tom.smith@example.com", "Secret123");
+            var home = await LoadHomeAsync(h);
+
+            home.PromptToCreatePageViewModel.CreatePageCommand.Execute(null);
+            var creation = (CreateFundraisingPageViewModel)h.Load(h.Dispatcher.Shown.Last());
+            Assert.EndsWith("/startfundraising", creation.PageCreationUrl);
+
+            creation.ShowCreatedPage.Execute("toms-new-page");
+            Assert.Equal("toms-new-page", h.Dispatcher.Shown.Last().ParameterValues["pageShortName"]);
+        }
+
+        [Fact] // J20
+        public async Task TheEmptyFeedsCallToActionShowsSearchResultsOnTheSearchTab()
+        {
+            using var h = await CoreHarness.StartAsync();
+            await h.SignInAsync();
+            var home = await LoadHomeAsync(h);
+
+            home.EmptyProfileCallToAction.Execute(null);
+            await CoreHarness.WaitUntil(() => h.Dispatcher.Shown.Count > 0);
+
+            var search = (SearchViewModel)h.Load(h.Dispatcher.Shown.Last());
+            Assert.NotEmpty(search.SearchGroups.SelectMany(g => g.Results));
+        }
+
+        [Fact] // J15
+        public async Task TheFacebookCardLinksTheAccountAndFacebookSignsInFromThen()
+        {
+            using var h = await CoreHarness.StartAsync();
+            await h.SignInAsync("tom.smith@example.com", "Secret123");
+            var home = await LoadHomeAsync(h);
+            await CoreHarness.WaitUntil(() => home.ShowFacebookConnect);
+            h.Facebook.SignIn("tom.smith@example.com", "20002", "tom-facebook-token");
+
+            home.ConnectWithFacebookViewModel.ConnectToFacebookCommand.Execute(null);
+
+            await CoreHarness.WaitUntil(() => h.Ui.Toasts.Contains("All sorted!"));
+            var account = await h.Resolve<IAccountService>().GetAccountAsync();
+            Assert.Contains("Facebook", account.Data.AccountTypes);
+        }
+    }
+}
