@@ -1,0 +1,29 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Core.Tests.Harness;
+using VELDAZA.Mobile.Core.Models.Domain;
+using VELDAZA.Mobile.Core.Services;
+using VELDAZA.Mobile.Core.ViewModels.Fundraising;
+using Xunit;
+
+namespace Core.Tests
+{
+    /// <summary>J50: a push notification opens the page it names.</summary>
+    public class PushTests
+    {
+        [Fact]
+        public async Task ADonationPushReceivedInTheAppAsksThenOpensThePageAtItsDonations()
+        {
+            using var h = await CoreHarness.StartAsync();
+            await h.SignInAsync();
+            var payload = new NotificationPayload(5001, "jane-runs-london", "You have a new donation", null, null, null, null, false, false, false);
+
+            h.Resolve<IPushNotificationsService>().ReceivedRemoteNotification(payload, true);
+
+            Assert.Contains("Your page has received a donation.", h.Ui.Confirms);
+            var page = (FundraisingViewModel)h.Load(h.Dispatcher.Shown.Last());
+            Assert.Equal("jane-runs-london", page.PageShortName);
+            Assert.True(page.ShowDonationsImmediately);
+        }
+    }
+}
