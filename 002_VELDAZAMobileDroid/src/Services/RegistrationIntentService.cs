@@ -1,4 +1,3 @@
-using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Gms.Gcm;
@@ -26,8 +25,8 @@ namespace VELDAZA.Mobile.Droid.Services
         {
             var senderId = Mvx.Resolve<IAppPlatformConfigurationSettings>().GCSSenderId;
             var token = InstanceID.GetInstance(this).GetToken(senderId, GoogleCloudMessaging.InstanceIdScope, null);
-            var pushNotificationsService = Mvx.Resolve<IPushNotificationsService>();
-            Task.Run(() => pushNotificationsService.UpdateDeviceTokenAsync(token, MobilePlatform.Android)).Wait();
+            // The service reports its own failures; the registration is not waited for.
+            Mvx.Resolve<IPushNotificationsService>().UpdateDeviceTokenAsync(token, MobilePlatform.Android);
         }
     }
 }

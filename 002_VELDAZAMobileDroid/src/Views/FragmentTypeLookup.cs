@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using VELDAZA.Mobile.Core.ViewModels;
+using VELDAZA.Mobile.Core.ViewModels.Crowdfunding;
+using VELDAZA.Mobile.Core.ViewModels.Fundraising;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
 
 namespace VELDAZA.Mobile.Droid.Views
@@ -15,6 +17,10 @@ namespace VELDAZA.Mobile.Droid.Views
             { typeof(HomeViewModel), typeof(HomeView) },
             { typeof(SearchViewModel), typeof(SearchView) },
             { typeof(ProfileViewModel), typeof(ProfileView) },
+            { typeof(FundraisingViewModel), typeof(FundraisingView) },
+            { typeof(AllFundraisingPageDonationsViewModel), typeof(AllFundraisingPageDonationsView) },
+            { typeof(CrowdfundingViewModel), typeof(CrowdfundingView) },
+            { typeof(CharityProfileViewModel), typeof(CharityProfileView) },
         };
 
         public bool TryGetFragmentType(Type viewModelType, out Type fragmentType)

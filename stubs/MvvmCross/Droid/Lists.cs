@@ -30,6 +30,9 @@ namespace MvvmCross.Binding.Droid.Views
         {
             TemplateId = templateId;
             AndroidBindingContext = new MvxAndroidBindingContext(context, layoutInflaterHolder, dataContext);
+            // A list whose adapter has no template yet (the view sets its own adapter after
+            // inflating) gets empty rows until then.
+            if (templateId == 0) return;
             Content = AndroidBindingContext.BindingInflate(templateId, null, false);
             AddView(Content);
         }
