@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using VELDAZA.Mobile.Core.ViewModels;
+using VELDAZA.Mobile.Core.ViewModels.Crowdfunding;
+using VELDAZA.Mobile.Core.ViewModels.Fundraising;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
 
 namespace VELDAZA.Mobile.Droid.Views
@@ -17,7 +19,11 @@ namespace VELDAZA.Mobile.Droid.Views
             { typeof(ProfileViewModel), typeof(ProfileView) },
             { typeof(CampaignViewModel), typeof(CampaignView) },
             { typeof(Core.ViewModels.Feed.DonationsForActivityViewModel), typeof(DonationsForActivityView) },
-            { typeof(Core.ViewModels.Fundraising.SecondaryFundraisingPageViewModel), typeof(SecondaryFundraisingPageView) },
+            { typeof(SecondaryFundraisingPageViewModel), typeof(SecondaryFundraisingPageView) },
+            { typeof(FundraisingViewModel), typeof(FundraisingView) },
+            { typeof(AllFundraisingPageDonationsViewModel), typeof(AllFundraisingPageDonationsView) },
+            { typeof(CrowdfundingViewModel), typeof(CrowdfundingView) },
+            { typeof(CharityProfileViewModel), typeof(CharityProfileView) },
         };
 
         public bool TryGetFragmentType(Type viewModelType, out Type fragmentType)
