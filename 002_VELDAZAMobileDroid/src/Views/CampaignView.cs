@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Android.Content;
 using Android.OS;
 using Android.Views;
@@ -44,12 +43,14 @@ namespace VELDAZA.Mobile.Droid.Views
             if (url == campaign.CampaignPageUrl)
                 return;
 
-            var uri = new Uri(url);
-            if (uri.AbsolutePath.StartsWith(campaign.StartFundraisingPath, StringComparison.OrdinalIgnoreCase))
+            // The view model's paths have no scheme, so they are looked for inside the link.
+            var path = url.Split('?')[0];
+            var fundraisingPagePrefix = campaign.FundraisingPagePath + "/";
+            if (path.IndexOf(campaign.StartFundraisingPath, StringComparison.OrdinalIgnoreCase) >= 0)
                 campaign.StartFundraising.Execute(null);
-            else if (url.StartsWith(campaign.FundraisingPagePath + "/", StringComparison.OrdinalIgnoreCase))
-                campaign.ShowFundraisingPage.Execute(uri.Segments.Last().Trim('/'));
-            else if (uri.AbsolutePath.IndexOf("donate", StringComparison.OrdinalIgnoreCase) >= 0)
+            else if (path.IndexOf(fundraisingPagePrefix, StringComparison.OrdinalIgnoreCase) >= 0)
+                campaign.ShowFundraisingPage.Execute(path.Substring(path.IndexOf(fundraisingPagePrefix, StringComparison.OrdinalIgnoreCase) + fundraisingPagePrefix.Length).Trim('/'));
+            else if (path.IndexOf("donate", StringComparison.OrdinalIgnoreCase) >= 0)
                 campaign.DonateCommand.Execute(url);
             else
                 return;

@@ -36,7 +36,7 @@ namespace VELDAZA.Mobile.Droid.Views
         void SendRequest(object sender, string email)
         {
             var requestUrl = new UriBuilder(Mvx.Resolve<IEnvironmentConfigurationSettings>().ZendeskUrl) { Query = "email=" + Uri.EscapeDataString(email) };
-            StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(requestUrl.ToString())));
+            StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(requestUrl.Uri.AbsoluteUri)));
         }
 
         protected override void OnDestroy()
