@@ -29,7 +29,8 @@ namespace Core.Tests
             await h.SignInAsync();
             var home = await LoadHomeAsync(h);
             var count = home.ItemsSource.Count;
-            Assert.Contains(home.ItemsSource, i => i is CampaignActivityViewModel);
+            Assert.Contains(home.ItemsSource, i => i is FundraisingActivityViewModel);
+            Assert.Contains(home.ItemsSource, i => i is CrowdFundingActivityViewModel);
 
             home.RefreshFeedCommand.Execute(null);
             await CoreHarness.WaitUntil(() => !home.IsLoadingFeed);

@@ -345,7 +345,15 @@ namespace MvvmCross.Binding.BindingContext
                 var property = FindProperty(value.GetType(), _path[i]);
                 if (property == null) return false;
                 if (i == _path.Length - 1) _leafOwner = value;
-                value = property.GetValue(value);
+                try
+                {
+                    value = property.GetValue(value);
+                }
+                catch (TargetInvocationException)
+                {
+                    // As MvvmCross does, a source property that throws leaves the target as it is.
+                    return false;
+                }
             }
             return true;
         }

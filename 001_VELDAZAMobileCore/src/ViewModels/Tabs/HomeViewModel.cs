@@ -942,9 +942,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
         }
 
         /// <summary>
-        /// A new collection is built on every read. It starts with a header, then the activities
-        /// newest first, leaving out fundraising, supporter donation, active crowd-funding and all
-        /// prompt cards. It ends with the get-started and loading items. Activities with no date
+        /// A new collection is built on every read. It starts with a header, then the fundraising,
+        /// supporter donation and active crowd-funding activities (the cards the feed list draws)
+        /// newest first, without the prompt cards. It ends with the get-started and loading items. Activities with no date
         /// sort last.
         /// </summary>
         public ObservableCollection<MvxViewModel> ItemsSource
@@ -957,9 +957,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
 
                 if (FeedActivities != null)
                 {
-                    var sortedItems = FeedActivities.OrderByDescending(a => a.Activity?.ActivityDate).Where(a => a.Activity?.ActivityType != FeedActivityType.Fundraising &&
-                                                                                                                 a.Activity?.ActivityType != FeedActivityType.SupporterDonation &&
-                                                                                                                 a.Activity?.ActivityType != FeedActivityType.CrowdFundingActive &&
+                    var sortedItems = FeedActivities.OrderByDescending(a => a.Activity?.ActivityDate).Where(a => (a.Activity?.ActivityType == FeedActivityType.Fundraising ||
+                                                                                                                 a.Activity?.ActivityType == FeedActivityType.SupporterDonation ||
+                                                                                                                 a.Activity?.ActivityType == FeedActivityType.CrowdFundingActive) &&
                                                                                                                  !(a is SubscribeNotificationsViewModel) &&
                                                                                                                  !(a is PromptToCreatePageViewModel) &&
                                                                                                                  !(a is ConnectWithFacebookViewModel));
