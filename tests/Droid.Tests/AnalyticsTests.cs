@@ -1,4 +1,7 @@
-using System.Reflection;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.Runtime;
+using Droid.Tests.Harness;
 using Java.Interop;
 using Mixpanel.Android.MpMetrics;
 using Xunit;
@@ -8,11 +11,23 @@ namespace Droid.Tests
     public class AnalyticsTests
     {
         [Fact]
-        public void MixpanelJavaNamesResolveToTheirManagedTypesOnceRegistered()
+        public async Task LaunchEventReachesMiraTraAsARecordCall()
         {
-            // What the host does at start for each loaded assembly.
-            typeof(MixpanelAPI).Assembly.GetType("Java.Interop.__TypeRegistrations")
-                .GetMethod("RegisterPackages", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+            int before;
+            lock (JNIEnv.Calls) before = JNIEnv.Calls.Count;
+            using var app = DroidHarness.Start();
+
+            await DroidHarness.WaitUntil(() =>
+            {
+                lock (JNIEnv.Calls)
+                    return JNIEnv.Calls.Skip(before).Any(c => c.Class == "com/miratra/sdk/MiraTraAPI" && c.Method == "record" && (string)c.Arguments[0] == "AppLaunch");
+            });
+        }
+
+        [Fact]
+        public void MixpanelJavaNamesResolveToTheirManagedTypesAfterStart()
+        {
+            using var app = DroidHarness.Start();
 
             Assert.Equal(typeof(MixpanelAPI), TypeManager.GetJavaToManagedType("com/mixpanel/android/mpmetrics/MixpanelAPI"));
             Assert.Equal(typeof(MixpanelAPI.PeopleImpl), TypeManager.GetJavaToManagedType("com/mixpanel/android/mpmetrics/MixpanelAPI$PeopleImpl"));
