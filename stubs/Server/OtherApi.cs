@@ -38,6 +38,7 @@ namespace LocalServer
             {
                 var details = record.Details;
                 details.Pledged = store.Amount(record.Activities.Sum(a => a["PledgedAmount"]?["Amount"]?.Value<decimal>() ?? 0), details.Pitch.Amount.CurrencyCode);
+                details.Raised = details.Pledged;
                 return details;
             }
 
@@ -83,16 +84,16 @@ namespace LocalServer
                 Add("charity", "Charities", store.Charities.Where(c => Match(c.Name, c.Description, c.Keywords)).Select(c => new
                 {
                     Id = c.Id ?? 0, c.Name, c.Description, ProfileWhat = c.ImpactStatementWhat, ProfileWhy = c.ImpactStatementWhy,
-                    Logo = c.LogoAbsoluteUrl ?? "", LinkPath = c.PageShortName, CountryCode = "GB"
+                    Logo = c.LogoAbsoluteUrl ?? "", LinkPath = c.PageShortName
                 }));
                 Add("fundraiser", "Fundraisers", store.Pages.Where(p => p.Details.Status == FundraisingPageStatus.Active).Select(store.View)
                     .Where(p => Match(p.Title, p.Owner, p.EventName)).Select(p => new
                     {
-                        Id = (int)p.PageId, Name = p.Title, Subtext = p.Owner, Description = p.PageSummary, Logo = p.Image?.AbsoluteUrl ?? "", LinkPath = p.PageShortName, CountryCode = "GB"
+                        Id = (int)p.PageId, Name = p.Title, Subtext = p.Owner, Description = p.PageSummary, Logo = p.Image?.AbsoluteUrl ?? "", LinkPath = p.PageShortName
                     }));
                 Add("crowdfunding", "Crowdfunding", store.Crowdfunding.Select(c => c.Details).Where(c => Match(c.Name, c.Pitch?.For)).Select((c, i) => new
                 {
-                    Id = i + 1, c.Name, PitchFor = c.Pitch?.For, OwnerFullName = c.Owner?.Name, Logo = c.Images?.FirstOrDefault()?.AbsoluteUrl ?? "", LinkPath = c.Id, CountryCode = "GB"
+                    Id = i + 1, c.Name, PitchFor = c.Pitch?.For, OwnerFullName = c.Owner?.Name, Logo = c.Images?.FirstOrDefault()?.AbsoluteUrl ?? "", LinkPath = c.Id
                 }));
                 Add("campaign", "Campaigns", store.Campaigns.Where(c => Match(c.CampaignPageName, c.Description)).Select(c => new
                 {
@@ -106,6 +107,20 @@ namespace LocalServer
                 var caller = store.Caller(request);
                 if (caller == null) return Unauthorised();
                 var window = store.Feed.Skip(skip ?? 0).Take(take ?? 30).ToList();
+                // A card's totals are the page's or the project's as they stand now.
+                foreach (var card in window)
+                {
+                    if (card["Page"] is JObject page && store.FindPage((string)page["Url"]) is { } record)
+                    {
+                        page["AmountRaised"] = store.View(record).GrandTotalRaisedExcludingGiftAid;
+                        page["NumberOfDonations"] = store.Donations.Count(d => Store.Same(d.PageShortName, record.Details.PageShortName));
+                    }
+                    if (card["Project"] is JObject project && FindCrowdfunding((string)project["ProjectShortName"]) is { } crowdfunding)
+                    {
+                        project["AmountRaised"] = Crowdfunding(crowdfunding).Pledged.Amount;
+                        project["TotalNumberOfPledges"] = crowdfunding.Activities.Count(a => (string)a["ActivityType"] == "Pledge");
+                    }
+                }
                 return Json(new { Owner = caller.Account.FullName, Activities = window, TotalCount = store.Feed.Count, IsBuilding = false });
             });
 

@@ -25,8 +25,10 @@ namespace VELDAZA.Mobile.Core.Services
         {
             // The postcode is inserted into the path without escaping, so spaces or other reserved
             // characters are sent as given.
+            // VELDAZA_SERVER_URL, when set, is the lookup's host.
+            var host = System.Environment.GetEnvironmentVariable("VELDAZA_SERVER_URL")?.TrimEnd('/');
             var response =
-                await _httpClient.GetAsync(string.Format("{0}/uk/{1}", System.Environment.GetEnvironmentVariable("VELDAZA_SERVER_URL")?.TrimEnd('/') ?? "https://api.getAddress.io", postCode));
+                await _httpClient.GetAsync(string.Format("{0}/uk/{1}", string.IsNullOrEmpty(host) ? "https://api.getAddress.io" : host, postCode));
 
             if (!response.IsSuccessStatusCode) return new HttpClientResponse<List<string>>(response.StatusCode, response.ReasonPhrase);
 

@@ -388,13 +388,17 @@ namespace VELDAZA.Mobile.Core.Services
         /// </summary>
         private void EnsureAuthHeader()
         {
-            if (_httpClient.DefaultRequestHeaders.Authorization != null) return;
-            var token = _tokenService.GetToken();
-            if (token == null || token.HasExpired) return;
-            if (token.FacebookCredentials != null)
-                _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token.FacebookCredentials.JGAccessToken);
-            else if (token.Credentials != null)
-                UpdateBasicAuthHeader(token.Credentials.Email, token.Credentials.Password);
+            // The tabs load at once, so parallel calls may all find no header set.
+            lock (_httpClient)
+            {
+                if (_httpClient.DefaultRequestHeaders.Authorization != null) return;
+                var token = _tokenService.GetToken();
+                if (token == null || token.HasExpired) return;
+                if (token.FacebookCredentials != null)
+                    _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token.FacebookCredentials.JGAccessToken);
+                else if (token.Credentials != null)
+                    UpdateBasicAuthHeader(token.Credentials.Email, token.Credentials.Password);
+            }
         }
 
         private static AuthenticationHeaderValue BasicHeader(string email, string password)
