@@ -1,6 +1,7 @@
 // The Android host's part, played on the Android stand-in (stubs/Android): Android creates the
 // app's Application (JgApplication) and launches the manifest's main launcher (SplashScreen); the
-// stand-in prints each screen shown ("screen: ..."). Point the app at a server with
+// stand-in prints each screen shown ("screen: ..."); at the end the example prints the text the
+// screen on top shows. Point the app at a server with
 // VELDAZA_SERVER_URL (see the README's Start section).
 //
 //   dotnet run --project example                          the first screen
@@ -35,6 +36,18 @@ if (args.Length == 2 && AndroidHost.CurrentActivity?.FindViewById(Resource.Id.ge
     password.Text = args[1];
     password.OnEditorAction(ImeAction.Go);
     Settle();
+}
+
+// What the screen on top shows: the text of its text views.
+Print(AndroidHost.CurrentActivity?.Window.DecorView);
+
+static void Print(View view)
+{
+    if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text) && view.Visibility == ViewStates.Visible)
+        Console.WriteLine("  " + text.Text);
+    if (view is ViewGroup group)
+        for (var i = 0; i < group.ChildCount; i++)
+            Print(group.GetChildAt(i));
 }
 
 // Waits until no new screen has been shown for two seconds (the app works in the background).
