@@ -943,8 +943,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
 
         /// <summary>
         /// A new collection is built on every read. It starts with a header, then the fundraising,
-        /// supporter donation and active crowd-funding activities (the cards the feed shows)
-        /// newest first, leaving out all prompt cards. It ends with the get-started and loading items. Activities with no date
+        /// supporter donation and active crowd-funding activities (the cards the feed list draws)
+        /// newest first, without the prompt cards. It ends with the get-started and loading items. Activities with no date
         /// sort last.
         /// </summary>
         public ObservableCollection<MvxViewModel> ItemsSource
