@@ -8,6 +8,7 @@ using Droid.Tests.Harness;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using VELDAZA.Mobile.Core;
+using VELDAZA.Mobile.Core.Services;
 using VELDAZA.Mobile.Core.Services.Interfaces;
 using VELDAZA.Mobile.Core.ViewModels;
 using VELDAZA.Mobile.Droid;
@@ -80,6 +81,8 @@ namespace Droid.Tests
             await app.WaitFor<GetStartedView>();
             await DroidHarness.WaitUntil(() => AndroidHost.Activities.Count == 1);
             Assert.Null(Mvx.Resolve<ITokenService>().GetToken());
+            // Messages to the user show on the get-started screen.
+            Assert.Same(app.Current, ((UserInteraction)Mvx.Resolve<IUserInteraction>()).CurrentActivity);
         }
 
         private static List<string> Texts(View view)

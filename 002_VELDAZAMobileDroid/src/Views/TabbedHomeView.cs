@@ -480,7 +480,10 @@ namespace VELDAZA.Mobile.Droid.Views
         {
             base.OnDestroy();
             _viewPresenter = null;
-            ((UserInteraction)_userInteraction).CurrentActivity = null;
+            // The screen that replaced this one (get started, after a log-out) is already the
+            // current activity by now and keeps it.
+            if (((UserInteraction)_userInteraction).CurrentActivity == this)
+                ((UserInteraction)_userInteraction).CurrentActivity = null;
             // This forces a collection so the bitmaps and Java peers held by this screen can be
             // freed once it closes.
             GC.Collect();
