@@ -2,7 +2,6 @@ using System;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Support.V7.AppCompat.Widget;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
@@ -31,12 +30,7 @@ namespace VELDAZA.Mobile.Droid.Views
             _pullToRefresh.Refresh += (sender, e) => HomeViewModel?.RefreshFeedCommand.Execute(null);
 
             _listView = view.FindViewById<MvxAppCompatListView>(Resource.Id.feed_list);
-            // The feed's adapter is in place before the list is bound, so every row is one of its
-            // cards.
             _listView.Adapter = new FeedAdapter(Context, (IMvxAndroidBindingContext)BindingContext);
-            var set = this.CreateBindingSet<HomeView, HomeViewModel>();
-            set.Bind(_listView).For(v => v.ItemsSource).To(vm => vm.ItemsSource);
-            set.Apply();
             _listView.Scroll += ListView_Scroll;
 
             if (HomeViewModel != null)
