@@ -53,6 +53,8 @@ namespace Mixpanel.Android.MpMetrics
 			void TrackNotification (string eventName, InAppNotification notification);
 
 			void TrackNotificationSeen (InAppNotification notification);
+
+			void SetPushRegistrationId (string registrationId);
 		}
 
 		public class PeopleImpl : IPeople
@@ -72,6 +74,10 @@ namespace Mixpanel.Android.MpMetrics
 			}
 
 			public void TrackNotificationSeen (InAppNotification notification)
+			{
+			}
+
+			public void SetPushRegistrationId (string registrationId)
 			{
 			}
 		}

@@ -35,8 +35,8 @@ namespace Droid.Tests
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
             var home = await app.WaitFor<TabbedHomeView>();
             var feed = home.SupportFragmentManager.Fragments.OfType<HomeView>().Single().View.FindViewById<ListView>(Resource.Id.feed_list);
-            // Tom's page and Jane's page with Sam's donation, the seed's feed cards.
-            await DroidHarness.WaitUntil(() => new[] { "Tom cycles to Paris", "Jane runs London", "Sam donated" }.All(Texts(feed).Contains));
+            // Tom's page and Jane's page with Sam's and Tom's donations, the seed's feed cards.
+            await DroidHarness.WaitUntil(() => new[] { "Tom cycles to Paris", "Jane runs London", "Sam and 1 other friend donated" }.All(Texts(feed).Contains));
         }
 
         [Fact]
