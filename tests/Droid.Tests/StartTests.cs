@@ -8,6 +8,7 @@ using Droid.Tests.Harness;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using VELDAZA.Mobile.Core;
+using VELDAZA.Mobile.Core.Services;
 using VELDAZA.Mobile.Core.Services.Interfaces;
 using VELDAZA.Mobile.Core.ViewModels;
 using VELDAZA.Mobile.Droid;
@@ -34,8 +35,8 @@ namespace Droid.Tests
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
             var home = await app.WaitFor<TabbedHomeView>();
             var feed = home.SupportFragmentManager.Fragments.OfType<HomeView>().Single().View.FindViewById<ListView>(Resource.Id.feed_list);
-            await DroidHarness.WaitUntil(() => Texts(feed).Contains("Tom cycles to Paris"));
-            Assert.Contains("Jane runs London", Texts(feed));
+            // Tom's page and Jane's page with Sam's and Tom's donations, the seed's feed cards.
+            await DroidHarness.WaitUntil(() => new[] { "Tom cycles to Paris", "Jane runs London", "Sam and 1 other friend donated" }.All(Texts(feed).Contains));
         }
 
         [Fact]
@@ -80,6 +81,8 @@ namespace Droid.Tests
             await app.WaitFor<GetStartedView>();
             await DroidHarness.WaitUntil(() => AndroidHost.Activities.Count == 1);
             Assert.Null(Mvx.Resolve<ITokenService>().GetToken());
+            // Messages to the user show on the get-started screen.
+            Assert.Same(app.Current, ((UserInteraction)Mvx.Resolve<IUserInteraction>()).CurrentActivity);
         }
 
         private static List<string> Texts(View view)
