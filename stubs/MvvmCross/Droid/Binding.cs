@@ -298,27 +298,32 @@ namespace MvvmCross.Binding.BindingContext
 
         private void Rewatch()
         {
-            Unwatch();
-            var current = _source;
-            for (var i = 0; i < _path.Length && current != null; i++)
+            // The stand-in runs main-thread work on the calling thread, so changes raised on two
+            // threads at once take turns here, as they would on the one UI thread.
+            lock (_watched)
             {
-                if (current is INotifyPropertyChanged notifier)
+                Unwatch();
+                var current = _source;
+                for (var i = 0; i < _path.Length && current != null; i++)
                 {
-                    var name = _path[i];
-                    PropertyChangedEventHandler handler = (s, e) =>
+                    if (current is INotifyPropertyChanged notifier)
                     {
-                        if (!string.IsNullOrEmpty(e.PropertyName) && e.PropertyName != name) return;
-                        var dispatcher = MvxSingleton<IMvxMainThreadDispatcher>.Instance;
-                        if (dispatcher == null) Rewatch();
-                        else dispatcher.RequestMainThreadAction(Rewatch);
-                    };
-                    notifier.PropertyChanged += handler;
-                    _watched.Add((notifier, handler));
+                        var name = _path[i];
+                        PropertyChangedEventHandler handler = (s, e) =>
+                        {
+                            if (!string.IsNullOrEmpty(e.PropertyName) && e.PropertyName != name) return;
+                            var dispatcher = MvxSingleton<IMvxMainThreadDispatcher>.Instance;
+                            if (dispatcher == null) Rewatch();
+                            else dispatcher.RequestMainThreadAction(Rewatch);
+                        };
+                        notifier.PropertyChanged += handler;
+                        _watched.Add((notifier, handler));
+                    }
+                    if (i < _path.Length - 1)
+                        current = ReadProperty(current, _path[i]);
                 }
-                if (i < _path.Length - 1)
-                    current = ReadProperty(current, _path[i]);
+                UpdateTarget();
             }
-            UpdateTarget();
         }
 
         private void Unwatch()

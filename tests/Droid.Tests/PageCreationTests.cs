@@ -1,0 +1,37 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Widget;
+using Droid.Tests.Harness;
+using VELDAZA.Mobile.Core.ViewModels.Fundraising;
+using VELDAZA.Mobile.Droid;
+using VELDAZA.Mobile.Droid.Controls;
+using VELDAZA.Mobile.Droid.Views;
+using Xunit;
+
+namespace Droid.Tests
+{
+    /// <summary>J19, J41 on the screens: the feed's get-started card opens page creation, and the website's new-page address opens that page.</summary>
+    public class PageCreationTests
+    {
+        [Fact]
+        public async Task TheNewPageAddressInTheCreationWebViewOpensTheNewPage()
+        {
+            using var app = DroidHarness.Start();
+            await app.WaitFor<GetStartedView>();
+            await app.SignInAsync(DroidHarness.Email, DroidHarness.Password);
+            var home = await app.WaitFor<TabbedHomeView>();
+            Button start = null;
+            await DroidHarness.WaitUntil(() => (start = (Button)home.FindViewById(Resource.Id.feed_start_fundraising)) != null);
+            start.PerformClick();
+
+            var creation = await app.WaitFor<CreateFundraisingPageView>();
+            Assert.EndsWith("/startfundraising", AndroidHost.Urls.Last());
+            creation.FindViewById<BraneNoWebView>(Resource.Id.webview_page_creation).WebView.Navigate(app.ServerUrl + "/jane-new-page?newpage=true");
+
+            await DroidHarness.WaitUntil(() => AndroidHost.Screens.Last() == "TabbedHomeView > FundraisingView");
+            var page = (FundraisingViewModel)((TabbedHomeView)app.Current).SupportFragmentManager.Fragments.OfType<FundraisingView>().Last().ViewModel;
+            Assert.Equal("jane-new-page", page.PageShortName);
+        }
+    }
+}
