@@ -9,6 +9,7 @@
 //                                                         on the first screen, e-mail and password
 //                                                         on the log-in screen
 using System;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using Android.App;
@@ -19,7 +20,7 @@ using VELDAZA.Mobile.Droid;
 
 // The app's assembly is what the host loads; AndroidHost.Start finds its [Application] and launcher.
 Assembly.Load("VELDAZA.Mobile.Droid");
-AndroidHost.DataDirectory = System.IO.Directory.CreateTempSubdirectory("veldaza-app").FullName;
+AndroidHost.DataDirectory = Directory.CreateTempSubdirectory("veldaza-app").FullName;
 AndroidHost.Start();
 Settle();
 
@@ -40,10 +41,13 @@ if (args.Length == 2 && AndroidHost.CurrentActivity?.FindViewById(Resource.Id.ge
 
 // What the screen on top shows: the text of its text views.
 Print(AndroidHost.CurrentActivity?.Window.DecorView);
+Directory.Delete(AndroidHost.DataDirectory, true);
 
 static void Print(View view)
 {
-    if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text) && view.Visibility == ViewStates.Visible)
+    if (view == null || view.Visibility != ViewStates.Visible)
+        return;
+    if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text))
         Console.WriteLine("  " + text.Text);
     if (view is ViewGroup group)
         for (var i = 0; i < group.ChildCount; i++)

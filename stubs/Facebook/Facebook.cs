@@ -68,12 +68,8 @@ namespace Xamarin.Facebook
 
 	public static class AppEvents
 	{
-		public static List<string> Logged { get; } = new List<string> ();
-
 		public static void LogEvent (Context context, string eventName)
 		{
-			lock (Logged)
-				Logged.Add (eventName);
 		}
 	}
 }

@@ -12,11 +12,6 @@ namespace VELDAZA.Mobile.Droid.Services
     {
         private readonly Dictionary<string, LocalSearchIndexItem> _items = new Dictionary<string, LocalSearchIndexItem>();
 
-        public IReadOnlyCollection<LocalSearchIndexItem> Items
-        {
-            get { lock (_items) return new List<LocalSearchIndexItem>(_items.Values); }
-        }
-
         public Task AddToIndexAsync(LocalSearchIndexItem item)
         {
             lock (_items) _items[item.Id ?? string.Empty] = item;
