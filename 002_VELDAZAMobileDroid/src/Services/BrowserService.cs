@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using VELDAZA.Mobile.Core.Configuration;
@@ -85,10 +86,15 @@ namespace VELDAZA.Mobile.Droid.Services
             return builder.Uri.ToString();
         }
 
+        /// <summary>
+        /// Sets the parameter, replacing any value it had, so a builder used again gets no
+        /// repeats.
+        /// </summary>
         private static string Add(string query, string name, string value)
         {
-            var rest = string.IsNullOrEmpty(query) ? string.Empty : query.TrimStart('?') + "&";
-            return rest + Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(value ?? string.Empty);
+            var key = Uri.EscapeDataString(name);
+            var others = (query ?? string.Empty).TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Where(p => p.Split('=')[0] != key);
+            return string.Join("&", others.Concat(new[] { key + "=" + Uri.EscapeDataString(value ?? string.Empty) }));
         }
     }
 }
