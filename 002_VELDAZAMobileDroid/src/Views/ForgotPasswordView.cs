@@ -71,6 +71,7 @@ namespace VELDAZA.Mobile.Droid.Views
             this.FindViewById(Resource.Id.layout_forgot_password).SetPadding(0, GetStatusBarHeight(), 0, 0);  
 
             _forgotPasswordLabel = base.FindViewById<TextView>(Resource.Id.forgot_password_label);
+            Email = (ViewModel as ForgotPasswordViewModel)?.Email;
 
             var btnClose = base.FindViewById<ImageButton>(Resource.Id.close_forgot_password_page);
             btnClose.SetColorFilter(new Color(Android.Support.V4.Content.ContextCompat.GetColor(this, Resource.Color.jg_teal)), PorterDuff.Mode.SrcAtop);
