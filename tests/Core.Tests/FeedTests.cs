@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Core.Tests.Harness;
 using VELDAZA.Mobile.Core.Services;
+using VELDAZA.Mobile.Core.Services.Interfaces;
 using VELDAZA.Mobile.Core.ViewModels.Feed;
 using VELDAZA.Mobile.Core.ViewModels.PageCreation;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
@@ -48,7 +49,8 @@ namespace Core.Tests
             await LoadHomeAsync(h, tokens);
             await CoreHarness.WaitUntil(() => tokens.Count == 1);
             Assert.False(string.IsNullOrEmpty(tokens[0].Token));
-            await Task.Delay(200); // the next request date is saved after the token is handed on
+            var users = h.Resolve<IUserService>();
+            await CoreHarness.WaitUntil(() => users.GetCurrentUser().Result.Settings.NextWebsiteSingleUseSignOnTokenRequestDate > System.DateTime.UtcNow);
 
             await LoadHomeAsync(h, tokens);
             Assert.Single(tokens);
