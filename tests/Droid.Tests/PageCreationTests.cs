@@ -27,11 +27,12 @@ namespace Droid.Tests
 
             var creation = await app.WaitFor<CreateFundraisingPageView>();
             Assert.EndsWith("/startfundraising", AndroidHost.Urls.Last());
-            creation.FindViewById<BraneNoWebView>(Resource.Id.webview_page_creation).WebView.Navigate(app.ServerUrl + "/jane-new-page?newpage=true");
+            creation.FindViewById<BraneNoWebView>(Resource.Id.webview_page_creation).WebView.Navigate(app.ServerUrl + "/jane-bakes?newpage=true");
 
             await DroidHarness.WaitUntil(() => AndroidHost.Screens.Last() == "TabbedHomeView > FundraisingView");
             var page = (FundraisingViewModel)((TabbedHomeView)app.Current).SupportFragmentManager.Fragments.OfType<FundraisingView>().Last().ViewModel;
-            Assert.Equal("jane-new-page", page.PageShortName);
+            Assert.Equal("jane-bakes", page.PageShortName);
+            await DroidHarness.WaitUntil(() => page.FundraisingPage != null && page.Donations != null);
         }
     }
 }

@@ -40,6 +40,7 @@ namespace Droid.Tests
             var page = (FundraisingViewModel)((TabbedHomeView)app.Current).SupportFragmentManager.Fragments.OfType<FundraisingView>().Last().ViewModel;
             Assert.Equal("jane-runs-london", page.PageShortName);
             Assert.True(page.ShowDonationsImmediately);
+            await DroidHarness.WaitUntil(() => page.FundraisingPage != null && page.Donations != null);
 
             // The home screen registered the device with the server (J49): the server can remove it.
             var token = InstanceID.GetInstance(home).GetToken(Mvx.Resolve<IAppPlatformConfigurationSettings>().GCSSenderId, GoogleCloudMessaging.InstanceIdScope, null);
