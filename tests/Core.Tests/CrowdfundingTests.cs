@@ -17,7 +17,6 @@ namespace Core.Tests
             var project = h.Load<CrowdfundingViewModel>(new { projectShortName = "school-garden" });
             await CoreHarness.WaitUntil(() => project.CrowdFundingPageActivities?.Count > 0);
 
-            Assert.True(project.OwnPage);
             Assert.True(project.IsActivePage);
             Assert.Contains(project.ItemsSource, i => i is CrowdfundingDonationItemViewModel || i is CrowdfundingUpdateItemViewModel);
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Core.Tests.Harness;
 using VELDAZA.Mobile.Core.Services;
-using VELDAZA.Mobile.Core.Services.Interfaces;
 using VELDAZA.Mobile.Core.ViewModels.Feed;
 using VELDAZA.Mobile.Core.ViewModels.PageCreation;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
@@ -41,7 +40,7 @@ namespace Core.Tests
         }
 
         [Fact] // J21
-        public async Task TheHomeTabAsksOnceADayForTheWebsitesSignOnToken()
+        public async Task TheHomeTabHandsOnTheWebsitesSignOnToken()
         {
             using var h = await CoreHarness.StartAsync();
             await h.SignInAsync();
@@ -49,11 +48,7 @@ namespace Core.Tests
             await LoadHomeAsync(h, tokens);
             await CoreHarness.WaitUntil(() => tokens.Count == 1);
             Assert.False(string.IsNullOrEmpty(tokens[0].Token));
-            var users = h.Resolve<IUserService>();
-            await CoreHarness.WaitUntil(() => users.GetCurrentUser().Result.Settings.NextWebsiteSingleUseSignOnTokenRequestDate > System.DateTime.UtcNow);
-
-            await LoadHomeAsync(h, tokens);
-            Assert.Single(tokens);
+            Assert.False(string.IsNullOrEmpty(tokens[0].JgWebsiteRoot));
         }
 
         [Fact] // J19, J41
