@@ -14,17 +14,36 @@ namespace VELDAZA.Mobile.Droid
 {
     /// <summary>
     /// Shows the search's result groups as one list: a header row per group, then its results
-    /// (AndroidSearchResult rows). Tapping a result opens its page through the search view
-    /// model's ShowDetails.
+    /// (AndroidSearchResult rows), or only the group the view model shows on its own. Tapping a
+    /// result opens its page through the search view model's ShowDetails; tapping a header shows
+    /// all of that group's results, or every group again.
     /// </summary>
     public class SearchAdapter : MvxAdapter, AdapterView.IOnItemClickListener
     {
         private const int HeaderViewType = 0;
         private const int ResultViewType = 1;
         private List<AndroidSearchResult> _rows = new List<AndroidSearchResult>();
+        private readonly SearchViewModel _viewModel;
 
         public SearchAdapter(Context context, IMvxAndroidBindingContext bindingContext) : base(context, bindingContext)
         {
+            _viewModel = bindingContext?.DataContext as SearchViewModel;
+            if (_viewModel != null)
+                _viewModel.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(SearchViewModel.SpecificSearchGroup))
+                        ItemsSource = _viewModel.SearchGroups;
+                };
+        }
+
+        private IEnumerable<SearchResultsGroup> Groups
+        {
+            get
+            {
+                if (_viewModel?.SpecificSearchGroup != null)
+                    return new[] { _viewModel.SpecificSearchGroup };
+                return (base.ItemsSource ?? new object[0]).OfType<SearchResultsGroup>();
+            }
         }
 
         /// <summary>
@@ -35,10 +54,10 @@ namespace VELDAZA.Mobile.Droid
             get { return base.ItemsSource; }
             set
             {
-                _rows = (value ?? new object[0]).OfType<SearchResultsGroup>().Where(g => g.Results.Count > 0).SelectMany(g =>
+                base.ItemsSource = value;
+                _rows = Groups.Where(g => g.Results.Count > 0).SelectMany(g =>
                     new[] { new AndroidSearchResult(g.Title, g.GroupType) }.Concat(g.Results.Select(r =>
                         new AndroidSearchResult(r.Id.ToString(), r.Name, r.Image, r.Location, r.Description, r.PageLinkName, g.GroupType)))).ToList();
-                base.ItemsSource = value;
                 NotifyDataSetChanged();
             }
         }
@@ -72,9 +91,17 @@ namespace VELDAZA.Mobile.Droid
         public void OnItemClick(AdapterView parent, View view, int position, long id)
         {
             var row = _rows[position];
-            var viewModel = BindingContext?.DataContext as SearchViewModel;
-            if (row.IsSectionHeader || viewModel == null)
+            var viewModel = _viewModel;
+            if (viewModel == null)
                 return;
+            if (row.IsSectionHeader)
+            {
+                if (viewModel.SpecificSearchGroup != null)
+                    viewModel.ShowSpecificGroupResults.Execute(null);
+                else
+                    viewModel.ShowAllResultsForGroup.Execute(Groups.First(g => g.GroupType == row.SearchGroupType));
+                return;
+            }
             viewModel.ShowDetails.Execute(new ShowSearchItemDetails
             {
                 Id = row.Id,
