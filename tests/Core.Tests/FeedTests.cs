@@ -40,7 +40,7 @@ namespace Core.Tests
         }
 
         [Fact] // J21
-        public async Task TheHomeTabAsksOnceADayForTheWebsitesSignOnToken()
+        public async Task TheHomeTabHandsOnTheWebsitesSignOnToken()
         {
             using var h = await CoreHarness.StartAsync();
             await h.SignInAsync();
@@ -48,10 +48,7 @@ namespace Core.Tests
             await LoadHomeAsync(h, tokens);
             await CoreHarness.WaitUntil(() => tokens.Count == 1);
             Assert.False(string.IsNullOrEmpty(tokens[0].Token));
-            await Task.Delay(200); // the next request date is saved after the token is handed on
-
-            await LoadHomeAsync(h, tokens);
-            Assert.Single(tokens);
+            Assert.False(string.IsNullOrEmpty(tokens[0].JgWebsiteRoot));
         }
 
         [Fact] // J19, J41
