@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using VELDAZA.Mobile.Core.Models.Responses;
 using Plugin.Connectivity.Abstractions;
 using System.Linq;
+using VELDAZA.Mobile.Core.ThreadsafeCollections;
 
 namespace VELDAZA.Mobile.Core.Services
 {
@@ -56,7 +57,7 @@ namespace VELDAZA.Mobile.Core.Services
             _providers = providers;
             // Initialize replaces the identity dictionary, so identity values added before it are
             // discarded.
-            _identityProperties = new Dictionary<string, string>();
+            _identityProperties = new ThreadSafeDictionary<string, string>();
             SetupCommonProperties();
         }
 
@@ -254,7 +255,7 @@ namespace VELDAZA.Mobile.Core.Services
 
         void SetupCommonProperties()
         {
-            _commonProperties = new Dictionary<string, string>();
+            _commonProperties = new ThreadSafeDictionary<string, string>();
             _commonProperties.Add("isMobile", "true");
             _commonProperties.Add("appBuild", _appInfoService.GetBuild());
             _commonProperties.Add("appVersion", _appInfoService.GetVersion());

@@ -35,11 +35,17 @@ namespace Android.App
 		public static Application Application { get; private set; }
 		public static Activity CurrentActivity { get { lock (stack) return stack.LastOrDefault (); } }
 		public static IReadOnlyList<Activity> Activities { get { lock (stack) return stack.ToList (); } }
-		public static List<string> Screens { get; } = new List<string> ();
-		public static List<string> Toasts { get; } = new List<string> ();
-		public static List<AlertDialog> Dialogs { get; } = new List<AlertDialog> ();
-		public static List<string> Urls { get; } = new List<string> ();
-		public static List<Intent> Intents { get; } = new List<Intent> ();
+		static readonly List<string> screens = new List<string> ();
+		static readonly List<string> toasts = new List<string> ();
+		static readonly List<AlertDialog> dialogs = new List<AlertDialog> ();
+		static readonly List<string> urls = new List<string> ();
+		static readonly List<Intent> intents = new List<Intent> ();
+		// Copies, as the app's background work may record while a caller reads.
+		public static IReadOnlyList<string> Screens { get { lock (screens) return screens.ToList (); } }
+		public static IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList (); } }
+		public static IReadOnlyList<AlertDialog> Dialogs { get { lock (dialogs) return dialogs.ToList (); } }
+		public static IReadOnlyList<string> Urls { get { lock (urls) return urls.ToList (); } }
+		public static IReadOnlyList<Intent> Intents { get { lock (intents) return intents.ToList (); } }
 		public static event EventHandler<string> ScreenShown;
 
 		public static string DataDirectory {
@@ -56,11 +62,9 @@ namespace Android.App
 				stack.Clear ();
 			lock (pending)
 				pending.Clear ();
-			Screens.Clear ();
-			Toasts.Clear ();
-			Dialogs.Clear ();
-			Urls.Clear ();
-			Intents.Clear ();
+			foreach (var list in new System.Collections.IList [] { screens, toasts, dialogs, urls, intents })
+				lock (list)
+					list.Clear ();
 			var assemblies = LoadAll ();
 			foreach (var asm in assemblies)
 				asm.GetType ("Java.Interop.__TypeRegistrations")?.GetMethod ("RegisterPackages", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.Invoke (null, null);
@@ -101,8 +105,8 @@ namespace Android.App
 
 		internal static void ShowScreen (string name)
 		{
-			lock (Screens)
-				Screens.Add (name);
+			lock (screens)
+				screens.Add (name);
 			Print ("screen: " + name);
 			ScreenShown?.Invoke (null, name);
 		}
@@ -110,22 +114,22 @@ namespace Android.App
 		internal static void Record (Toast toast)
 		{
 			var text = toast.Text;
-			lock (Toasts)
-				Toasts.Add (text);
+			lock (toasts)
+				toasts.Add (text);
 			Print ("toast: " + text);
 		}
 
 		internal static void Record (AlertDialog dialog)
 		{
-			lock (Dialogs)
-				Dialogs.Add (dialog);
+			lock (dialogs)
+				dialogs.Add (dialog);
 			Print ("dialog: " + dialog);
 		}
 
 		internal static void OpenUrl (string url)
 		{
-			lock (Urls)
-				Urls.Add (url);
+			lock (urls)
+				urls.Add (url);
 			Print ("url: " + url);
 		}
 
@@ -150,8 +154,8 @@ namespace Android.App
 					OpenUrl (intent.Data.ToString ());
 				else
 					Print ("intent: " + intent);
-				lock (Intents)
-					Intents.Add (intent);
+				lock (intents)
+					intents.Add (intent);
 				if (caller != null && requestCode >= 0)
 					lock (pending)
 						pending.Add (new KeyValuePair<Activity, int> (caller, requestCode));

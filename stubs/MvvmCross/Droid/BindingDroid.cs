@@ -46,19 +46,13 @@ namespace MvvmCross.Binding.Droid.BindingContext
 
         public View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
+            // A clone of the activity's inflater, so an inflation on another thread never takes
+            // this one's factory.
             var inflater = LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(_context);
+            inflater = inflater.CloneInContext(inflater.Context);
             var factory = new MvxBindingLayoutInflaterFactory();
-            var previous = inflater.Factory2;
             inflater.Factory2 = factory;
-            View view;
-            try
-            {
-                view = inflater.Inflate(resourceId, viewGroup, attachToRoot);
-            }
-            finally
-            {
-                inflater.Factory2 = previous;
-            }
+            var view = inflater.Inflate(resourceId, viewGroup, attachToRoot);
             var root = attachToRoot && viewGroup != null ? viewGroup.GetChildAt(viewGroup.ChildCount - 1) : view;
             foreach (var (target, attrs) in factory.Created(root))
             {
