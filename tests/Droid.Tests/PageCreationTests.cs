@@ -26,8 +26,10 @@ namespace Droid.Tests
             start.PerformClick();
 
             var creation = await app.WaitFor<CreateFundraisingPageView>();
-            Assert.EndsWith("/startfundraising", AndroidHost.Urls.Last());
-            creation.FindViewById<BraneNoWebView>(Resource.Id.webview_page_creation).WebView.Navigate(app.ServerUrl + "/jane-bakes?newpage=true");
+            // The creation view's own address: the home screen's hidden sign-on may record a URL after it.
+            var webView = creation.FindViewById<BraneNoWebView>(Resource.Id.webview_page_creation);
+            Assert.EndsWith("/startfundraising", webView.Url);
+            webView.WebView.Navigate(app.ServerUrl + "/jane-bakes?newpage=true");
 
             await DroidHarness.WaitUntil(() => AndroidHost.Screens.Last() == "TabbedHomeView > FundraisingView");
             var page = (FundraisingViewModel)((TabbedHomeView)app.Current).SupportFragmentManager.Fragments.OfType<FundraisingView>().Last().ViewModel;

@@ -19,6 +19,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Views.InputMethods;
@@ -42,6 +43,8 @@ namespace Droid.Tests.Harness
         public const string Password = "Passw0rd!";
 
         private WebApplication _server;
+        private int _requests;
+        private long _lastRequestEnd;
 
         public string ServerUrl { get; private set; }
 
@@ -49,6 +52,12 @@ namespace Droid.Tests.Harness
         {
             var harness = new DroidHarness { ServerUrl = "http://127.0.0.1:" + FreePort() };
             harness._server = LocalServer.ServerApp.Build(harness.ServerUrl);
+            harness._server.Use(async (context, next) =>
+            {
+                Interlocked.Increment(ref harness._requests);
+                try { await next(); }
+                finally { harness._lastRequestEnd = Environment.TickCount64; Interlocked.Decrement(ref harness._requests); }
+            });
             harness._server.StartAsync().Wait();
             Environment.SetEnvironmentVariable("VELDAZA_SERVER_URL", harness.ServerUrl);
             AndroidHost.DataDirectory = Directory.CreateTempSubdirectory("droid-tests").FullName;
@@ -100,8 +109,11 @@ namespace Droid.Tests.Harness
             }
         }
 
+        /// <summary>Ends the launch once the app's requests have been quiet for a while, so its work left running does not reach the next launch.</summary>
         public void Dispose()
         {
+            for (var waited = 0; waited < 5000 && (_requests > 0 || Environment.TickCount64 - _lastRequestEnd < 200); waited += 20)
+                Thread.Sleep(20);
             _server?.StopAsync().Wait();
         }
 
