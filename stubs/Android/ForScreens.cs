@@ -22,7 +22,7 @@ namespace Android
 
 namespace Android.Media
 {
-	public enum Orientation { Undefined = 0, Normal = 1, Rotate180 = 3, Rotate90 = 6, Rotate270 = 8 }
+	public enum Orientation { Normal = 1, Rotate180 = 3, Rotate90 = 6, Rotate270 = 8 }
 
 	public class ExifInterface : Java.Lang.Object
 	{

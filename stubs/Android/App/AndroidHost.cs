@@ -233,21 +233,5 @@ namespace Android.App
 			}
 			activity.IsDestroyed = true;
 		}
-
-		/// <summary>Answers the last request an activity started for a result with no activity to answer it (the user picked a photo, ...).</summary>
-		public static void SendResult (Result resultCode, Intent data)
-		{
-			KeyValuePair<Activity, int> request;
-			lock (pending) {
-				if (pending.Count == 0)
-					throw new InvalidOperationException ("No request is waiting for a result");
-				request = pending [pending.Count - 1];
-				pending.RemoveAt (pending.Count - 1);
-			}
-			request.Key.OnActivityResult (request.Value, resultCode, data);
-		}
-
-		/// <summary>The back key: the current activity's OnBackPressed.</summary>
-		public static void Back () => CurrentActivity?.OnBackPressed ();
 	}
 }

@@ -11,10 +11,10 @@ using Android.Views;
 
 namespace Android.App
 {
-	public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+	public enum Result { Canceled = 0, Ok = -1 }
 
 	[Flags]
-	public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
+	public enum PendingIntentFlags { UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
 
 	[AttributeUsage (AttributeTargets.Class)]
 	public sealed class ActivityAttribute : Attribute
@@ -28,8 +28,6 @@ namespace Android.App
 		public bool Exported { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
 		public SoftInput WindowSoftInputMode { get; set; }
-		public ConfigChanges ConfigurationChanges { get; set; }
-		public LaunchMode LaunchMode { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Class)]
@@ -58,7 +56,6 @@ namespace Android.App
 		public static Context Context => AndroidHost.Application;
 		public virtual void OnCreate () { }
 		public virtual void OnLowMemory () { }
-		public virtual void OnTerminate () { }
 	}
 
 	[Register ("android/app/Service")]
@@ -69,13 +66,12 @@ namespace Android.App
 		public virtual void OnCreate () { }
 		public virtual StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
 		public virtual void OnDestroy () { }
-		public void StopSelf () => OnDestroy ();
 	}
 
-	public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
+	public enum StartCommandResult { Sticky = 1, NotSticky = 2 }
 
 	[Flags]
-	public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+	public enum StartCommandFlags { }
 
 	/// <summary>Handles each intent in turn; the stand-in runs it at once, on the caller's thread.</summary>
 	[Register ("android/app/IntentService")]
@@ -117,7 +113,6 @@ namespace Android.App
 		public virtual IWindowManager WindowManager => new WindowManager ();
 		public virtual LayoutInflater LayoutInflater => inflater ??= LayoutInflater.From (this);
 		public virtual MenuInflater MenuInflater => new MenuInflater (this);
-		public virtual View CurrentFocus => null;
 
 		protected internal virtual void OnCreate (Bundle savedInstanceState) { }
 		protected internal virtual void OnStart () { }
@@ -126,11 +121,8 @@ namespace Android.App
 		protected internal virtual void OnPause () { }
 		protected internal virtual void OnStop () { }
 		protected internal virtual void OnDestroy () { }
-		protected internal virtual void OnNewIntent (Intent intent) { }
 		protected internal virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
 		public virtual void OnRequestPermissionsResult (int requestCode, string[] permissions, Permission[] grantResults) { }
-		public virtual bool OnCreateOptionsMenu (IMenu menu) => true;
-		public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
 		public virtual void OnBackPressed () => Finish ();
 		public virtual void OnLowMemory () { }
 
@@ -152,8 +144,6 @@ namespace Android.App
 		public T FindViewById<T> (int id) where T : View => Window.Content.FindViewById<T> (id);
 
 		public void RunOnUiThread (Action action) => action ();
-		public void SetResult (Result resultCode) => SetResult (resultCode, null);
-		public void SetResult (Result resultCode, Intent data) { this.resultCode = resultCode; resultData = data; }
 		public virtual void StartActivityForResult (Intent intent, int requestCode) => AndroidHost.Start (this, intent, requestCode);
 		public void RequestPermissions (string[] permissions, int requestCode) =>
 			OnRequestPermissionsResult (requestCode, permissions, permissions.Select (p => Permission.Granted).ToArray ());
@@ -176,7 +166,6 @@ namespace Android.App
 		public virtual void Show () { IsShowing = true; }
 		public void Dismiss () { IsShowing = false; }
 		public void Cancel () => Dismiss ();
-		public void SetCancelable (bool flag) { }
 	}
 
 	/// <summary>A dialog the stand-in prints and records (AndroidHost.Dialogs); a test picks an item or button with Click.</summary>
@@ -200,16 +189,6 @@ namespace Android.App
 			AndroidHost.Record (this);
 		}
 
-		/// <summary>What the user's tap does: an item index (0, 1, ...) or a DialogButtonType.</summary>
-		public void Click (int which)
-		{
-			if (which >= 0)
-				itemsHandler?.Invoke (this, new DialogClickEventArgs (which));
-			else if (buttons.TryGetValue ((DialogButtonType) which, out var b))
-				b.Value?.Invoke (this, new DialogClickEventArgs (which));
-			Dismiss ();
-		}
-
 		public override string ToString () => string.Join (": ", new [] { title, message, items == null ? null : string.Join (", ", items) }.Concat (buttons.Values.Select (b => "[" + b.Key + "]")).Where (s => !string.IsNullOrEmpty (s)));
 
 		public class Builder : Java.Lang.Object
@@ -217,12 +196,7 @@ namespace Android.App
 			readonly AlertDialog dialog;
 			public Builder (Context context) { dialog = new AlertDialog (context); }
 			public Builder SetTitle (string title) { dialog.title = title; return this; }
-			public Builder SetMessage (string message) { dialog.message = message; return this; }
 			public Builder SetItems (string[] items, EventHandler<DialogClickEventArgs> handler) { dialog.items = items; dialog.itemsHandler = handler; return this; }
-			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons [DialogButtonType.Positive] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>> (text, handler); return this; }
-			public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons [DialogButtonType.Negative] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>> (text, handler); return this; }
-			public Builder SetNeutralButton (string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons [DialogButtonType.Neutral] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>> (text, handler); return this; }
-			public Builder SetCancelable (bool cancelable) => this;
 			public AlertDialog Create () => dialog;
 			public AlertDialog Show () { dialog.Show (); return dialog; }
 		}
@@ -237,7 +211,6 @@ namespace Android.App
 		internal Intent Intent { get; }
 		public IntentSender IntentSender { get; } = new IntentSender ();
 		public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent);
-		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent);
 	}
 }
 
@@ -248,9 +221,7 @@ namespace Android.OS
 		readonly Dictionary<string, object> map = new Dictionary<string, object> ();
 		public Bundle () { }
 		public Bundle (Bundle b) { PutAll (b); }
-		public ICollection<string> KeySet () => map.Keys.ToList ();
 		public bool ContainsKey (string key) => map.ContainsKey (key);
-		public bool IsEmpty => map.Count == 0;
 		public int Size () => map.Count;
 		public void Remove (string key) => map.Remove (key);
 		public void Clear () => map.Clear ();
@@ -262,20 +233,13 @@ namespace Android.OS
 		public void PutBoolean (string key, bool value) => map [key] = value;
 		public void PutInt (string key, int value) => map [key] = value;
 		public void PutLong (string key, long value) => map [key] = value;
-		public void PutDouble (string key, double value) => map [key] = value;
 		public void PutBundle (string key, Bundle value) => map [key] = value;
-		public void PutStringArrayList (string key, IList<string> value) => map [key] = value;
 		public string GetString (string key) => Get<string> (key, null);
 		public string GetString (string key, string defaultValue) => Get (key, defaultValue);
 		public bool GetBoolean (string key) => Get (key, false);
 		public bool GetBoolean (string key, bool defaultValue) => Get (key, defaultValue);
 		public int GetInt (string key) => Get (key, 0);
 		public int GetInt (string key, int defaultValue) => Get (key, defaultValue);
-		public long GetLong (string key) => Get (key, 0L);
-		public long GetLong (string key, long defaultValue) => Get (key, defaultValue);
-		public double GetDouble (string key) => Get (key, 0.0);
-		public Bundle GetBundle (string key) => Get<Bundle> (key, null);
-		public IList<string> GetStringArrayList (string key) => Get<IList<string>> (key, null);
 		public override string ToString () => "Bundle[" + string.Join (", ", map.Select (p => p.Key + "=" + p.Value)) + "]";
 
 		sealed class JavaValue : Java.Lang.Object
@@ -286,13 +250,12 @@ namespace Android.OS
 		}
 	}
 
-	public enum BuildVersionCodes { Kitkat = 19, KitkatWatch = 20, Lollipop = 21, LollipopMr1 = 22, M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28 }
+	public enum BuildVersionCodes { Kitkat = 19, LollipopMr1 = 22, M = 23, N = 24, P = 28 }
 
 	public static class Build
 	{
 		public static string Manufacturer => "unknown";
 		public static string Model => "Android host";
-		public static string Brand => "generic";
 
 		public static class VERSION
 		{
@@ -309,7 +272,6 @@ namespace Android.OS
 	{
 		static readonly Looper main = new Looper ();
 		public static Looper MainLooper => main;
-		public static Looper MyLooper () => main;
 	}
 
 	/// <summary>Posts run at once on the caller's thread; delayed posts run after their delay.</summary>
@@ -318,12 +280,6 @@ namespace Android.OS
 		public Handler () { }
 		public Handler (Looper looper) { }
 		public bool Post (Action action) { action (); return true; }
-		public bool PostDelayed (Action action, long delayMillis)
-		{
-			Task.Delay (TimeSpan.FromMilliseconds (delayMillis)).ContinueWith (_ => action ());
-			return true;
-		}
-		public void RemoveCallbacksAndMessages (Java.Lang.Object token) { }
 	}
 
 	public static class Environment

@@ -24,9 +24,6 @@ namespace Android.Content
 		public const string InputMethodService = "input_method";
 		public const string LayoutInflaterService = "layout_inflater";
 		public const string WindowService = "window";
-		public const string ClipboardService = "clipboard";
-		public const string ConnectivityService = "connectivity";
-		public const string NotificationService = "notification";
 
 		protected Context () { }
 		protected Context (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
@@ -48,7 +45,6 @@ namespace Android.Content
 		public virtual void StartActivity (Intent intent) => AndroidHost.Start (this, intent, -1);
 		public void StartActivity (Type type) => StartActivity (new Intent (this, type));
 		public virtual ComponentName StartService (Intent intent) => AndroidHost.StartService (this, intent);
-		public virtual void SendBroadcast (Intent intent) { }
 		public virtual ISharedPreferences GetSharedPreferences (string name, FileCreationMode mode) => SharedPreferences.Open (name);
 		public virtual Permission CheckSelfPermission (string permission) => Permission.Granted;
 		public string GetString (int resId) => Resources.GetString (resId);
@@ -63,14 +59,14 @@ namespace Android.Content
 		protected ContextWrapper (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 	}
 
-	public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 32768 }
+	public enum FileCreationMode { Private = 0, Append = 32768 }
 
 	[Flags]
 	public enum ActivityFlags
 	{
-		NoHistory = 0x40000000, SingleTop = 0x20000000, NewTask = 0x10000000, MultipleTask = 0x08000000,
-		ClearTop = 0x04000000, ForwardResult = 0x02000000, ReorderToFront = 0x00020000, NoAnimation = 0x00010000,
-		ClearTask = 0x00008000, NewDocument = 0x00080000, ClearWhenTaskReset = 0x00080000, GrantReadUriPermission = 1,
+		NoHistory = 0x40000000, NewTask = 0x10000000,
+		ClearTop = 0x04000000,
+		ClearTask = 0x00008000, NewDocument = 0x00080000, ClearWhenTaskReset = 0x00080000,
 	}
 
 	public sealed class ComponentName : Java.Lang.Object
@@ -89,16 +85,10 @@ namespace Android.Content
 		public const string ActionSend = "android.intent.action.SEND";
 		public const string ActionChooser = "android.intent.action.CHOOSER";
 		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
-		public const string ActionPick = "android.intent.action.PICK";
-		public const string ActionMain = "android.intent.action.MAIN";
-		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 		public const string CategoryOpenable = "android.intent.category.OPENABLE";
 		public const string ExtraText = "android.intent.extra.TEXT";
-		public const string ExtraSubject = "android.intent.extra.SUBJECT";
 		public const string ExtraIntent = "android.intent.extra.INTENT";
 		public const string ExtraTitle = "android.intent.extra.TITLE";
-		public const string ExtraInitialIntents = "android.intent.extra.INITIAL_INTENTS";
-		public const string ExtraEmail = "android.intent.extra.EMAIL";
 
 		public Intent () { }
 		public Intent (string action) { Action = action; }
@@ -121,7 +111,6 @@ namespace Android.Content
 		public Intent SetData (Android.Net.Uri data) { Data = data; return this; }
 		public Intent SetType (string type) { Type = type; return this; }
 		public Intent AddFlags (ActivityFlags flags) { Flags |= flags; return this; }
-		public Intent SetFlags (ActivityFlags flags) { Flags = flags; return this; }
 		public Intent AddCategory (string category) { Categories.Add (category); return this; }
 		public Intent PutExtra (string name, string value) { Ensure ().PutString (name, value); return this; }
 		public Intent PutExtra (string name, bool value) { Ensure ().PutBoolean (name, value); return this; }
@@ -129,13 +118,9 @@ namespace Android.Content
 		public Intent PutExtra (string name, long value) { Ensure ().PutLong (name, value); return this; }
 		public Intent PutExtra (string name, Bundle value) { Ensure ().PutBundle (name, value); return this; }
 		public Intent PutExtra (string name, Java.Lang.Object value) { Ensure ().Put (name, value); return this; }
-		public Intent PutExtras (Bundle extras) { Ensure ().PutAll (extras); return this; }
 		public bool HasExtra (string name) => extras != null && extras.ContainsKey (name);
 		public string GetStringExtra (string name) => extras?.GetString (name);
-		public bool GetBooleanExtra (string name, bool defaultValue) => extras == null ? defaultValue : extras.GetBoolean (name, defaultValue);
 		public int GetIntExtra (string name, int defaultValue) => extras == null ? defaultValue : extras.GetInt (name, defaultValue);
-		public long GetLongExtra (string name, long defaultValue) => extras == null ? defaultValue : extras.GetLong (name, defaultValue);
-		public Bundle GetBundleExtra (string name) => extras?.GetBundle (name);
 
 		public static Intent CreateChooser (Intent target, string title) => CreateChooser (target, title, null);
 
@@ -179,21 +164,9 @@ namespace Android.Content
 		public string Label { get; set; }
 	}
 
-	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class IntentFilterAttribute : Attribute
-	{
-		public IntentFilterAttribute (string[] actions) { Actions = actions; }
-		public string[] Actions { get; }
-		public string[] Categories { get; set; }
-		public string DataScheme { get; set; }
-		public string DataHost { get; set; }
-		public string DataPathPrefix { get; set; }
-	}
-
 	public class ContentResolver : Java.Lang.Object
 	{
 		public Stream OpenInputStream (Android.Net.Uri uri) => File.OpenRead (uri.Path ?? uri.ToString ());
-		public Stream OpenOutputStream (Android.Net.Uri uri) => File.Create (uri.Path ?? uri.ToString ());
 	}
 
 	public interface ISharedPreferences : IJavaObject
@@ -202,9 +175,7 @@ namespace Android.Content
 		bool Contains (string key);
 		ISharedPreferencesEditor Edit ();
 		bool GetBoolean (string key, bool defValue);
-		float GetFloat (string key, float defValue);
 		int GetInt (string key, int defValue);
-		long GetLong (string key, long defValue);
 		string GetString (string key, string defValue);
 	}
 
@@ -214,7 +185,6 @@ namespace Android.Content
 		ISharedPreferencesEditor Clear ();
 		bool Commit ();
 		ISharedPreferencesEditor PutBoolean (string key, bool value);
-		ISharedPreferencesEditor PutFloat (string key, float value);
 		ISharedPreferencesEditor PutInt (string key, int value);
 		ISharedPreferencesEditor PutLong (string key, long value);
 		ISharedPreferencesEditor PutString (string key, string value);
@@ -294,12 +264,7 @@ namespace Android.Content
 namespace Android.Content.PM
 {
 	public enum Permission { Granted = 0, Denied = -1 }
-	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5 }
-
-	[Flags]
-	public enum ConfigChanges { Orientation = 128, Keyboard = 16, KeyboardHidden = 32, ScreenSize = 1024, Locale = 4 }
-
-	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+	public enum ScreenOrientation { Portrait = 1, User = 2 }
 }
 
 namespace Android.Content.Res
@@ -444,7 +409,6 @@ namespace Android.Content.Res
 		public string GetString (int index) => Raw (index);
 		public bool GetBoolean (int index, bool defValue) => bool.TryParse (Raw (index), out var b) ? b : defValue;
 		public int GetInt (int index, int defValue) => int.TryParse (Raw (index), out var i) ? i : defValue;
-		public float GetFloat (int index, float defValue) => float.TryParse (Raw (index), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defValue;
 		public int GetDimensionPixelSize (int index, int defValue) => Raw (index) is string s && float.TryParse (new string (s.TakeWhile (c => char.IsDigit (c) || c == '.').ToArray ()), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? (int) (s.EndsWith ("px") ? f : f * Resources.App.DisplayMetrics.Density) : defValue;
 
 		public int GetResourceId (int index, int defValue)
@@ -470,16 +434,7 @@ namespace Java.IO
 		public string AbsolutePath => System.IO.Path.GetFullPath (Path);
 		public string Name => System.IO.Path.GetFileName (Path);
 		public bool Exists () => System.IO.File.Exists (Path) || Directory.Exists (Path);
-		public bool Mkdirs () { Directory.CreateDirectory (Path); return true; }
 		public bool Delete () { if (System.IO.File.Exists (Path)) System.IO.File.Delete (Path); return true; }
-		public File[] ListFiles () => Directory.Exists (Path) ? Directory.GetFiles (Path).Select (p => new File (p)).ToArray () : new File [0];
-		public static File CreateTempFile (string prefix, string suffix, File directory)
-		{
-			Directory.CreateDirectory (directory.Path);
-			var path = System.IO.Path.Combine (directory.Path, prefix + Guid.NewGuid ().ToString ("N") + suffix);
-			System.IO.File.WriteAllBytes (path, new byte [0]);
-			return new File (path);
-		}
 		public override string ToString () => Path;
 	}
 }

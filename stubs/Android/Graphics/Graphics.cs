@@ -14,7 +14,7 @@ using Android.Runtime;
 
 namespace Android.Graphics
 {
-	public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+	public enum TypefaceStyle { Normal = 0 }
 
 	public enum Format { Unknown = 0, Translucent = -3, Transparent = -2, Opaque = -1 }
 
@@ -26,12 +26,8 @@ namespace Android.Graphics
 		public Color (int r, int g, int b, int a) { argb = (a & 0xff) << 24 | (r & 0xff) << 16 | (g & 0xff) << 8 | b & 0xff; }
 		public byte A => (byte) (argb >> 24);
 		public byte R => (byte) (argb >> 16);
-		public byte G => (byte) (argb >> 8);
 		public byte B => (byte) argb;
-		public int ToArgb () => argb;
 		public static implicit operator int (Color c) => c.argb;
-		public static Color Argb (int a, int r, int g, int b) => new Color (r, g, b, a);
-		public static Color Rgb (int r, int g, int b) => new Color (r, g, b);
 
 		/// <summary>"#RRGGBB" or "#AARRGGBB".</summary>
 		public static Color ParseColor (string colorString)
@@ -50,11 +46,7 @@ namespace Android.Graphics
 		public static Color Black => new Color (unchecked ((int) 0xff000000));
 		public static Color Transparent => new Color (0);
 		public static Color Red => new Color (unchecked ((int) 0xffff0000));
-		public static Color Green => new Color (unchecked ((int) 0xff00ff00));
-		public static Color Blue => new Color (unchecked ((int) 0xff0000ff));
-		public static Color Gray => new Color (unchecked ((int) 0xff888888));
 		public static Color LightGray => new Color (unchecked ((int) 0xffcccccc));
-		public static Color DarkGray => new Color (unchecked ((int) 0xff444444));
 		public override string ToString () => "#" + argb.ToString ("x8");
 	}
 
@@ -92,8 +84,6 @@ namespace Android.Graphics
 	public sealed class Matrix : Java.Lang.Object
 	{
 		public bool PostRotate (float degrees) => true;
-		public bool PostScale (float sx, float sy) => true;
-		public void SetRotate (float degrees) { }
 	}
 
 	public class Xfermode : Java.Lang.Object { }
@@ -112,12 +102,9 @@ namespace Android.Graphics
 			Mode (string name) { this.name = name; }
 			public static Mode Clear { get; } = new Mode ("CLEAR");
 			public static Mode Src { get; } = new Mode ("SRC");
-			public static Mode SrcOver { get; } = new Mode ("SRC_OVER");
 			public static Mode SrcIn { get; } = new Mode ("SRC_IN");
 			public static Mode SrcAtop { get; } = new Mode ("SRC_ATOP");
 			public static Mode DstAtop { get; } = new Mode ("DST_ATOP");
-			public static Mode DstIn { get; } = new Mode ("DST_IN");
-			public static Mode Multiply { get; } = new Mode ("MULTIPLY");
 			public override string ToString () => name;
 		}
 	}
@@ -137,24 +124,20 @@ namespace Android.Graphics
 		public Paint (PaintFlags flags) { AntiAlias = (flags & PaintFlags.AntiAlias) != 0; }
 		public bool AntiAlias { get; set; }
 		public Color Color { get; set; }
-		public float StrokeWidth { get; set; }
 		public Style CurrentStyle { get; private set; }
 		public Xfermode Xfermode { get; private set; }
 		public ColorFilter ColorFilter { get; set; }
 		public Xfermode SetXfermode (Xfermode xfermode) => Xfermode = xfermode;
-		public void SetStyle (Style style) => CurrentStyle = style;
 
 		public sealed class Style : Java.Lang.Object
 		{
 			Style () { }
 			public static Style Fill { get; } = new Style ();
-			public static Style Stroke { get; } = new Style ();
-			public static Style FillAndStroke { get; } = new Style ();
 		}
 	}
 
 	[Flags]
-	public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, Dither = 4 }
+	public enum PaintFlags { AntiAlias = 1 }
 
 	public sealed class Typeface : Java.Lang.Object
 	{
@@ -162,7 +145,6 @@ namespace Android.Graphics
 		public string Family { get; }
 		public TypefaceStyle Style { get; }
 		public static Typeface Default { get; } = new Typeface ("sans-serif", TypefaceStyle.Normal);
-		public static Typeface DefaultBold { get; } = new Typeface ("sans-serif", TypefaceStyle.Bold);
 		public static Typeface Create (string familyName, TypefaceStyle style) => new Typeface (familyName, style);
 		public static Typeface Create (Typeface family, TypefaceStyle style) => new Typeface (family?.Family, style);
 	}
@@ -176,7 +158,6 @@ namespace Android.Graphics
 		public int Height { get; }
 		public Config BitmapConfig { get; }
 		public bool IsRecycled { get; private set; }
-		public int ByteCount => Width * Height * 4;
 		public void Recycle () => IsRecycled = true;
 
 		public static Bitmap CreateBitmap (int width, int height, Config config) => new Bitmap (width, height, config);
@@ -210,7 +191,6 @@ namespace Android.Graphics
 		{
 			Config () { }
 			public static Config Argb8888 { get; } = new Config ();
-			public static Config Rgb565 { get; } = new Config ();
 		}
 
 		public sealed class CompressFormat : Java.Lang.Object
@@ -228,14 +208,6 @@ namespace Android.Graphics
 		public static Bitmap DecodeFile (string pathName) => File.Exists (pathName) ? Bitmap.From (File.ReadAllBytes (pathName)) : null;
 		public static Task<Bitmap> DecodeFileAsync (string pathName) => Task.FromResult (DecodeFile (pathName));
 
-		public static Bitmap DecodeStream (Stream stream)
-		{
-			var ms = new MemoryStream ();
-			stream.CopyTo (ms);
-			return Bitmap.From (ms.ToArray ());
-		}
-
-		public static Task<Bitmap> DecodeStreamAsync (Stream stream) => Task.FromResult (DecodeStream (stream));
 		public static Bitmap DecodeResource (Resources res, int id) => Bitmap.CreateBitmap (1, 1, Bitmap.Config.Argb8888);
 	}
 
@@ -244,16 +216,11 @@ namespace Android.Graphics
 		public Canvas () { }
 		public Canvas (Bitmap bitmap) { }
 		public void DrawARGB (int a, int r, int g, int b) { }
-		public void DrawColor (Color color) { }
 		public void DrawBitmap (Bitmap bitmap, Rect src, Rect dst, Paint paint) { }
 		public void DrawBitmap (Bitmap bitmap, float left, float top, Paint paint) { }
 		public void DrawOval (RectF oval, Paint paint) { }
-		public void DrawCircle (float cx, float cy, float radius, Paint paint) { }
 		public void DrawRect (RectF rect, Paint paint) { }
 		public void DrawRect (float left, float top, float right, float bottom, Paint paint) { }
-		public void DrawRoundRect (RectF rect, float rx, float ry, Paint paint) { }
-		public void DrawLine (float startX, float startY, float stopX, float stopY, Paint paint) { }
-		public void DrawText (string text, float x, float y, Paint paint) { }
 	}
 }
 
@@ -267,12 +234,9 @@ namespace Android.Graphics.Drawables
 		public virtual int Opacity => (int) Format.Translucent;
 		public virtual int IntrinsicWidth => -1;
 		public virtual int IntrinsicHeight => -1;
-		public Rect Bounds { get; private set; } = new Rect ();
 		public void SetColorFilter (Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter (color, mode);
 		public void SetColorFilter (ColorFilter filter) => ColorFilter = filter;
 		public void ClearColorFilter () => ColorFilter = null;
-		public Drawable Mutate () => this;
-		public void SetBounds (int left, int top, int right, int bottom) => Bounds = new Rect (left, top, right, bottom);
 		public virtual void Draw (Canvas canvas) { }
 	}
 
@@ -326,7 +290,7 @@ namespace Android.Renderscripts
 
 namespace Android.Util
 {
-	public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
+	public enum ComplexUnitType { Dip = 1, Sp = 2, In = 4 }
 
 	/// <summary>The host's screen: 1080 x 1920 pixels at density 3.</summary>
 	public class DisplayMetrics : Java.Lang.Object
@@ -341,25 +305,11 @@ namespace Android.Util
 		public void SetTo (DisplayMetrics o) { Density = o.Density; ScaledDensity = o.ScaledDensity; DensityDpi = o.DensityDpi; WidthPixels = o.WidthPixels; HeightPixels = o.HeightPixels; Xdpi = o.Xdpi; Ydpi = o.Ydpi; }
 	}
 
-	public static class TypedValue
-	{
-		public static float ApplyDimension (ComplexUnitType unit, float value, DisplayMetrics metrics) => unit switch {
-			ComplexUnitType.Dip => value * metrics.Density,
-			ComplexUnitType.Sp => value * metrics.ScaledDensity,
-			ComplexUnitType.Pt => value * metrics.Xdpi / 72,
-			ComplexUnitType.In => value * metrics.Xdpi,
-			ComplexUnitType.Mm => value * metrics.Xdpi / 25.4f,
-			_ => value,
-		};
-	}
-
 	/// <summary>Warnings and errors go to standard error; the rest is dropped.</summary>
 	public static class Log
 	{
-		public static int Verbose (string tag, string msg) => 0;
 		public static int Debug (string tag, string msg) => 0;
 		public static int Info (string tag, string msg) => 0;
-		public static int Warn (string tag, string msg) { Console.Error.WriteLine ("W/" + tag + ": " + msg); return 0; }
 		public static int Error (string tag, string msg) { Console.Error.WriteLine ("E/" + tag + ": " + msg); return 0; }
 	}
 }
@@ -376,12 +326,7 @@ namespace Android.Net
 		public string Scheme => Parsed?.Scheme;
 		public string Host => Parsed?.Host;
 		public string Path => Parsed?.IsFile == true ? Parsed.LocalPath : Parsed?.AbsolutePath ?? text;
-		public string LastPathSegment => Path?.TrimEnd ('/').Split ('/').LastOrDefault ();
 		public string Query => Parsed?.Query.TrimStart ('?');
-
-		public string GetQueryParameter (string key) =>
-			Query?.Split ('&').Select (p => p.Split (new [] { '=' }, 2)).Where (p => System.Uri.UnescapeDataString (p [0]) == key)
-				.Select (p => p.Length > 1 ? System.Uri.UnescapeDataString (p [1].Replace ('+', ' ')) : "").FirstOrDefault ();
 
 		public override string ToString () => text;
 	}
@@ -398,30 +343,23 @@ namespace Android.Provider
 		{
 			public static class Media
 			{
-				public static Android.Net.Uri ExternalContentUri { get; } = Android.Net.Uri.Parse ("content://media/external/images/media");
 			}
 		}
 	}
 
 	public static class Settings
 	{
-		public static class Secure
-		{
-			public const string AndroidId = "android_id";
-			public static string GetString (ContentResolver resolver, string name) => name == AndroidId ? "0123456789abcdef" : null;
-		}
 	}
 }
 
 namespace Android.Hardware
 {
-	public enum CameraFacing { Back = 0, Front = 1 }
+	public enum CameraFacing { }
 }
 
 namespace Android.Opengl
 {
 	public static class GLES10
 	{
-		public const int GlMaxTextureSize = 3379;
 	}
 }

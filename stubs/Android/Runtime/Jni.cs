@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 
 namespace Android.Runtime
 {
-	public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+	public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1 }
 
 	public interface IJavaObject : IDisposable
 	{
@@ -429,7 +429,6 @@ namespace Java.Lang
 		public static Runtime GetRuntime () => current;
 		public long TotalMemory () => GC.GetGCMemoryInfo ().TotalCommittedBytes;
 		public long FreeMemory () => Math.Max (0, TotalMemory () - GC.GetTotalMemory (false));
-		public long MaxMemory () => GC.GetGCMemoryInfo ().TotalAvailableMemoryBytes;
 	}
 }
 

@@ -17,45 +17,11 @@ using Android.Widget;
 
 namespace Android.Support.V7.App
 {
-	public class ActionBar : Java.Lang.Object
-	{
-		internal ActionBar (Widget.Toolbar toolbar) { Toolbar = toolbar; }
-		internal Widget.Toolbar Toolbar { get; }
-		public string Title { get => Toolbar?.Title; set { if (Toolbar != null) Toolbar.Title = value; } }
-		public bool IsShowing { get; private set; } = true;
-		public void Show () => IsShowing = true;
-		public void Hide () => IsShowing = false;
-		public void SetDisplayHomeAsUpEnabled (bool showHomeAsUp) { }
-		public void SetHomeButtonEnabled (bool enabled) { }
-		public void SetDisplayShowTitleEnabled (bool showTitle) { }
-		public void SetHomeAsUpIndicator (int resId) { }
-	}
-
 	[Register ("android/support/v7/app/AppCompatActivity")]
 	public class AppCompatActivity : Android.Support.V4.App.FragmentActivity
 	{
 		public AppCompatActivity () { }
 		protected AppCompatActivity (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-		public ActionBar SupportActionBar { get; private set; }
-
-		/// <summary>The toolbar becomes the action bar: OnCreateOptionsMenu fills its menu, and its items go to OnOptionsItemSelected.</summary>
-		public void SetSupportActionBar (Widget.Toolbar toolbar)
-		{
-			SupportActionBar = new ActionBar (toolbar);
-			if (toolbar == null)
-				return;
-			toolbar.MenuItemClick += (s, e) => e.Handled = OnOptionsItemSelected (e.Item);
-			OnCreateOptionsMenu (toolbar.Menu);
-		}
-
-		public void SupportInvalidateOptionsMenu ()
-		{
-			var menu = SupportActionBar?.Toolbar?.Menu;
-			if (menu == null)
-				return;
-			menu.Clear ();
-			OnCreateOptionsMenu (menu);
-		}
 	}
 }
 
@@ -139,10 +105,6 @@ namespace Android.Support.V7.Widget
 		public void SetNavigationIcon (int resId) => NavigationIcon = Resources.GetDrawable (resId);
 		public void SetNavigationIcon (Drawable icon) => NavigationIcon = icon;
 		public void SetTitleTextColor (int color) => TitleTextColor = color;
-		public void SetSubtitleTextColor (int color) { }
-
-		/// <summary>A tap on the navigation (up) icon.</summary>
-		public void PerformNavigationClick () => NavigationClick?.Invoke (this, new NavigationClickEventArgs (this));
 
 		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams () => new LayoutParams (LayoutParams.WrapContent, LayoutParams.WrapContent);
 
@@ -175,30 +137,6 @@ namespace Android.Support.V7.Widget
 		protected AppCompatImageView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 	}
 
-	[Register ("android/support/v7/widget/AppCompatTextView")]
-	public class AppCompatTextView : TextView
-	{
-		public AppCompatTextView (Context context) : base (context) { }
-		public AppCompatTextView (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		protected AppCompatTextView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-	}
-
-	[Register ("android/support/v7/widget/AppCompatButton")]
-	public class AppCompatButton : Button
-	{
-		public AppCompatButton (Context context) : base (context) { }
-		public AppCompatButton (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		protected AppCompatButton (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-	}
-
-	[Register ("android/support/v7/widget/AppCompatEditText")]
-	public class AppCompatEditText : EditText
-	{
-		public AppCompatEditText (Context context) : base (context) { }
-		public AppCompatEditText (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		protected AppCompatEditText (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-	}
-
 	public class LinearLayoutManager : RecyclerView.LayoutManager
 	{
 		public const int Horizontal = 0;
@@ -207,7 +145,6 @@ namespace Android.Support.V7.Widget
 		public LinearLayoutManager (Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
 		public int Orientation { get; set; }
 		public bool ReverseLayout { get; set; }
-		public int FindFirstVisibleItemPosition () => 0;
 	}
 
 	/// <summary>Holds one item view per adapter item, rebuilt when the adapter's data changes.</summary>
@@ -223,10 +160,7 @@ namespace Android.Support.V7.Widget
 		protected RecyclerView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
 		public List<ViewHolder> Holders { get; } = new List<ViewHolder> ();
-		public bool HasFixedSize { get; set; }
-		public void SetHasFixedSize (bool hasFixedSize) => HasFixedSize = hasFixedSize;
 		public void SetLayoutManager (LayoutManager layout) => this.layout = layout;
-		public LayoutManager GetLayoutManager () => layout;
 		public Adapter GetAdapter () => adapter;
 
 		public virtual void SetAdapter (Adapter adapter)
@@ -239,7 +173,6 @@ namespace Android.Support.V7.Widget
 			Rebuild ();
 		}
 
-		public void ScrollToPosition (int position) { }
 		public void SmoothScrollToPosition (int position) { }
 
 		void Rebuild ()
@@ -266,7 +199,6 @@ namespace Android.Support.V7.Widget
 			public View ItemView { get; }
 			public int AdapterPosition { get; internal set; } = -1;
 			public int LayoutPosition { get; internal set; } = -1;
-			public int ItemViewType { get; internal set; }
 		}
 
 		public abstract class Adapter : Java.Lang.Object
@@ -279,16 +211,7 @@ namespace Android.Support.V7.Widget
 			public abstract void OnBindViewHolder (ViewHolder holder, int position);
 			public virtual int GetItemViewType (int position) => 0;
 			public virtual long GetItemId (int position) => -1;
-			public bool HasStableIds { get; set; }
-			public virtual void OnViewRecycled (Java.Lang.Object holder) { }
 			public void NotifyDataSetChanged () => changed?.Invoke ();
-			public void NotifyItemChanged (int position) => changed?.Invoke ();
-			public void NotifyItemInserted (int position) => changed?.Invoke ();
-			public void NotifyItemRemoved (int position) => changed?.Invoke ();
-			public void NotifyItemMoved (int fromPosition, int toPosition) => changed?.Invoke ();
-			public void NotifyItemRangeChanged (int positionStart, int itemCount) => changed?.Invoke ();
-			public void NotifyItemRangeInserted (int positionStart, int itemCount) => changed?.Invoke ();
-			public void NotifyItemRangeRemoved (int positionStart, int itemCount) => changed?.Invoke ();
 		}
 	}
 }
@@ -297,7 +220,6 @@ namespace Android.Support.V7.Widget.Helper
 {
 	public class ItemTouchHelper : Java.Lang.Object
 	{
-		public void AttachToRecyclerView (RecyclerView recyclerView) { }
 	}
 }
 
@@ -308,10 +230,7 @@ namespace Android.Gms.Analytics
 		static readonly GoogleAnalytics instance = new GoogleAnalytics ();
 		GoogleAnalytics () { }
 		public static GoogleAnalytics GetInstance (Context context) => instance;
-		public bool DryRun { get; set; }
 		public Tracker NewTracker (string trackingId) => new Tracker (trackingId);
-		public void ReportActivityStart (Android.App.Activity activity) { }
-		public void ReportActivityStop (Android.App.Activity activity) { }
 	}
 
 	/// <summary>A tracker keeps the hits sent to it (Hits); nothing leaves the machine.</summary>
@@ -323,10 +242,6 @@ namespace Android.Gms.Analytics
 		public List<IDictionary<string, string>> Hits { get; } = new List<IDictionary<string, string>> ();
 		public void Set (string key, string value) { lock (fields) fields [key] = value; }
 		public string Get (string key) { lock (fields) return fields.TryGetValue (key, out var v) ? v : null; }
-		public void SetScreenName (string screenName) => Set ("&cd", screenName);
-		public void EnableExceptionReporting (bool enable) { }
-		public void EnableAdvertisingIdCollection (bool enabled) { }
-		public void EnableAutoActivityTracking (bool enabled) { }
 
 		public void Send (IDictionary<string, string> @params)
 		{
@@ -354,20 +269,7 @@ namespace Android.Gms.Analytics
 			public EventBuilder (string category, string action) : this () { SetCategory (category); SetAction (action); }
 			public EventBuilder SetCategory (string category) { map ["&ec"] = category; return this; }
 			public EventBuilder SetAction (string action) { map ["&ea"] = action; return this; }
-			public EventBuilder SetLabel (string label) { map ["&el"] = label; return this; }
 			public EventBuilder SetValue (long value) { map ["&ev"] = value.ToString (); return this; }
-		}
-
-		public class ScreenViewBuilder : HitBuilder
-		{
-			public ScreenViewBuilder () { map ["&t"] = "screenview"; }
-		}
-
-		public class ExceptionBuilder : HitBuilder
-		{
-			public ExceptionBuilder () { map ["&t"] = "exception"; }
-			public ExceptionBuilder SetDescription (string description) { map ["&exd"] = description; return this; }
-			public ExceptionBuilder SetFatal (bool fatal) { map ["&exf"] = fatal ? "1" : "0"; return this; }
 		}
 	}
 }
@@ -377,13 +279,11 @@ namespace Android.Gms.Common
 	public static class ConnectionResult
 	{
 		public const int Success = 0;
-		public const int ServiceMissing = 1;
 	}
 
 	public class GoogleApiAvailability : Java.Lang.Object
 	{
 		public static GoogleApiAvailability Instance { get; } = new GoogleApiAvailability ();
 		public int IsGooglePlayServicesAvailable (Context context) => ConnectionResult.Success;
-		public bool IsUserResolvableError (int errorCode) => false;
 	}
 }

@@ -28,7 +28,6 @@ namespace Android.Support.V4.App
 		public FragmentActivity Activity { get; internal set; }
 		public Context Context => Activity;
 		public FragmentManager FragmentManager { get; internal set; }
-		public FragmentManager ChildFragmentManager => childManager ??= new FragmentManager (Activity, this);
 		FragmentManager childManager;
 		public Resources Resources => Activity?.Resources ?? Resources.App;
 		public Bundle Arguments { get; set; }
@@ -39,12 +38,7 @@ namespace Android.Support.V4.App
 		public bool IsHidden { get; internal set; }
 		public bool IsVisible => IsAdded && !IsHidden && View != null;
 		public bool IsResumed { get; internal set; }
-		public bool IsDetached => !IsAdded;
-		public bool RetainInstance { get; set; }
-		public bool HasOptionsMenu { get; private set; }
-		public bool UserVisibleHint { get; set; } = true;
 		public LayoutInflater LayoutInflater => Activity?.LayoutInflater;
-		public void SetHasOptionsMenu (bool hasMenu) => HasOptionsMenu = hasMenu;
 		public string GetString (int resId) => Resources.GetString (resId);
 
 		public virtual void OnAttach (Context context) { }
@@ -60,11 +54,8 @@ namespace Android.Support.V4.App
 		public virtual void OnDestroy () { }
 		public virtual void OnDetach () { }
 		public virtual void OnHiddenChanged (bool hidden) { }
-		public virtual void OnSaveInstanceState (Bundle outState) { }
 		public virtual void OnActivityResult (int requestCode, int resultCode, Intent data) { }
 		public virtual void OnRequestPermissionsResult (int requestCode, string[] permissions, Permission[] grantResults) { }
-		public virtual void OnCreateOptionsMenu (IMenu menu, MenuInflater inflater) { }
-		public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
 
 		public void StartActivity (Intent intent) => Activity.StartActivity (intent);
 		public void StartActivityForResult (Intent intent, int requestCode) => Activity.StartActivityFromFragment (this, intent, requestCode);
@@ -134,11 +125,6 @@ namespace Android.Support.V4.App
 		public IList<Fragment> Fragments => added.ToList ();
 		public int BackStackEntryCount => backStack.Count;
 		public FragmentTransaction BeginTransaction () => new FragmentTransaction (this);
-		public Fragment FindFragmentById (int id) => added.LastOrDefault (f => f.Id == id);
-		public Fragment FindFragmentByTag (string tag) => added.LastOrDefault (f => f.Tag == tag);
-		public bool ExecutePendingTransactions () => false;
-		public void PopBackStack () => PopBackStackImmediate ();
-		public void PopBackStack (string name, int flags) => PopBackStackImmediate (name, flags);
 
 		public bool PopBackStackImmediate ()
 		{
@@ -316,24 +302,14 @@ namespace Android.Support.V4.App
 			return this;
 		}
 
-		public FragmentTransaction Hide (Fragment fragment)
-		{
-			ops.Add (() => { manager.SetHidden (fragment, true); undo.Insert (0, () => manager.SetHidden (fragment, false)); });
-			return this;
-		}
-
 		public FragmentTransaction Show (Fragment fragment)
 		{
 			ops.Add (() => { manager.SetHidden (fragment, false); undo.Insert (0, () => manager.SetHidden (fragment, true)); });
 			return this;
 		}
 
-		public FragmentTransaction Detach (Fragment fragment) => Remove (fragment);
 		public FragmentTransaction Attach (Fragment fragment) { ops.Add (() => manager.Restore (fragment)); return this; }
 		public FragmentTransaction AddToBackStack (string name) { this.name = name; addToBackStack = true; return this; }
-		public FragmentTransaction SetCustomAnimations (int enter, int exit) => this;
-		public FragmentTransaction SetCustomAnimations (int enter, int exit, int popEnter, int popExit) => this;
-		public FragmentTransaction SetTransition (int transit) => this;
 
 		public int Commit ()
 		{
@@ -344,8 +320,6 @@ namespace Android.Support.V4.App
 			return 0;
 		}
 
-		public int CommitAllowingStateLoss () => Commit ();
-		public void CommitNow () => Commit ();
 		internal void Do () { foreach (var op in ops) op (); }
 		internal void Undo () { foreach (var op in undo.ToList ()) op (); }
 	}
@@ -360,17 +334,12 @@ namespace Android.Support.V4.App
 			public Intent Intent => intent;
 			public IntentBuilder SetType (string mimeType) { intent.SetType (mimeType); return this; }
 			public IntentBuilder SetText (string text) { intent.PutExtra (Intent.ExtraText, text); return this; }
-			public IntentBuilder SetSubject (string subject) { intent.PutExtra (Intent.ExtraSubject, subject); return this; }
-			public IntentBuilder SetChooserTitle (string title) { intent.PutExtra (Intent.ExtraTitle, title); return this; }
-			public Intent CreateChooserIntent () => Intent.CreateChooser (intent, intent.GetStringExtra (Intent.ExtraTitle));
 		}
 	}
 
 	public class ActivityCompat : Java.Lang.Object
 	{
 		public static void RequestPermissions (Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions (permissions, requestCode);
-		public static bool ShouldShowRequestPermissionRationale (Android.App.Activity activity, string permission) => false;
-		public static void FinishAffinity (Android.App.Activity activity) => activity.Finish ();
 	}
 }
 
@@ -382,19 +351,12 @@ namespace Android.Support.V4.Content
 		public static Drawable GetDrawable (Context context, int id) => context.Resources.GetDrawable (id);
 		public static Permission CheckSelfPermission (Context context, string permission) => context.CheckSelfPermission (permission);
 	}
-
-	public class FileProvider : Java.Lang.Object
-	{
-		public static Android.Net.Uri GetUriForFile (Context context, string authority, Java.IO.File file) => Android.Net.Uri.FromFile (file);
-	}
 }
 
 namespace Android.Support.V4.Graphics.Drawable
 {
 	public class DrawableCompat : Java.Lang.Object
 	{
-		public static Android.Graphics.Drawables.Drawable Wrap (Android.Graphics.Drawables.Drawable drawable) => drawable;
-		public static void SetTint (Android.Graphics.Drawables.Drawable drawable, int tint) => drawable.SetColorFilter (new Color (tint), PorterDuff.Mode.SrcIn);
 	}
 }
 
@@ -402,7 +364,6 @@ namespace Android.Support.V4.Text
 {
 	public class TextUtilsCompat : Java.Lang.Object
 	{
-		public static string HtmlEncode (string s) => System.Net.WebUtility.HtmlEncode (s);
 	}
 }
 
@@ -417,8 +378,6 @@ namespace Android.Support.V4.Widget
 		public bool Refreshing { get; set; }
 		public event EventHandler Refresh;
 		public void SetProgressViewOffset (bool scale, int start, int end) { }
-		public void SetColorSchemeResources (params int[] colorResIds) { }
-		public void SetColorSchemeColors (params int[] colors) { }
 
 		/// <summary>The pull-down gesture: shows the spinner and raises Refresh.</summary>
 		public void PullToRefresh ()

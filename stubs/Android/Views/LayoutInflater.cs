@@ -18,14 +18,9 @@ namespace Android.Util
 {
 	public interface IAttributeSet : IJavaObject
 	{
-		int AttributeCount { get; }
-		string GetAttributeName (int index);
 		string GetAttributeValue (int index);
 		/// <summary>The attribute's value; a null namespace matches any. The app's own namespaces (res-auto, res/&lt;package&gt;) match each other.</summary>
 		string GetAttributeValue (string namespaceUri, string name);
-		int GetAttributeResourceValue (string namespaceUri, string attribute, int defaultValue);
-		bool GetAttributeBooleanValue (string namespaceUri, string attribute, bool defaultValue);
-		int GetAttributeIntValue (string namespaceUri, string attribute, int defaultValue);
 	}
 
 	sealed class XmlAttributeSet : Java.Lang.Object, IAttributeSet
@@ -68,7 +63,6 @@ namespace Android.Views
 		public Context Context { get; }
 		public IFactory2 Factory2 { get; set; }
 		public static LayoutInflater From (Context context) => new LayoutInflater (context);
-		public virtual LayoutInflater CloneInContext (Context newContext) => new LayoutInflater (newContext) { Factory2 = Factory2 };
 
 		public View Inflate (int resource, ViewGroup root) => Inflate (resource, root, root != null);
 
@@ -184,21 +178,13 @@ namespace Android.Views
 	public interface IMenuItem : IJavaObject
 	{
 		int ItemId { get; }
-		int GroupId { get; }
 		string Title { get; }
 		Drawable Icon { get; set; }
 		bool IsVisible { get; }
 		bool IsEnabled { get; }
 		bool IsChecked { get; }
-		bool HasSubMenu { get; }
-		ISubMenu SubMenu { get; }
 		IMenuItem SetVisible (bool visible);
-		IMenuItem SetEnabled (bool enabled);
-		IMenuItem SetChecked (bool @checked);
 		IMenuItem SetTitle (string title);
-		IMenuItem SetIcon (int iconRes);
-		IMenuItem SetIcon (Drawable icon);
-		IMenuItem SetShowAsAction (ShowAsAction actionEnum);
 	}
 
 	public interface IMenu : IJavaObject
@@ -208,9 +194,7 @@ namespace Android.Views
 		IMenuItem FindItem (int id);
 		IMenuItem GetItem (int index);
 		int Size ();
-		bool HasVisibleItems { get; }
 		void Clear ();
-		void RemoveItem (int id);
 		/// <summary>Selects the item with that id, as a tap on it does.</summary>
 		bool PerformIdentifierAction (int id, int flags);
 	}
@@ -238,9 +222,7 @@ namespace Android.Views
 		public IMenuItem FindItem (int id) => items.Select (i => i.ItemId == id ? i : i.SubMenu?.FindItem (id)).FirstOrDefault (i => i != null);
 		public IMenuItem GetItem (int index) => items [index];
 		public int Size () => items.Count;
-		public bool HasVisibleItems => items.Any (i => i.IsVisible);
 		public void Clear () => items.Clear ();
-		public void RemoveItem (int id) => items.RemoveAll (i => i.ItemId == id);
 
 		public bool PerformIdentifierAction (int id, int flags)
 		{

@@ -20,25 +20,25 @@ namespace Android.Views
 	[Flags]
 	public enum GravityFlags
 	{
-		NoGravity = 0, CenterHorizontal = 1, Left = 3, Right = 5, FillHorizontal = 7, CenterVertical = 16, Center = 17,
-		Top = 48, Bottom = 80, FillVertical = 112, Fill = 119, Start = 8388611, End = 8388613,
+		CenterHorizontal = 1, Left = 3, Right = 5, CenterVertical = 16, Center = 17,
+		Top = 48, Bottom = 80, Fill = 119, Start = 8388611, End = 8388613,
 	}
 
 	[Flags]
-	public enum SoftInput { StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
+	public enum SoftInput { AdjustResize = 16 }
 
-	public enum TextAlignment { Inherit = 0, Gravity = 1, TextStart = 2, TextEnd = 3, Center = 4, ViewStart = 5, ViewEnd = 6 }
+	public enum TextAlignment { Gravity = 1, Center = 4 }
 
-	public enum Keycode { Back = 4, Del = 67, Enter = 66, Tab = 61, Search = 84 }
+	public enum Keycode { Enter = 66, Tab = 61, Search = 84 }
 
-	public enum KeyEventActions { Down = 0, Up = 1, Multiple = 2 }
+	public enum KeyEventActions { Up = 1 }
 
-	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+	public enum MotionEventActions { Up = 1, Move = 2, Cancel = 3 }
 
 	[Flags]
-	public enum WindowManagerFlags { LayoutNoLimits = 512, Fullscreen = 1024, TranslucentStatus = 67108864, TranslucentNavigation = 134217728, DrawsSystemBarBackgrounds = unchecked ((int) 0x80000000) }
+	public enum WindowManagerFlags { }
 
-	public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
+	public enum ShowAsAction { Never = 0, Always = 2 }
 
 	public class KeyEvent : Java.Lang.Object
 	{
@@ -101,26 +101,16 @@ namespace Android.Views
 		public IViewParent Parent { get; internal set; }
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 		public bool Enabled { get; set; } = true;
-		public bool Clickable { get; set; }
-		public bool Focusable { get; set; }
-		public bool Selected { get; set; }
-		public bool Activated { get; set; }
 		public bool IsFocused { get; private set; }
 		public float Alpha { get; set; } = 1f;
 		public float TranslationX { get; set; }
 		public float TranslationY { get; set; }
-		public float ScaleX { get; set; } = 1f;
-		public float ScaleY { get; set; } = 1f;
-		public float Rotation { get; set; }
-		public float Elevation { get; set; }
 		public int Left { get; set; }
 		public int Top { get; set; }
 		public int Right { get; set; }
 		public int Bottom { get; set; }
 		public int Width => Right - Left;
 		public int Height => Bottom - Top;
-		public int MeasuredWidth => Width;
-		public int MeasuredHeight => Height;
 		public int PaddingLeft { get; private set; }
 		public int PaddingTop { get; private set; }
 		public int PaddingRight { get; private set; }
@@ -129,7 +119,6 @@ namespace Android.Views
 		public IBinder WindowToken { get; } = new Binder ();
 		public Animations.Animation Animation { get; private set; }
 		public virtual Drawable Background { get => background; set => background = value; }
-		public bool IsShown => Visibility == ViewStates.Visible && (Parent as View)?.IsShown != false;
 
 		public virtual ViewStates Visibility {
 			get => visibility;
@@ -144,14 +133,12 @@ namespace Android.Views
 		public float Y { get => GetY (); set => SetY (value); }
 
 		public event EventHandler Click;
-		public event EventHandler<LongClickEventArgs> LongClick;
 		public event EventHandler<FocusChangeEventArgs> FocusChange;
 		public event EventHandler<KeyEventArgs> KeyPress;
 		public event EventHandler<TouchEventArgs> Touch;
 		public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 
 		IOnClickListener clickListener;
-		public void SetOnClickListener (IOnClickListener l) => clickListener = l;
 
 		/// <summary>A tap: raises Click (and the click listener).</summary>
 		public virtual bool PerformClick ()
@@ -163,28 +150,6 @@ namespace Android.Views
 			return Click != null || clickListener != null;
 		}
 
-		public bool PerformLongClick ()
-		{
-			var e = new LongClickEventArgs (true);
-			LongClick?.Invoke (this, e);
-			return e.Handled;
-		}
-
-		/// <summary>A key press on this view: raises KeyPress; true when a handler took it.</summary>
-		public virtual bool DispatchKeyEvent (KeyEvent e)
-		{
-			var args = new KeyEventArgs (false, e.KeyCode, e);
-			KeyPress?.Invoke (this, args);
-			return args.Handled;
-		}
-
-		public bool DispatchTouchEvent (MotionEvent e)
-		{
-			var args = new TouchEventArgs (false, e);
-			Touch?.Invoke (this, args);
-			return args.Handled;
-		}
-
 		public bool RequestFocus ()
 		{
 			if (!IsFocused) {
@@ -194,34 +159,17 @@ namespace Android.Views
 			return true;
 		}
 
-		public void ClearFocus ()
-		{
-			if (IsFocused) {
-				IsFocused = false;
-				FocusChange?.Invoke (this, new FocusChangeEventArgs (false));
-			}
-		}
-
 		public virtual View FindViewById (int id) => id != 0 && Id == id ? this : null;
 		public T FindViewById<T> (int id) where T : View => (T) FindViewById (id);
 		public virtual View FindViewWithTag (Java.Lang.Object tag) => Equals (Tag, tag) ? this : null;
-		public View RootView => Parent is View p ? p.RootView : this;
 
 		public bool Post (Action action) { action (); return true; }
-		public bool PostDelayed (Action action, long delayMillis) { Task.Delay ((int) delayMillis).ContinueWith (_ => action ()); return true; }
 		public void SetBackgroundColor (Color color) => Background = new ColorDrawable (color);
-		public void SetBackgroundResource (int resid) => Background = Resources.GetDrawable (resid);
-		public void SetBackgroundDrawable (Drawable d) => Background = d;
 		public void SetPadding (int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
 		public void Invalidate () { }
-		public void RequestLayout () { }
 		public void Layout (int l, int t, int r, int b) { Left = l; Top = t; Right = r; Bottom = b; LayoutChange?.Invoke (this, new LayoutChangeEventArgs ()); }
 		protected virtual void OnDraw (Canvas canvas) { }
-		protected virtual void OnSizeChanged (int w, int h, int oldw, int oldh) { }
-		protected virtual void OnMeasure (int widthMeasureSpec, int heightMeasureSpec) { }
 		protected virtual void OnLayout (bool changed, int left, int top, int right, int bottom) { }
-		protected virtual void OnAttachedToWindow () { }
-		protected virtual void OnDetachedFromWindow () { }
 		public ViewPropertyAnimator Animate () => new ViewPropertyAnimator (this);
 
 		/// <summary>The animation runs to its end at once: its last transformation is applied and its events raised.</summary>
@@ -229,14 +177,6 @@ namespace Android.Views
 		{
 			Animation = animation;
 			animation.Run ();
-		}
-
-		public void ClearAnimation () => Animation = null;
-
-		public class LongClickEventArgs : EventArgs
-		{
-			public LongClickEventArgs (bool handled) { Handled = handled; }
-			public bool Handled { get; set; }
 		}
 
 		public class FocusChangeEventArgs : EventArgs
@@ -305,8 +245,6 @@ namespace Android.Views
 			view.Parent = null;
 		}
 
-		public void RemoveViewAt (int index) => RemoveView (GetChildAt (index));
-
 		public virtual void RemoveAllViews ()
 		{
 			foreach (var c in Children)
@@ -364,7 +302,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 			public LayoutParams (int width, int height) { Width = width; Height = height; }
 			public LayoutParams (LayoutParams source) : this (source.Width, source.Height) { }
@@ -415,13 +352,9 @@ namespace Android.Views
 		public ViewPropertyAnimator Y (float value) { view.SetY (value); return this; }
 		public ViewPropertyAnimator TranslationX (float value) { view.TranslationX = value; return this; }
 		public ViewPropertyAnimator TranslationY (float value) { view.TranslationY = value; return this; }
-		public ViewPropertyAnimator ScaleX (float value) { view.ScaleX = value; return this; }
-		public ViewPropertyAnimator ScaleY (float value) { view.ScaleY = value; return this; }
-		public ViewPropertyAnimator Rotation (float value) { view.Rotation = value; return this; }
 		public ViewPropertyAnimator SetDuration (long duration) => this;
 		public ViewPropertyAnimator SetStartDelay (long delay) => this;
 		public ViewPropertyAnimator SetInterpolator (Android.Animation.ITimeInterpolator interpolator) => this;
-		public ViewPropertyAnimator WithEndAction (Action action) { action (); return this; }
 		public void Start () { }
 		public void Cancel () { }
 	}
@@ -429,7 +362,6 @@ namespace Android.Views
 	public sealed class Display : Java.Lang.Object
 	{
 		public void GetMetrics (DisplayMetrics outMetrics) => outMetrics.SetTo (Resources.App.DisplayMetrics);
-		public void GetSize (Point outSize) { outSize.X = Resources.App.DisplayMetrics.WidthPixels; outSize.Y = Resources.App.DisplayMetrics.HeightPixels; }
 	}
 
 	public interface IWindowManager : IJavaObject
@@ -450,31 +382,26 @@ namespace Android.Views
 		public View DecorView { get; }
 		public WindowManagerFlags Flags { get; private set; }
 		public SoftInput SoftInputMode { get; private set; }
-		public Color StatusBarColor { get; private set; }
 		public void SetSoftInputMode (SoftInput mode) => SoftInputMode = mode;
 		public void AddFlags (WindowManagerFlags flags) => Flags |= flags;
-		public void ClearFlags (WindowManagerFlags flags) => Flags &= ~flags;
-		public void SetFlags (WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
-		public void SetStatusBarColor (Color color) => StatusBarColor = color;
 		public View FindViewById (int id) => Content.FindViewById (id);
 	}
 }
 
 namespace Android.Views.InputMethods
 {
-	public enum ImeAction { ImeNull = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7 }
+	public enum ImeAction { None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6 }
 
 	[Flags]
-	public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+	public enum HideSoftInputFlags { None = 0 }
 
 	[Flags]
-	public enum ShowFlags { Implicit = 1, Forced = 2 }
+	public enum ShowFlags { Implicit = 1 }
 
 	public class InputMethodManager : Java.Lang.Object
 	{
 		public bool HideSoftInputFromWindow (IBinder windowToken, HideSoftInputFlags flags) => true;
 		public bool ShowSoftInput (View view, ShowFlags flags) => true;
-		public void ToggleSoftInput (ShowFlags showFlags, HideSoftInputFlags hideFlags) { }
 	}
 }
 
@@ -491,17 +418,6 @@ namespace Android.Views.Animations
 	{
 		public DecelerateInterpolator () { }
 		public DecelerateInterpolator (float factor) { }
-		public float GetInterpolation (float input) => 1 - (1 - input) * (1 - input);
-	}
-
-	public class AccelerateInterpolator : Java.Lang.Object, IInterpolator
-	{
-		public float GetInterpolation (float input) => input * input;
-	}
-
-	public class LinearInterpolator : Java.Lang.Object, IInterpolator
-	{
-		public float GetInterpolation (float input) => input;
 	}
 
 	[Register ("android/view/animation/Animation")]
@@ -509,9 +425,6 @@ namespace Android.Views.Animations
 	{
 		protected Animation () { }
 		public long Duration { get; set; }
-		public long StartOffset { get; set; }
-		public bool FillAfter { get; set; }
-		public IInterpolator Interpolator { get; set; }
 		public event EventHandler<AnimationStartEventArgs> AnimationStart;
 		public event EventHandler<AnimationEndEventArgs> AnimationEnd;
 		protected virtual void ApplyTransformation (float interpolatedTime, Transformation t) { }
@@ -541,17 +454,14 @@ namespace Android.Animation
 {
 	public interface ITimeInterpolator : IJavaObject
 	{
-		float GetInterpolation (float input);
 	}
 
 	public interface ITypeEvaluator : IJavaObject
 	{
-		Java.Lang.Object Evaluate (float fraction, Java.Lang.Object startValue, Java.Lang.Object endValue);
 	}
 
 	public class ArgbEvaluator : Java.Lang.Object, ITypeEvaluator
 	{
-		public Java.Lang.Object Evaluate (float fraction, Java.Lang.Object startValue, Java.Lang.Object endValue) => fraction < 1 ? startValue : endValue;
 	}
 
 	/// <summary>Animators run to their end at once when started.</summary>

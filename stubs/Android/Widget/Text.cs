@@ -9,12 +9,11 @@ namespace Android.Text
 	[Flags]
 	public enum InputTypes
 	{
-		Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4,
-		TextVariationUri = 16, TextVariationEmailAddress = 32, TextVariationPersonName = 96, TextVariationPassword = 128, TextVariationVisiblePassword = 144,
-		NumberFlagSigned = 4096, NumberFlagDecimal = 8192, TextFlagCapWords = 8192, TextFlagCapSentences = 16384, TextFlagMultiLine = 131072, TextFlagNoSuggestions = 524288,
+		Null = 0, ClassText = 1,
+		TextVariationEmailAddress = 32,
 	}
 
-	public enum SpanTypes { InclusiveExclusive = 17, InclusiveInclusive = 18, ExclusiveExclusive = 33, ExclusiveInclusive = 34 }
+	public enum SpanTypes { InclusiveInclusive = 18 }
 
 	public interface IInputFilter : IJavaObject { }
 

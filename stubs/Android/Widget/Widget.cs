@@ -20,13 +20,12 @@ namespace Android.Widget
 {
 	public enum ToastLength { Short = 0, Long = 1 }
 	public enum Orientation { Horizontal = 0, Vertical = 1 }
-	public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
+	public enum ScrollState { Idle = 0, TouchScroll = 1 }
 
 	public enum LayoutRules
 	{
-		LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignBaseline = 4, AlignLeft = 5, AlignTop = 6, AlignRight = 7, AlignBottom = 8,
-		AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15,
-		AlignParentStart = 20, AlignParentEnd = 21,
+		Above = 2, Below = 3,
+		CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15,
 	}
 
 	[Register ("android/widget/TextView")]
@@ -80,7 +79,6 @@ namespace Android.Widget
 
 		Java.Lang.ICharSequence FormattedText { get; set; }
 		public void SetText (string value, BufferType type) => Text = value;
-		public IEditable EditableText => new Editable (text);
 		public string Hint { get; set; }
 		public GravityFlags Gravity { get; set; }
 		public ImeAction ImeOptions { get; set; }
@@ -91,29 +89,22 @@ namespace Android.Widget
 		public int CurrentTextColor { get; private set; } = Color.Black;
 		public float TextSize { get; private set; } = 14f;
 		public int TextAppearance { get; private set; }
-		public bool AllCaps { get; set; }
 
 		/// <summary>One line per line of text, at most MaxLines.</summary>
 		public int LineCount => text.Length == 0 ? 0 : Math.Min (MaxLines, text.Split ('\n').Length);
 
 		public void SetMaxLines (int maxLines) => MaxLines = maxLines;
-		public void SetLines (int lines) => MaxLines = lines;
-		public void SetSingleLine (bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
 		public void SetTextAppearance (int resId) => TextAppearance = resId;
 		public void SetTextAppearance (Context context, int resId) => TextAppearance = resId;
 		public void SetTextColor (Color color) => CurrentTextColor = color;
 		public void SetTextSize (ComplexUnitType unit, float size) => TextSize = size;
-		public void SetTypeface (Typeface tf, TypefaceStyle style) => Typeface = Typeface.Create (tf, style);
-		public void SetAllCaps (bool allCaps) => AllCaps = allCaps;
 		public void SetFilters (IInputFilter[] filters) { this.filters.Clear (); this.filters.AddRange (filters ?? new IInputFilter [0]); }
-		public IInputFilter[] GetFilters () => filters.ToArray ();
-		public void SetCompoundDrawablesWithIntrinsicBounds (int left, int top, int right, int bottom) { }
 
 		/// <summary>The IME's action key (Done, Next, Go...): raises EditorAction.</summary>
 		public virtual void OnEditorAction (ImeAction actionCode) =>
 			EditorAction?.Invoke (this, new EditorActionEventArgs (false, actionCode, null));
 
-		public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
+		public enum BufferType { Normal = 0, Editable = 2 }
 
 		public class EditorActionEventArgs : EventArgs
 		{
@@ -133,7 +124,6 @@ namespace Android.Widget
 		protected EditText (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 		public int SelectionStart { get; private set; }
 		public void SetSelection (int index) => SelectionStart = index;
-		public void SelectAll () => SelectionStart = 0;
 	}
 
 	[Register ("android/widget/Button")]
@@ -164,20 +154,14 @@ namespace Android.Widget
 		public ScaleType ScaleTypeValue { get; private set; }
 		public virtual void SetImageResource (int resId) => Drawable = resId == 0 ? null : Resources.GetDrawable (resId);
 		public virtual void SetImageBitmap (Bitmap bm) => Drawable = bm == null ? null : new BitmapDrawable (Resources, bm);
-		public virtual void SetImageDrawable (Drawable drawable) => Drawable = drawable;
 		public void SetColorFilter (Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter (color, mode);
 		public void SetColorFilter (Color color) => SetColorFilter (color, PorterDuff.Mode.SrcAtop);
 		public void ClearColorFilter () => ColorFilter = null;
-		public void SetScaleType (ScaleType scaleType) => ScaleTypeValue = scaleType;
-		public bool AdjustViewBounds { get; set; }
 
 		public sealed class ScaleType : Java.Lang.Object
 		{
 			ScaleType () { }
 			public static ScaleType CenterCrop { get; } = new ScaleType ();
-			public static ScaleType CenterInside { get; } = new ScaleType ();
-			public static ScaleType FitCenter { get; } = new ScaleType ();
-			public static ScaleType FitXy { get; } = new ScaleType ();
 		}
 	}
 
@@ -261,8 +245,6 @@ namespace Android.Widget
 			public LayoutParams (ViewGroup.LayoutParams source) : base (source) { }
 			public void AddRule (LayoutRules verb) => rules [verb] = -1;
 			public void AddRule (LayoutRules verb, int subject) => rules [verb] = subject;
-			public void RemoveRule (LayoutRules verb) => rules.Remove (verb);
-			public int GetRule (LayoutRules verb) => rules.TryGetValue (verb, out var s) ? s : 0;
 		}
 	}
 
@@ -274,21 +256,17 @@ namespace Android.Widget
 		int GetItemViewType (int position);
 		View GetView (int position, View convertView, ViewGroup parent);
 		int ViewTypeCount { get; }
-		bool HasStableIds { get; }
-		bool IsEmpty { get; }
 		void RegisterDataSetObserver (Database.DataSetObserver observer);
 		void UnregisterDataSetObserver (Database.DataSetObserver observer);
 	}
 
 	public interface IListAdapter : IAdapter
 	{
-		bool AreAllItemsEnabled ();
 		bool IsEnabled (int position);
 	}
 
 	public interface ISpinnerAdapter : IAdapter
 	{
-		View GetDropDownView (int position, View convertView, ViewGroup parent);
 	}
 
 	[Register ("android/widget/BaseAdapter")]
@@ -303,16 +281,11 @@ namespace Android.Widget
 		public abstract View GetView (int position, View convertView, ViewGroup parent);
 		public virtual int GetItemViewType (int position) => 0;
 		public virtual int ViewTypeCount => 1;
-		public virtual bool HasStableIds => false;
-		public virtual bool IsEmpty => Count == 0;
-		public virtual bool AreAllItemsEnabled () => true;
 		public virtual bool IsEnabled (int position) => true;
-		public virtual View GetDropDownView (int position, View convertView, ViewGroup parent) => GetView (position, convertView, parent);
 		public virtual void RegisterDataSetObserver (Database.DataSetObserver observer) { lock (observers) observers.Add (observer); }
 		public virtual void UnregisterDataSetObserver (Database.DataSetObserver observer) { lock (observers) observers.Remove (observer); }
 		Database.DataSetObserver[] Observers { get { lock (observers) return observers.ToArray (); } }
 		public virtual void NotifyDataSetChanged () { foreach (var o in Observers) o.OnChanged (); }
-		public virtual void NotifyDataSetInvalidated () { foreach (var o in Observers) o.OnInvalidated (); }
 	}
 
 	public abstract class BaseAdapter<T> : BaseAdapter
@@ -330,27 +303,11 @@ namespace Android.Widget
 		protected AdapterView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
-		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
 		public IOnItemClickListener OnItemClickListener { get; set; }
 		public View EmptyView { get; set; }
 		public int SelectedItemPosition { get; private set; } = -1;
 		public virtual void SetSelection (int position) => SelectedItemPosition = position;
 		public abstract int Count { get; }
-
-		/// <summary>A tap on a row: raises ItemClick and the item click listener.</summary>
-		public bool PerformItemClick (View view, int position, long id)
-		{
-			OnItemClickListener?.OnItemClick (this, view, position, id);
-			ItemClick?.Invoke (this, new ItemClickEventArgs (this, view, position, id));
-			return OnItemClickListener != null || ItemClick != null;
-		}
-
-		public bool PerformItemLongClick (View view, int position, long id)
-		{
-			var e = new ItemLongClickEventArgs (true, this, view, position, id);
-			ItemLongClick?.Invoke (this, e);
-			return e.Handled;
-		}
 
 		public interface IOnItemClickListener : IJavaObject
 		{
@@ -364,12 +321,6 @@ namespace Android.Widget
 			public View View { get; }
 			public int Position { get; }
 			public long Id { get; }
-		}
-
-		public class ItemLongClickEventArgs : ItemClickEventArgs
-		{
-			public ItemLongClickEventArgs (bool handled, AdapterView parent, View view, int position, long id) : base (parent, view, position, id) { Handled = handled; }
-			public bool Handled { get; set; }
 		}
 	}
 
@@ -440,10 +391,6 @@ namespace Android.Widget
 		}
 
 		public override int Count => adapter?.Count ?? 0;
-		public IList<View> HeaderViews { get; } = new List<View> ();
-		public void AddHeaderView (View v) => HeaderViews.Add (v);
-		public void AddFooterView (View v) { }
-		public View Divider { get; set; }
 
 		void Rebuild ()
 		{
@@ -478,8 +425,6 @@ namespace Android.Widget
 		public Context Context { get; }
 		public ToastLength Duration { get; set; }
 		public View View { get; set; }
-		public static Toast MakeText (Context context, string text, ToastLength duration) => new Toast (context) { text = text, Duration = duration };
-		public static Toast MakeText (Context context, int resId, ToastLength duration) => MakeText (context, context.Resources.GetString (resId), duration);
 		public void SetText (string s) => text = s;
 		public void SetGravity (GravityFlags gravity, int xOffset, int yOffset) { }
 		public void Show () => AndroidHost.Record (this);
@@ -505,18 +450,8 @@ namespace Android.Widget
 		public SearchView (Context context) : base (context) { }
 		public SearchView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public bool Iconified { get; set; } = true;
-		public string QueryHint { get; set; }
 		public string Query { get; private set; } = "";
 		public void SetOnQueryTextListener (IOnQueryTextListener listener) => this.listener = listener;
-
-		/// <summary>Typing (and submitting) a query: the listener hears the change, and the submit when asked.</summary>
-		public void SetQuery (string query, bool submit)
-		{
-			Query = query ?? "";
-			listener?.OnQueryTextChange (Query);
-			if (submit)
-				listener?.OnQueryTextSubmit (Query);
-		}
 
 		public interface IOnQueryTextListener : IJavaObject
 		{
@@ -541,18 +476,7 @@ namespace Android.Webkit
 	{
 		public bool JavaScriptEnabled { get; set; }
 		public bool DomStorageEnabled { get; set; }
-		public bool LoadWithOverviewMode { get; set; }
-		public bool UseWideViewPort { get; set; }
-		public bool BuiltInZoomControls { get; set; }
-		public bool DisplayZoomControls { get; set; }
-		public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
-		public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 6.0)";
-		public CacheModes CacheMode { get; set; }
-		public void SetSupportZoom (bool support) { }
-		public void SetAppCacheEnabled (bool flag) { }
 	}
-
-	public enum CacheModes { Default = -1, NoCache = 2, CacheElseNetwork = 1, CacheOnly = 3 }
 
 	[Register ("android/webkit/WebViewClient")]
 	public class WebViewClient : Java.Lang.Object
@@ -562,10 +486,7 @@ namespace Android.Webkit
 		public virtual bool ShouldOverrideUrlLoading (WebView view, string url) => false;
 		public virtual void OnPageStarted (WebView view, string url, Bitmap favicon) { }
 		public virtual void OnPageFinished (WebView view, string url) { }
-		public virtual void OnReceivedError (WebView view, ClientError errorCode, string description, string failingUrl) { }
 	}
-
-	public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8 }
 
 	/// <summary>Records each URL it is asked to load (AndroidHost.Urls) and hands it to its WebViewClient: OnPageStarted, then OnPageFinished.</summary>
 	[Register ("android/webkit/WebView")]
@@ -584,8 +505,6 @@ namespace Android.Webkit
 		public void SetWebViewClient (WebViewClient client) => this.client = client;
 		public void LoadUrl (string url) => Load (url);
 		public void LoadUrl (string url, IDictionary<string, string> additionalHttpHeaders) => Load (url);
-		public void LoadData (string data, string mimeType, string encoding) => Load ("data:" + mimeType + "," + data);
-		public void LoadDataWithBaseURL (string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Load (baseUrl ?? "about:blank");
 
 		/// <summary>A navigation inside the page (a link followed): the client may take it over.</summary>
 		public void Navigate (string url)
@@ -614,11 +533,5 @@ namespace Android.Webkit
 			history.RemoveAt (history.Count - 1);
 			Load (url);
 		}
-
-		public void Reload () { if (Url != null) Load (Url); }
-		public void StopLoading () { }
-		public void ClearCache (bool includeDiskFiles) { }
-		public void ClearHistory () => history.Clear ();
-		public void AddJavascriptInterface (Java.Lang.Object @object, string name) { }
 	}
 }

@@ -49,7 +49,6 @@ namespace MvvmCross.Core.ViewModels
     public class MvxRequestedBy
     {
         public static readonly MvxRequestedBy Unknown = new MvxRequestedBy(MvxRequestedByType.Unknown);
-        public static readonly MvxRequestedBy Bookmark = new MvxRequestedBy(MvxRequestedByType.Bookmark);
         public static readonly MvxRequestedBy UserAction = new MvxRequestedBy(MvxRequestedByType.UserAction);
 
         public MvxRequestedBy(MvxRequestedByType type, string additionalInfo = null)
@@ -187,8 +186,6 @@ namespace MvvmCross.Core.ViewModels
             if (CanExecute(parameter))
                 _execute();
         }
-
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public class MvxCommand<T> : ICommand
@@ -211,8 +208,6 @@ namespace MvvmCross.Core.ViewModels
             if (CanExecute(parameter))
                 _execute(ToT(parameter));
         }
-
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 
         private static T ToT(object parameter)
             => parameter == null ? default(T) : parameter is T value ? value : (T)MvxValueParser.Parse(parameter.ToString(), typeof(T));
