@@ -11,9 +11,8 @@
 // Each screen shown is printed ("screen: LoginView", "screen: TabbedHomeView > HomeView") and
 // raised as ScreenShown; toasts, dialogs and URLs opened (web views, ACTION_VIEW intents) are
 // printed and kept in Toasts, Dialogs and Urls. CurrentActivity is the activity on top.
-// Intents that name no activity (camera, file picker, share sheet) are kept in Intents; a test
-// answers the last one started for a result with SendResult. DataDirectory is the app's data
-// folder (shared preferences, files).
+// Intents that name no activity (camera, file picker, share sheet) are printed. DataDirectory is
+// the app's data folder (shared preferences, files).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +28,6 @@ namespace Android.App
 	public static class AndroidHost
 	{
 		static readonly List<Activity> stack = new List<Activity> ();
-		static readonly List<KeyValuePair<Activity, int>> pending = new List<KeyValuePair<Activity, int>> ();
 		static string dataDirectory;
 
 		public static Application Application { get; private set; }
@@ -39,7 +37,6 @@ namespace Android.App
 		public static List<string> Toasts { get; } = new List<string> ();
 		public static List<AlertDialog> Dialogs { get; } = new List<AlertDialog> ();
 		public static List<string> Urls { get; } = new List<string> ();
-		public static List<Intent> Intents { get; } = new List<Intent> ();
 		public static event EventHandler<string> ScreenShown;
 
 		public static string DataDirectory {
@@ -54,13 +51,10 @@ namespace Android.App
 		{
 			lock (stack)
 				stack.Clear ();
-			lock (pending)
-				pending.Clear ();
 			Screens.Clear ();
 			Toasts.Clear ();
 			Dialogs.Clear ();
 			Urls.Clear ();
-			Intents.Clear ();
 			var assemblies = LoadAll ();
 			foreach (var asm in assemblies)
 				asm.GetType ("Java.Interop.__TypeRegistrations")?.GetMethod ("RegisterPackages", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.Invoke (null, null);
@@ -140,7 +134,7 @@ namespace Android.App
 			return intent.Component;
 		}
 
-		/// <summary>What startActivity does: an activity intent starts that activity; other intents are recorded.</summary>
+		/// <summary>What startActivity does: an activity intent starts that activity; other intents are printed.</summary>
 		internal static void Start (Context from, Intent intent, int requestCode)
 		{
 			var caller = from as Activity;
@@ -150,11 +144,6 @@ namespace Android.App
 					OpenUrl (intent.Data.ToString ());
 				else
 					Print ("intent: " + intent);
-				lock (Intents)
-					Intents.Add (intent);
-				if (caller != null && requestCode >= 0)
-					lock (pending)
-						pending.Add (new KeyValuePair<Activity, int> (caller, requestCode));
 				return;
 			}
 			var activity = (Activity) Activator.CreateInstance (type, true);

@@ -159,7 +159,6 @@ namespace Android.Support.V7.Widget
 		public RecyclerView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs, defStyle) { }
 		protected RecyclerView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
-		public List<ViewHolder> Holders { get; } = new List<ViewHolder> ();
 		public void SetLayoutManager (LayoutManager layout) => this.layout = layout;
 		public Adapter GetAdapter () => adapter;
 
@@ -178,12 +177,10 @@ namespace Android.Support.V7.Widget
 		void Rebuild ()
 		{
 			RemoveAllViews ();
-			Holders.Clear ();
 			for (int i = 0; adapter != null && i < adapter.ItemCount; i++) {
 				var holder = adapter.OnCreateViewHolder (this, adapter.GetItemViewType (i));
 				holder.AdapterPosition = holder.LayoutPosition = i;
 				adapter.OnBindViewHolder (holder, i);
-				Holders.Add (holder);
 				if (holder.ItemView.Parent is ViewGroup p)
 					p.RemoveView (holder.ItemView);
 				AddView (holder.ItemView);
@@ -233,26 +230,15 @@ namespace Android.Gms.Analytics
 		public Tracker NewTracker (string trackingId) => new Tracker (trackingId);
 	}
 
-	/// <summary>A tracker keeps the hits sent to it (Hits); nothing leaves the machine.</summary>
+	/// <summary>A tracker keeps its fields; the hits sent to it go nowhere.</summary>
 	public sealed class Tracker : Java.Lang.Object
 	{
 		readonly Dictionary<string, string> fields = new Dictionary<string, string> ();
-		internal Tracker (string trackingId) { TrackingId = trackingId; }
-		public string TrackingId { get; }
-		public List<IDictionary<string, string>> Hits { get; } = new List<IDictionary<string, string>> ();
+		internal Tracker (string trackingId) { }
 		public void Set (string key, string value) { lock (fields) fields [key] = value; }
 		public string Get (string key) { lock (fields) return fields.TryGetValue (key, out var v) ? v : null; }
 
-		public void Send (IDictionary<string, string> @params)
-		{
-			Dictionary<string, string> hit;
-			lock (fields)
-				hit = new Dictionary<string, string> (fields);
-			foreach (var p in @params)
-				hit [p.Key] = p.Value;
-			lock (Hits)
-				Hits.Add (hit);
-		}
+		public void Send (IDictionary<string, string> @params) { }
 	}
 
 	public class HitBuilders : Java.Lang.Object
