@@ -11,9 +11,8 @@
 // Each screen shown is printed ("screen: LoginView", "screen: TabbedHomeView > HomeView") and
 // raised as ScreenShown; toasts, dialogs and URLs opened (web views, ACTION_VIEW intents) are
 // printed and kept in Toasts, Dialogs and Urls. CurrentActivity is the activity on top.
-// Intents that name no activity (camera, file picker, share sheet) are kept in Intents; a test
-// answers the last one started for a result with SendResult. DataDirectory is the app's data
-// folder (shared preferences, files).
+// Intents that name no activity (camera, file picker, share sheet) are printed. DataDirectory is
+// the app's data folder (shared preferences, files).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +28,6 @@ namespace Android.App
 	public static class AndroidHost
 	{
 		static readonly List<Activity> stack = new List<Activity> ();
-		static readonly List<KeyValuePair<Activity, int>> pending = new List<KeyValuePair<Activity, int>> ();
 		static string dataDirectory;
 
 		public static Application Application { get; private set; }
@@ -39,13 +37,11 @@ namespace Android.App
 		static readonly List<string> toasts = new List<string> ();
 		static readonly List<AlertDialog> dialogs = new List<AlertDialog> ();
 		static readonly List<string> urls = new List<string> ();
-		static readonly List<Intent> intents = new List<Intent> ();
 		// Copies, as the app's background work may record while a caller reads.
 		public static IReadOnlyList<string> Screens { get { lock (screens) return screens.ToList (); } }
 		public static IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList (); } }
 		public static IReadOnlyList<AlertDialog> Dialogs { get { lock (dialogs) return dialogs.ToList (); } }
 		public static IReadOnlyList<string> Urls { get { lock (urls) return urls.ToList (); } }
-		public static IReadOnlyList<Intent> Intents { get { lock (intents) return intents.ToList (); } }
 		public static event EventHandler<string> ScreenShown;
 
 		public static string DataDirectory {
@@ -60,9 +56,7 @@ namespace Android.App
 		{
 			lock (stack)
 				stack.Clear ();
-			lock (pending)
-				pending.Clear ();
-			foreach (var list in new System.Collections.IList [] { screens, toasts, dialogs, urls, intents })
+			foreach (var list in new System.Collections.IList [] { screens, toasts, dialogs, urls })
 				lock (list)
 					list.Clear ();
 			var assemblies = LoadAll ();
@@ -144,7 +138,7 @@ namespace Android.App
 			return intent.Component;
 		}
 
-		/// <summary>What startActivity does: an activity intent starts that activity; other intents are recorded.</summary>
+		/// <summary>What startActivity does: an activity intent starts that activity; other intents are printed.</summary>
 		internal static void Start (Context from, Intent intent, int requestCode)
 		{
 			var caller = from as Activity;
@@ -154,11 +148,6 @@ namespace Android.App
 					OpenUrl (intent.Data.ToString ());
 				else
 					Print ("intent: " + intent);
-				lock (intents)
-					intents.Add (intent);
-				if (caller != null && requestCode >= 0)
-					lock (pending)
-						pending.Add (new KeyValuePair<Activity, int> (caller, requestCode));
 				return;
 			}
 			var activity = (Activity) Activator.CreateInstance (type, true);
@@ -237,21 +226,5 @@ namespace Android.App
 			}
 			activity.IsDestroyed = true;
 		}
-
-		/// <summary>Answers the last request an activity started for a result with no activity to answer it (the user picked a photo, ...).</summary>
-		public static void SendResult (Result resultCode, Intent data)
-		{
-			KeyValuePair<Activity, int> request;
-			lock (pending) {
-				if (pending.Count == 0)
-					throw new InvalidOperationException ("No request is waiting for a result");
-				request = pending [pending.Count - 1];
-				pending.RemoveAt (pending.Count - 1);
-			}
-			request.Key.OnActivityResult (request.Value, resultCode, data);
-		}
-
-		/// <summary>The back key: the current activity's OnBackPressed.</summary>
-		public static void Back () => CurrentActivity?.OnBackPressed ();
 	}
 }

@@ -46,10 +46,9 @@ namespace MvvmCross.Binding.Droid.BindingContext
 
         public View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
-            // A clone of the activity's inflater, so an inflation on another thread never takes
-            // this one's factory.
-            var inflater = LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(_context);
-            inflater = inflater.CloneInContext(inflater.Context);
+            // An inflater of its own in the holder's context, so an inflation on another thread
+            // never takes this one's factory.
+            var inflater = LayoutInflater.From(LayoutInflaterHolder?.LayoutInflater?.Context ?? _context);
             var factory = new MvxBindingLayoutInflaterFactory();
             inflater.Factory2 = factory;
             var view = inflater.Inflate(resourceId, viewGroup, attachToRoot);
