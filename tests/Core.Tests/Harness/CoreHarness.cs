@@ -16,6 +16,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using MvvmCross.Core.Platform;
@@ -46,6 +47,8 @@ namespace Core.Tests.Harness
         public InMemorySecureStorage SecureStorage { get; } = new InMemorySecureStorage();
         public TestPlatform Platform { get; } = new TestPlatform();
         private WebApplication _server;
+        private int _requests;
+        private long _lastRequestEnd;
 
         /// <summary>Starts the server (unless withServer is false: then the app points at a closed port) and boots the app.</summary>
         public static async Task<CoreHarness> StartAsync(bool withServer = true)
@@ -54,6 +57,12 @@ namespace Core.Tests.Harness
             if (withServer)
             {
                 harness._server = LocalServer.ServerApp.Build(harness.ServerUrl);
+                harness._server.Use(async (context, next) =>
+                {
+                    Interlocked.Increment(ref harness._requests);
+                    try { await next(); }
+                    finally { harness._lastRequestEnd = Environment.TickCount64; Interlocked.Decrement(ref harness._requests); }
+                });
                 await harness._server.StartAsync();
             }
             Environment.SetEnvironmentVariable("VELDAZA_SERVER_URL", harness.ServerUrl);
@@ -91,8 +100,11 @@ namespace Core.Tests.Harness
             }
         }
 
+        /// <summary>Ends once the app's requests have been quiet for a while, so its work left running does not reach the next test.</summary>
         public void Dispose()
         {
+            for (var waited = 0; _server != null && waited < 5000 && (_requests > 0 || Environment.TickCount64 - _lastRequestEnd < 200); waited += 20)
+                Thread.Sleep(20);
             _server?.StopAsync().Wait();
             Platform.Dispose();
         }
