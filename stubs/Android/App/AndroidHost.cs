@@ -11,7 +11,8 @@
 // Each screen shown is printed ("screen: LoginView", "screen: TabbedHomeView > HomeView") and
 // raised as ScreenShown; toasts, dialogs and URLs opened (web views, ACTION_VIEW intents) are
 // printed and kept in Toasts, Dialogs and Urls. CurrentActivity is the activity on top.
-// Intents that name no activity (camera, file picker, share sheet) are printed. DataDirectory is
+// Intents that name no activity (camera, file picker, share sheet) are printed, and answered only as
+// a test's own AnswerNextIntent says. DataDirectory is
 // the app's data folder (shared preferences, files).
 using System;
 using System.Collections.Generic;
@@ -56,6 +57,7 @@ namespace Android.App
 		{
 			lock (stack)
 				stack.Clear ();
+			nextAnswer = null;
 			foreach (var list in new System.Collections.IList [] { screens, toasts, dialogs, urls })
 				lock (list)
 					list.Clear ();
@@ -138,6 +140,11 @@ namespace Android.App
 			return intent.Component;
 		}
 
+		static Tuple<Result, Intent, byte[]> nextAnswer;
+
+		/// <summary>A test's own call: the next intent that no activity of the app handles (camera, picker), started for a result, is answered with this result code and data; a picture given is first written to the intent's output file, as the camera does. Otherwise such an intent stays unanswered.</summary>
+		public static void AnswerNextIntent (Result resultCode, Intent data = null, byte[] picture = null) => nextAnswer = Tuple.Create (resultCode, data, picture);
+
 		/// <summary>What startActivity does: an activity intent starts that activity; other intents are printed.</summary>
 		internal static void Start (Context from, Intent intent, int requestCode)
 		{
@@ -148,6 +155,12 @@ namespace Android.App
 					OpenUrl (intent.Data.ToString ());
 				else
 					Print ("intent: " + intent);
+				var answer = System.Threading.Interlocked.Exchange (ref nextAnswer, null);
+				if (answer != null && requestCode >= 0 && caller != null) {
+					if (answer.Item3 != null && intent.Extras?.Get (Android.Provider.MediaStore.ExtraOutput) is Android.Net.Uri output)
+						File.WriteAllBytes (output.Path, answer.Item3);
+					caller.OnActivityResult (requestCode, answer.Item1, answer.Item2);
+				}
 				return;
 			}
 			var activity = (Activity) Activator.CreateInstance (type, true);

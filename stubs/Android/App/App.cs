@@ -189,6 +189,30 @@ namespace Android.App
 			AndroidHost.Record (this);
 		}
 
+		/// <summary>The items as rows: PerformItemClick answers the items' handler with the row's index, then the dialog closes.</summary>
+		public Android.Widget.ListView ListView {
+			get {
+				if (list != null)
+					return list;
+				list = new Android.Widget.ListView (Context);
+				foreach (var item in Items)
+					list.AddView (new Android.Widget.TextView (Context) { Text = item });
+				list.ItemClick += (s, e) => { itemsHandler?.Invoke (this, new DialogClickEventArgs (e.Position)); Dismiss (); };
+				return list;
+			}
+		}
+		Android.Widget.ListView list;
+
+		/// <summary>The button of that kind (DialogButtonType), if set: a tap answers its handler, then the dialog closes.</summary>
+		public Android.Widget.Button GetButton (int whichButton)
+		{
+			if (!buttons.TryGetValue ((DialogButtonType) whichButton, out var b))
+				return null;
+			var button = new Android.Widget.Button (Context) { Text = b.Key };
+			button.Click += (s, e) => { b.Value?.Invoke (this, new DialogClickEventArgs (whichButton)); Dismiss (); };
+			return button;
+		}
+
 		public override string ToString () => string.Join (": ", new [] { title, message, items == null ? null : string.Join (", ", items) }.Concat (buttons.Values.Select (b => "[" + b.Key + "]")).Where (s => !string.IsNullOrEmpty (s)));
 
 		public class Builder : Java.Lang.Object

@@ -309,6 +309,16 @@ namespace Android.Widget
 		public virtual void SetSelection (int position) => SelectedItemPosition = position;
 		public abstract int Count { get; }
 
+		/// <summary>A tap on a row, as the platform reports it: the item-click listener and ItemClick hear it.</summary>
+		public bool PerformItemClick (View view, int position, long id)
+		{
+			if (OnItemClickListener == null && ItemClick == null)
+				return false;
+			OnItemClickListener?.OnItemClick (this, view, position, id);
+			ItemClick?.Invoke (this, new ItemClickEventArgs (this, view, position, id));
+			return true;
+		}
+
 		public interface IOnItemClickListener : IJavaObject
 		{
 			void OnItemClick (AdapterView parent, View view, int position, long id);
@@ -452,6 +462,15 @@ namespace Android.Widget
 		public bool Iconified { get; set; } = true;
 		public string Query { get; private set; } = "";
 		public void SetOnQueryTextListener (IOnQueryTextListener listener) => this.listener = listener;
+
+		/// <summary>Sets the query as typing does (the listener hears the change) and, with submit, submits it.</summary>
+		public void SetQuery (string query, bool submit)
+		{
+			Query = query ?? "";
+			listener?.OnQueryTextChange (Query);
+			if (submit)
+				listener?.OnQueryTextSubmit (Query);
+		}
 
 		public interface IOnQueryTextListener : IJavaObject
 		{

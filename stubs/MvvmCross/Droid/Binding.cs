@@ -12,7 +12,9 @@ using System.Reflection;
 using System.Windows.Input;
 using MvvmCross.Binding.Droid.ResourceHelpers;
 using MvvmCross.Platform.Converters;
+using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
+using MvvmCross.Platform.Platform;
 
 namespace MvvmCross.Binding
 {
@@ -381,6 +383,11 @@ namespace MvvmCross.Binding.BindingContext
             try
             {
                 _targetProperty.SetValue(_d.Target, MvxBindingDefaults.Coerce(value, _targetProperty.PropertyType));
+            }
+            catch (TargetInvocationException e)
+            {
+                // As MvvmCross does, a target that throws is traced and the other bindings go on.
+                Mvx.Trace(MvxTraceLevel.Error, "Problem seen during binding execution for {0} - {1}", _d.TargetName, e.InnerException);
             }
             finally
             {
