@@ -1,6 +1,7 @@
 // Plain stand-in for the Facebook Android SDK binding (Xamarin.Facebook): sign-in is not rebuilt.
 // No Facebook app, no network. Nobody is signed in to Facebook on this "device" unless a test's own
-// call sets one (FacebookSdk.SetDeviceUser); a login then hands back that user's access token, and
+// call sets one (FacebookSdk.SetDeviceUser); a login then hands back that user's access token
+// ("fb-<user id>-<random>", so stubs/Server can tell whose it is, as the back end asks Facebook), and
 // the "me" request answers that user's id and e-mail. With no user, a login is cancelled.
 using System;
 using System.Collections.Generic;
@@ -23,7 +24,7 @@ namespace Xamarin.Facebook
 		/// <summary>Test hook: the Facebook account signed in on the device (null: none).</summary>
 		public static void SetDeviceUser (string userId, string email)
 		{
-			DeviceUser = userId == null ? null : new AccessToken ("fb-" + Guid.NewGuid ().ToString ("N"), userId, email);
+			DeviceUser = userId == null ? null : new AccessToken ("fb-" + userId + "-" + Guid.NewGuid ().ToString ("N"), userId, email);
 		}
 	}
 

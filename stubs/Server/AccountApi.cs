@@ -59,7 +59,7 @@ namespace LocalServer
                 if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty((string)body["AccessToken"]))
                     return Error(400, "An e-mail address and a Facebook access token are required.");
                 // Only an account already joined to Facebook (seeded so, or connected) can sign in this way.
-                var account = store.FindAccount(email);
+                var account = store.Accounts.FirstOrDefault(a => a.FacebookUserId != null && a.FacebookUserId == facebookUserId) ?? store.FindAccount(email);
                 if (account == null || account.FacebookUserId == null && account.FacebookAccessToken == null)
                     return Error(404, "Not Found");
                 if (account.FacebookUserId != null && account.FacebookUserId != facebookUserId)
@@ -76,7 +76,14 @@ namespace LocalServer
                 var caller = store.Caller(request);
                 if (caller == null) return Unauthorised();
                 if (caller.Account.UserId != userId) return Error(403, "Not your account.");
-                caller.FacebookAccessToken = (string)(await Body(request))["AccessToken"];
+                var token = (string)(await Body(request))["AccessToken"];
+                // The real back end asks Facebook whose token it is; the Facebook stand-in's tokens name
+                // their user ("fb-<user id>-<random>"). A token that names none links no user yet.
+                var facebookUserId = token != null && token.StartsWith("fb-") ? token.Split('-')[1] : null;
+                if (facebookUserId != null && store.Accounts.Any(a => a != caller && a.FacebookUserId == facebookUserId))
+                    return Error(409, "This Facebook account has already been linked to another account.");
+                caller.FacebookUserId = facebookUserId ?? caller.FacebookUserId;
+                caller.FacebookAccessToken = token;
                 if (!caller.Account.AccountTypes.Contains("Facebook"))
                     caller.Account.AccountTypes = caller.Account.AccountTypes.Concat(new[] { "Facebook" }).ToList();
                 return Json(new { });

@@ -106,7 +106,8 @@ namespace LocalServer
             {
                 var caller = store.Caller(request);
                 if (caller == null) return Unauthorised();
-                var window = store.Feed.Skip(skip ?? 0).Take(take ?? 30).ToList();
+                var feed = store.Feed.Where(c => caller.FeedCardIds.Contains((string)c["CardId"])).ToList();
+                var window = feed.Skip(skip ?? 0).Take(take ?? 30).ToList();
                 // A card's totals are the page's or the project's as they stand now.
                 foreach (var card in window)
                 {
@@ -121,7 +122,7 @@ namespace LocalServer
                         project["TotalNumberOfPledges"] = crowdfunding.Activities.Count(a => (string)a["ActivityType"] == "Pledge");
                     }
                 }
-                return Json(new { Owner = caller.Account.FullName, Activities = window, TotalCount = store.Feed.Count, IsBuilding = false });
+                return Json(new { Owner = caller.Account.FullName, Activities = window, TotalCount = feed.Count, IsBuilding = false });
             });
 
             app.MapGet("/v1/currencies", () => Json(store.Currencies));

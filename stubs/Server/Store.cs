@@ -20,6 +20,8 @@ namespace LocalServer
         public string Password;
         public string FacebookUserId;
         public string FacebookAccessToken;
+        /// <summary>The feed cards (CardId) this account sees; a new account sees none.</summary>
+        public List<string> FeedCardIds = new List<string>();
         public Account Account;
         public List<long> NotificationCategoryIds;
         public List<UserDeviceToken> Devices = new List<UserDeviceToken>();
