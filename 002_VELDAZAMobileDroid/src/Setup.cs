@@ -50,7 +50,7 @@ namespace VELDAZA.Mobile.Droid
         /// subscriptions weakly; without them the handlers could be collected and stop receiving
         /// messages.
         /// </summary>
-        private MvxSubscriptionToken _sendExceptionToken, _requestMemoryReleaseToken, _successfullLoginToken, _successfullSignUpToken;
+        private MvxSubscriptionToken _sendExceptionToken, _requestMemoryReleaseToken, _successfullLoginToken, _successfullSignUpToken, _updateLocalSearchIndexToken;
 
         public Setup(Context applicationContext) : base(applicationContext)
         {
@@ -106,6 +106,7 @@ namespace VELDAZA.Mobile.Droid
             _requestMemoryReleaseToken = messenger.Subscribe<RequestMemoryReleaseMessage>(HandleRequestMemoryReleaseMessage);
             _successfullLoginToken = messenger.Subscribe<SuccessfullyLoggedInMessage>(HandleSuccessfullyLoggedInMessage);
             _successfullSignUpToken = messenger.Subscribe<SuccessfullySignedUpMessage>(HandleSuccessfullySignedUpMessage);
+            _updateLocalSearchIndexToken = messenger.Subscribe<UpdateLocalSearchIndexMessage>(HandleUpdateLocalSearchIndexMessage);
 
             //Analytics init
             var environmentConfigurationSettings = Mvx.Resolve<IEnvironmentConfigurationSettings>();
@@ -236,6 +237,19 @@ namespace VELDAZA.Mobile.Droid
             {
                 Mvx.Resolve<IMvxMessenger>().Publish(new SendExceptionToRaygunAndXamarinInsightsMessage(this, ex));
             }
+        }
+
+        /// <summary>
+        /// Brings the device search index up to date with the user's feed, pages and donations;
+        /// each update reports its own failures.
+        /// </summary>
+        private async void HandleUpdateLocalSearchIndexMessage(UpdateLocalSearchIndexMessage message)
+        {
+            var localSearchIndex = Mvx.Resolve<ILocalSearchIndexService>();
+            await localSearchIndex.UpdateFeedItemsAsync();
+            await localSearchIndex.UpdateMyPageItemsAsync();
+            await localSearchIndex.UpdateMyCrowdfundingPageItemsAsync();
+            await localSearchIndex.UpdateMyDonationItemsAsync();
         }
 	}
 }

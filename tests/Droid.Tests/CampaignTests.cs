@@ -41,7 +41,9 @@ namespace Droid.Tests
 
             page.WebView.Navigate("https://www.giving-platform.example/fundraising-page/creation/");
             var creation = await app.WaitFor<CreateFundraisingPageView>();
-            Assert.Contains("cid=2001", System.Uri.UnescapeDataString(((CreateFundraisingPageViewModel)creation.ViewModel).PageCreationUrl));
+            var creationUrl = new System.Uri(creation.FindViewById<BraneNoWebView>(Resource.Id.webview_page_creation).Url);
+            Assert.Equal("/fundraising-page/creation/", creationUrl.AbsolutePath);
+            Assert.Equal("?cid=2001", creationUrl.Query);
         }
     }
 }

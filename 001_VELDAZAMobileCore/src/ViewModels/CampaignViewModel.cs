@@ -162,10 +162,9 @@ namespace VELDAZA.Mobile.Core.ViewModels
                 return new MvxCommand(()=> 
                 {
                     var builder = new UriBuilder(_config.JGRootUrl);
-                    // Assigning a query string to Path lets UriBuilder escape "?" into the path
-                    // rather than treating it as a query, so the id may not arrive as a query
-                    // parameter.
-                    builder.Path = string.Format("/fundraising-page/creation/?cid={0}", _charityId);
+                    // The charity id goes in the query: in Path, UriBuilder would escape the "?".
+                    builder.Path = "/fundraising-page/creation/";
+                    builder.Query = string.Format("cid={0}", _charityId);
 
                     ShowViewModel<PageCreation.CreateFundraisingPageViewModel>(new {url = builder.ToString()});
                 });

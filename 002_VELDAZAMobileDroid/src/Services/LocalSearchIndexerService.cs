@@ -12,6 +12,11 @@ namespace VELDAZA.Mobile.Droid.Services
     {
         private readonly Dictionary<string, LocalSearchIndexItem> _items = new Dictionary<string, LocalSearchIndexItem>();
 
+        public IReadOnlyList<LocalSearchIndexItem> Items
+        {
+            get { lock (_items) return new List<LocalSearchIndexItem>(_items.Values); }
+        }
+
         public Task AddToIndexAsync(LocalSearchIndexItem item)
         {
             lock (_items) _items[item.Id ?? string.Empty] = item;

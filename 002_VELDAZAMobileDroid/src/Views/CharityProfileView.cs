@@ -164,6 +164,8 @@ namespace VELDAZA.Mobile.Droid.Views
             var lblMyDonations     = _view.FindViewById<TextView> (Resource.Id.lbl_my_donations);
             var underline          = _view.FindViewById<View>     (Resource.Id.underline);
             var param              = underline.LayoutParameters as RelativeLayout.LayoutParams;
+            _view.FindViewById(Resource.Id.charity_latest_donations).Visibility = context == CharityProfileContext.LatestDonations ? ViewStates.Visible : ViewStates.Gone;
+            _view.FindViewById(Resource.Id.charity_my_donations).Visibility = context == CharityProfileContext.MyDonations ? ViewStates.Visible : ViewStates.Gone;
 
             if (param == null) {
                 return;

@@ -112,10 +112,9 @@ namespace VELDAZA.Mobile.Droid.Views
 
             _view = this.BindingInflate(Resource.Layout.CrowdfundingView, null);
 
-            //By default, show the progress view.
+            // The progress view shows until the page is there (its layout binding).
             var loadingContainer = _view.FindViewById<FrameLayout>(Resource.Id.loadingContainer);
             var notifyButtonContainer = _view.FindViewById<BraneNoWebView>(Resource.Id.webView404Page);
-            loadingContainer.Visibility = ViewStates.Visible;
             // The loading view shows first and the web view stays hidden.
             notifyButtonContainer.Visibility = ViewStates.Gone;
 

@@ -397,6 +397,11 @@ namespace Java.Lang
 		public IllegalStateException (string message) : base (message) { }
 	}
 
+	public class IllegalArgumentException : Throwable
+	{
+		public IllegalArgumentException (string message) : base (message) { }
+	}
+
 	[Register ("java/lang/String")]
 	public sealed class String : Object, ICharSequence
 	{

@@ -322,24 +322,39 @@ namespace Android.Views
 	}
 
 	[Register ("android/view/ViewStub")]
+	/// <summary>As on a device: gone until shown; shown, it is replaced by its layout (none: it throws), which then takes its visibility.</summary>
 	public sealed class ViewStub : View
 	{
-		public ViewStub (Context context) : base (context) { }
+		View inflated;
+		public ViewStub (Context context) : base (context) { base.Visibility = ViewStates.Gone; }
 		public ViewStub (Context context, IAttributeSet attrs) : base (context, attrs)
 		{
+			base.Visibility = ViewStates.Gone;
 			if (attrs.GetAttributeValue (AndroidNamespace, "layout") is string layout)
 				LayoutResource = Resources.GetIdentifier (layout, "layout", null);
 		}
 		public int LayoutResource { get; set; }
 
+		public override ViewStates Visibility {
+			get => inflated?.Visibility ?? base.Visibility;
+			set {
+				if (inflated != null)
+					inflated.Visibility = value;
+				else if (value != ViewStates.Gone)
+					Inflate ().Visibility = value;
+			}
+		}
+
 		public View Inflate ()
 		{
+			if (LayoutResource == 0)
+				throw new Java.Lang.IllegalArgumentException ("ViewStub must have a valid layoutResource");
 			var parent = (ViewGroup) Parent;
 			var index = parent.IndexOfChild (this);
 			parent.RemoveView (this);
 			var view = LayoutInflater.From (Context).Inflate (LayoutResource, parent, false);
 			parent.AddView (view, index, LayoutParameters);
-			return view;
+			return inflated = view;
 		}
 	}
 
