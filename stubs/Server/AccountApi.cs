@@ -1,6 +1,6 @@
 // The local server's account requests (part of the stubs/Server stand-in): e-mail check,
 // registration, sign-in by Basic credentials or by a Facebook login, password change and reset,
-// details, address, profile image, the user's donations.
+// details, address, profile image, the user's donations and those the website records.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -152,6 +152,30 @@ namespace LocalServer
             {
                 var donation = store.Donations.FirstOrDefault(d => d.Id == id);
                 return donation == null ? Error(404, "No such donation.") : Json(donation);
+            });
+
+            // What the website records when the signed-in donor gives on its donation page: to a
+            // fundraising page (PageShortName) or straight to a charity (CharityId).
+            app.MapPost("/v1/donations", async (HttpRequest request) =>
+            {
+                var donation = (await Body(request)).ToObject<DonationRecord>();
+                var caller = store.Caller(request);
+                if (caller == null) return Unauthorised();
+                var page = donation.PageShortName == null ? null : store.FindPage(donation.PageShortName);
+                var charity = store.Charities.FirstOrDefault(c => c.Id == (page?.Details.Charity?.Id ?? donation.CharityId));
+                if (charity == null || (donation.PageShortName != null && page == null)) return Error(404, "No such page or charity.");
+                donation.Id = store.Donations.Max(d => d.Id) + 1;
+                donation.DonorId = caller.Account.AccountId;
+                donation.DonorDisplayName = caller.Account.FullName;
+                donation.DonationDate = DateTime.UtcNow;
+                donation.PageTitle = page?.Details.Title;
+                donation.PageOwnerName = page == null ? null : store.Owner(page)?.Account.FullName;
+                donation.CharityId = charity.Id;
+                donation.CharityName = charity.Name;
+                donation.CurrencyCode = donation.DonorLocalCurrencyCode = page?.Details.CurrencyCode ?? "GBP";
+                donation.DonorLocalAmount = donation.Amount;
+                store.Donations.Add(donation);
+                return Json(donation);
             });
         }
 

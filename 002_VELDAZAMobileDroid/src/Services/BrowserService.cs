@@ -1,17 +1,23 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using Android.Content;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
 using VELDAZA.Mobile.Core.Configuration;
 using VELDAZA.Mobile.Core.Models;
 using VELDAZA.Mobile.Core.Services;
+using VELDAZA.Mobile.Core.ViewModels;
 
 namespace VELDAZA.Mobile.Droid.Services
 {
     /// <summary>
     /// Opens web pages in the device's browser. A view showing a page that takes donations gives
-    /// it its Activity and the page (SetupFor...Donation), so the donation page opens for a result
-    /// that comes back to that activity with the IntentRequestCode of its kind.
+    /// it its Activity and the page (SetupFor...Donation), so the donation page opens in the app's
+    /// WebDonationView for a result that comes back to that activity with the IntentRequestCode of
+    /// its kind.
     /// </summary>
     public class BrowserService : IBrowserService
     {
@@ -51,13 +57,15 @@ namespace VELDAZA.Mobile.Droid.Services
 
         public void LoadUrl(string url)
         {
-            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
             var activity = Context as Activity;
             if (activity != null && _requestCode != IntentRequestCode.Unknown)
             {
-                activity.StartActivityForResult(intent, (int)_requestCode);
+                var parameters = new Dictionary<string, string> { { "donationUrl", url }, { "dismissalUrl", _config.JGUrlScheme + "://" } };
+                var request = new MvxViewModelRequest<WebDonationViewModel>(new MvxBundle(parameters), null, MvxRequestedBy.UserAction);
+                activity.StartActivityForResult(Mvx.Resolve<IMvxAndroidViewModelRequestTranslator>().GetIntentFor(request), (int)_requestCode);
                 return;
             }
+            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
             intent.AddFlags(ActivityFlags.NewTask);
             (Context ?? Application.Context).StartActivity(intent);
         }

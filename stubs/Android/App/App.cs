@@ -145,6 +145,8 @@ namespace Android.App
 
 		public void RunOnUiThread (Action action) => action ();
 		public virtual void StartActivityForResult (Intent intent, int requestCode) => AndroidHost.Start (this, intent, requestCode);
+		public void SetResult (Result resultCode) => SetResult (resultCode, null);
+		public void SetResult (Result resultCode, Intent data) { this.resultCode = resultCode; resultData = data; }
 		public void RequestPermissions (string[] permissions, int requestCode) =>
 			OnRequestPermissionsResult (requestCode, permissions, permissions.Select (p => Permission.Granted).ToArray ());
 

@@ -39,7 +39,10 @@ namespace MvvmCross.Droid.Platform
 
         protected override IMvxViewDispatcher CreateViewDispatcher()
         {
-            return new MvxAndroidViewDispatcher(CreateViewPresenter());
+            var presenter = CreateViewPresenter();
+            if (presenter is IMvxAndroidViewModelRequestTranslator translator)
+                Mvx.RegisterSingleton<IMvxAndroidViewModelRequestTranslator>(translator);
+            return new MvxAndroidViewDispatcher(presenter);
         }
     }
 
@@ -82,6 +85,12 @@ namespace MvvmCross.Droid.Views
         void ChangePresentation(MvxPresentationHint hint);
     }
 
+    /// <summary>The Intent that starts a request's view, for an activity started for a result.</summary>
+    public interface IMvxAndroidViewModelRequestTranslator
+    {
+        Intent GetIntentFor(MvxViewModelRequest request);
+    }
+
     /// <summary>Hands view model requests to the presenter on the main thread (the top activity's UI thread).</summary>
     public class MvxAndroidViewDispatcher : MvxMainThreadDispatcher, IMvxViewDispatcher
     {
@@ -111,7 +120,7 @@ namespace MvvmCross.Droid.Views
         }
     }
 
-    public class MvxAndroidViewPresenter : IMvxAndroidViewPresenter
+    public class MvxAndroidViewPresenter : IMvxAndroidViewPresenter, IMvxAndroidViewModelRequestTranslator
     {
         public const string ExtrasKey = "MvxLaunchData";
 
@@ -163,6 +172,8 @@ namespace MvvmCross.Droid.Views
             intent.PutExtra(ExtrasKey, key);
             return intent;
         }
+
+        public Intent GetIntentFor(MvxViewModelRequest request) => CreateIntentForRequest(request);
 
         /// <summary>The request an Intent made by CreateIntentForRequest carries, or null.</summary>
         public static MvxViewModelRequest RequestFrom(Intent intent)
