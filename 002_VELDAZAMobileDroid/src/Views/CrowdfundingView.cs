@@ -192,7 +192,7 @@ namespace VELDAZA.Mobile.Droid.Views
             if (_browserService != null)
             {
                 _browserService.Context = Activity;
-                _browserService.SetupForCrowdfundingDonation(CrowdfundingViewModel.CrowdfundingPage.Name);
+                _browserService.SetupForCrowdfundingDonation(CrowdfundingViewModel.CrowdfundingPage?.Name);
             }
 
             // Assigning the delegates replaces any set earlier, so calling this method more than
