@@ -115,6 +115,8 @@ namespace VELDAZA.Mobile.Droid.Controls
             {
                 if (ImageHelper == null) return;
                 ImageHelper.ImageUrl = value;                
+                // With no picture the default image shows again.
+                if (string.IsNullOrEmpty(value)) ImageResourceId = DefaultImageResourceId;
             }
         }
 

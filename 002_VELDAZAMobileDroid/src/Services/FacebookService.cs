@@ -3,17 +3,21 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using MvvmCross.Platform;
+using VELDAZA.Mobile.Core.Configuration;
 using VELDAZA.Mobile.Core.Models;
 using VELDAZA.Mobile.Core.Services;
 using VELDAZA.Mobile.Core.Services.Interfaces;
 using Xamarin.Facebook;
 using Xamarin.Facebook.Login;
+using Xamarin.Facebook.Share.Model;
+using Xamarin.Facebook.Share.Widget;
 
 namespace VELDAZA.Mobile.Droid.Services
 {
     /// <summary>
     /// Facebook login through the Facebook SDK: the login result is kept until
-    /// CheckFacebookLoginResult reads it, and the profile comes from the "me" request.
+    /// CheckFacebookLoginResult reads it, and the profile comes from the "me" request. App invites
+    /// go through the SDK's app-invite dialog.
     /// </summary>
     public class FacebookService : IFacebookService, IFacebookCallback
     {
@@ -61,9 +65,33 @@ namespace VELDAZA.Mobile.Droid.Services
             AppEvents.LogEvent(_context, eventName);
         }
 
+        /// <summary>
+        /// Shows Facebook's app-invite dialog with the app's store page as the app link and hands
+        /// back what the dialog answered.
+        /// </summary>
         public void SendAppInvite(Action<FacebookAppInviteResult> completion)
         {
-            completion?.Invoke(new FacebookAppInviteResult(FacebookAppInviteResult.FacebookAppInviteResultType.Failed, "App invites are not available"));
+            var dialog = new AppInviteDialog(Mvx.Resolve<IUserInteraction>() is UserInteraction ui ? ui.CurrentActivity as Activity : null);
+            dialog.RegisterCallback(new AppInviteCallback(completion));
+            dialog.Show(new AppInviteContent.Builder().SetApplinkUrl("https://play.google.com/store/apps/details?id=" + Mvx.Resolve<IAppPlatformConfigurationSettings>().PackageName).Build());
+        }
+
+        private class AppInviteCallback : Java.Lang.Object, IFacebookCallback<AppInviteDialog.Result>
+        {
+            private readonly Action<FacebookAppInviteResult> _completion;
+
+            public AppInviteCallback(Action<FacebookAppInviteResult> completion)
+            {
+                _completion = completion;
+            }
+
+            public void OnSuccess(AppInviteDialog.Result result) => Answer(FacebookAppInviteResult.FacebookAppInviteResultType.Success, null);
+
+            public void OnCancel() => Answer(FacebookAppInviteResult.FacebookAppInviteResultType.Cancelled, null);
+
+            public void OnError(FacebookException error) => Answer(FacebookAppInviteResult.FacebookAppInviteResultType.Failed, error.Message);
+
+            private void Answer(FacebookAppInviteResult.FacebookAppInviteResultType type, string error) => _completion?.Invoke(new FacebookAppInviteResult(type, error));
         }
 
         public void OnSuccess(LoginResult result)

@@ -142,6 +142,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
             this._pagesAndDonationsViewModel = new PagesAndDonationsViewModel(messenger, userService, networkReachabilityService, accountService, fundraisingService, crowdfundingViewModel, config);
             this._pageCreatedToken = messenger.Subscribe<FundraisingPageCreatedMessage>(this.HandleFundraisingPageCreated);
             _profileUpdatedToken = messenger.Subscribe<ProfileUpdatedMessage>(HandleProfileUpdated);
+            // The list is built from the children, so each refresh announces it afresh.
+            DataRefreshComplete += (sender, e) => RaisePropertyChanged(() => ItemsSource);
 
         }
 
