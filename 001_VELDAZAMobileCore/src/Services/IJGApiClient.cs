@@ -147,6 +147,12 @@
 		Task<IHttpClientResponse<IEnumerable<NotificationCategory>>> GetNotificationCategories();
  
 	    Task<IHttpClientResponse> UpdateUserNotificationCategorySubscriptions(UserNotificationSubscriptions userNotificationSubscriptions);
+
+	    /// <summary>
+	    /// The log-out's own update of the subscriptions: it still carries the credentials being
+	    /// signed out, so its 401 means nothing and starts no further log-out.
+	    /// </summary>
+	    Task<IHttpClientResponse> UpdateUserNotificationCategorySubscriptionsNoAuthCheck(UserNotificationSubscriptions userNotificationSubscriptions);
  
 	    Task<IHttpClientResponse<UserNotificationSubscriptions>> GetUserNotificationCategorySubscriptions(Guid userGuid);
  
@@ -154,6 +160,10 @@
  
 	    Task<IHttpClientResponse> AcknowledgePushNotificationReceipt(int notificationId);
  
+	    /// <summary>
+	    /// Only the log-out removes the device, with the credentials being signed out: its 401
+	    /// means nothing and starts no further log-out.
+	    /// </summary>
 	    Task<IHttpClientResponse> DeleteDevice(Guid userGuid, string deviceToken);
  
 	    Task<IHttpClientResponse> ResetBadgeCount(Guid userGuid);

@@ -13,6 +13,7 @@
 	    System.Uri BaseAddress { get; set; }
         HttpRequestHeaders DefaultRequestHeaders { get; }
         Task<HttpResponseMessage> DeleteAsync(string requestUri);
+        Task<HttpResponseMessage> DeleteAsyncNoAuthCheck(string requestUri);
         Task<HttpResponseMessage> GetAsync(string requestUri);
         /// <summary>
         /// Each NoAuthCheck variant is for calls that must work before login or after the session

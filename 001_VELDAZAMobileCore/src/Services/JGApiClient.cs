@@ -348,6 +348,11 @@ namespace VELDAZA.Mobile.Core.Services
             return Read(() => _httpClient.PutAsync("notifications/subscriptions/" + userNotificationSubscriptions.UserGuid, Json(userNotificationSubscriptions)));
         }
 
+        public Task<IHttpClientResponse> UpdateUserNotificationCategorySubscriptionsNoAuthCheck(UserNotificationSubscriptions userNotificationSubscriptions)
+        {
+            return Read(() => _httpClient.PutAsyncNoAuthCheck("notifications/subscriptions/" + userNotificationSubscriptions.UserGuid, Json(userNotificationSubscriptions)));
+        }
+
         public Task<IHttpClientResponse> UpdateUserDeviceToken(UserDeviceToken userDeviceToken)
         {
             return Read(() => _httpClient.PutAsync("notifications/devices/" + userDeviceToken.UserGuid, Json(userDeviceToken)));
@@ -355,7 +360,7 @@ namespace VELDAZA.Mobile.Core.Services
 
         public Task<IHttpClientResponse> DeleteDevice(Guid userGuid, string deviceToken)
         {
-            return Read(() => _httpClient.DeleteAsync("notifications/devices/" + userGuid + "?token=" + Escape(deviceToken ?? "")));
+            return Read(() => _httpClient.DeleteAsyncNoAuthCheck("notifications/devices/" + userGuid + "?token=" + Escape(deviceToken ?? "")));
         }
 
         public Task<IHttpClientResponse> AcknowledgePushNotificationReceipt(int notificationId)

@@ -191,8 +191,8 @@ namespace VELDAZA.Mobile.Core.Services
 					}
 				}
 
-	            //Update subscriptions
-				await _apiClient.UpdateUserNotificationCategorySubscriptions (new UserNotificationSubscriptions {
+	            //Update subscriptions (with the credentials being signed out: a 401 here starts no further log-out)
+				await _apiClient.UpdateUserNotificationCategorySubscriptionsNoAuthCheck (new UserNotificationSubscriptions {
 					UserGuid = user.UserGuid,
 					NotificationCategoryIds = user.Settings.NotificationSettings.SubscribedNotificationCategoryIds
 

@@ -31,15 +31,18 @@ namespace VELDAZA.Mobile.Core.ViewModels
         private bool _isFirstNameValid;
         private bool _isLastNameValid;
         private bool _isRegistrationPasswordValid;
+        private readonly IAccountService _accountService;
 
         public LoginViewModel(IMvxMessenger messenger,
                               IUserService userService,
                               INetworkReachabilityService networkReachabilityService,
                               IAnalyticsService analyticsService,
                               IFacebookService facebookService,
-                              IAuthenticationService authenticationService)
+                              IAuthenticationService authenticationService,
+                              IAccountService accountService)
             : base(messenger, userService, networkReachabilityService, analyticsService, facebookService, authenticationService)
         {
+            _accountService = accountService;
             Title = Strings.LoginButtonTitle;
         }
 
@@ -247,7 +250,9 @@ namespace VELDAZA.Mobile.Core.ViewModels
 
         /// <summary>
         /// The view checks the names and password before running this; they are checked again here
-        /// so nothing is sent that the service would refuse.
+        /// so nothing is sent that the service would refuse. SuccessfullySignedUpMessage waits for
+        /// the new account's details, as log-in's message waits for its sign-in: its handler
+        /// subscribes the account by its user id, which only the details bring.
         /// </summary>
         public ICommand RegisterAccount
         {
@@ -266,17 +271,27 @@ namespace VELDAZA.Mobile.Core.ViewModels
 
                     NetworkActivity = true;
                     var registered = false;
+                    var accountKnown = false;
                     try
                     {
                         var response = await _authenticationService.RegisterAccount(Email, RegistrationPassword, FirstName, LastName);
                         registered = response.Success;
                         if (!registered)
                             Messenger.Publish(new ErrorRaisedMessage(this, Strings.SignUpButtonTitle, response.ErrorText ?? Strings.DefaultErrorMessageText));
+                        else
+                        {
+                            // Stores the account's user id on the local user.
+                            var account = await _accountService.GetAccountAsync();
+                            accountKnown = account.Success;
+                            if (!accountKnown)
+                                LogException(new Exception("Signed up, but the new account's details could not be read: " + account.ErrorText));
+                        }
                     }
                     catch (Exception e)
                     {
                         LogException(e);
-                        PublishStandardErrorMessage();
+                        if (!registered)
+                            PublishStandardErrorMessage();
                     }
                     NetworkActivity = false;
 
@@ -288,7 +303,8 @@ namespace VELDAZA.Mobile.Core.ViewModels
 
                     _analyticsService.SetUserIdentity(Email, IdentityContext.Registration);
                     Messenger.Publish(new AnalyticsEventMessage(this, AnalyticsEvent.SignUp_Successful));
-                    Messenger.Publish(new SuccessfullySignedUpMessage(this));
+                    if (accountKnown)
+                        Messenger.Publish(new SuccessfullySignedUpMessage(this));
                     ClearStackAndShowViewModel<TabbedHomeViewModel>();
                 });
             }

@@ -8,6 +8,7 @@
 //   await app.SignInAsync(email, password);                         // through GetStarted and LoginView
 //   FacebookSdk.SetDeviceUser("10001", "sam.lee@example.com");      // the Facebook stand-in's user
 //   AndroidHost.Screens / Dialogs / Urls; DroidHarness.WaitUntil(() => ...)
+//   await app.Quiet();                                             // the app's requests have settled
 //
 // Each Start is a fresh launch: a new server with the seed's state on a free loopback port
 // (VELDAZA_SERVER_URL), a new data folder (AndroidHost.DataDirectory), no Facebook user, the app's
@@ -109,10 +110,19 @@ namespace Droid.Tests.Harness
             }
         }
 
+        /// <summary>Waits (up to 10 s) until the app's requests to the server have been quiet for a while: the work they started has run its course.</summary>
+        public async Task Quiet()
+        {
+            for (var waited = 0; waited < 10000 && !IsQuiet(500); waited += 20)
+                await Task.Delay(20);
+        }
+
+        private bool IsQuiet(int forMilliseconds) => _requests == 0 && Environment.TickCount64 - _lastRequestEnd >= forMilliseconds;
+
         /// <summary>Ends the launch once the app's requests have been quiet for a while, so its work left running does not reach the next launch.</summary>
         public void Dispose()
         {
-            for (var waited = 0; waited < 5000 && (_requests > 0 || Environment.TickCount64 - _lastRequestEnd < 200); waited += 20)
+            for (var waited = 0; waited < 5000 && !IsQuiet(200); waited += 20)
                 Thread.Sleep(20);
             _server?.StopAsync().Wait();
         }
