@@ -1,5 +1,4 @@
 using System.Net;
-using System.Threading;
 using System.Threading.Tasks;
 using Core.Tests.Harness;
 using MvvmCross.Plugins.Messenger;
@@ -27,23 +26,6 @@ namespace Core.Tests
             Assert.False(account.Success);
             Assert.True(unauthorised > 0);
             await CoreHarness.WaitUntil(() => h.Resolve<ITokenService>().GetToken() == null);
-        }
-
-        [Fact]
-        public async Task CallsRefusedTogetherSignTheUserOutOnce()
-        {
-            using var h = await CoreHarness.StartAsync();
-            await h.SignInAsync();
-            var unauthorised = 0;
-            var token = h.Resolve<IMvxMessenger>().Subscribe<CurrentUserUnauthorisedMessage>(m => Interlocked.Increment(ref unauthorised));
-            var api = h.Resolve<IJGApiClient>();
-            api.UpdateBasicAuthHeader(CoreHarness.Email, "no longer the password");
-
-            await Task.WhenAll(api.GetAccountAsync(), api.GetFundraisingPagesAsync(), api.GetCrowdfundingPagesAsync());
-            // The log-out that follows sends its own calls with the refused credentials, then drops the token.
-            await CoreHarness.WaitUntil(() => h.Resolve<ITokenService>().GetToken() == null);
-
-            Assert.Equal(1, unauthorised);
         }
 
         [Fact]

@@ -19,9 +19,6 @@ namespace VELDAZA.Mobile.Core.Services
 	{
 		private readonly HttpClient _httpClient = new HttpClient(new NativeMessageHandler());
 		private readonly IMvxMessenger _messenger = Mvx.Resolve<IMvxMessenger>();
-		private readonly object _refusedLock = new object();
-		/// <summary>The Authorization header of the last request refused with a 401; null when it had none.</summary>
-		private string _refusedCredentials;
 
 		#region HttpClient Wrappers
 
@@ -132,29 +129,12 @@ namespace VELDAZA.Mobile.Core.Services
 
 		/// <summary>
 		/// Check for a 401 unauthorised response from the API and logout the user in this case.
-		/// The credentials a request was refused with sign the user out once: calls that were
-		/// under way together (the tabs, a refresh) and are refused with the same credentials
-		/// start no further log-out. Once those credentials are accepted again (a new sign-in
-		/// with them), a later refusal signs out again.
 		/// </summary>
 		private void CheckAuthenticationStatus(HttpResponseMessage response)
 		{
-			if (response.IsSuccessStatusCode && _refusedCredentials != null) {
-				lock (_refusedLock) {
-					if (response.RequestMessage?.Headers?.Authorization?.ToString() == _refusedCredentials)
-						_refusedCredentials = null;
-				}
-			}
 			// Only 401 triggers sign-out; 403 and other failures pass through untouched.
 			if (response.StatusCode == HttpStatusCode.Unauthorized) {
-				var credentials = response.RequestMessage?.Headers?.Authorization?.ToString();
-				bool signOut;
-				lock (_refusedLock) {
-					signOut = credentials == null || credentials != _refusedCredentials;
-					_refusedCredentials = credentials;
-				}
-				if (signOut)
-					_messenger.Publish(new CurrentUserUnauthorisedMessage(this));
+				_messenger.Publish(new CurrentUserUnauthorisedMessage(this));
 				var analyticsMsg = new AnalyticsEventMessage(this, AnalyticsEvent.User_Unauthorised_Api_Call);
 				// Falls back to an empty string when the request or its URI is unavailable, so the
 				// analytics property is always set.
