@@ -29,6 +29,11 @@ namespace VELDAZA.Mobile.Core.Services
 			return response;
 		}
 
+		public async Task<HttpResponseMessage> DeleteAsyncNoAuthCheck (string requestUri)
+		{
+			return await _httpClient.DeleteAsync (requestUri).ConfigureAwait (false);
+		}
+
 		/// <summary>
 		/// Unlike the other wrappers, any exception here becomes a 503 response, so callers always
 		/// get a response object and must check its status.
