@@ -25,11 +25,12 @@ namespace VELDAZA.Mobile.Droid
         #region IUserInteraction impl
 
         /// <summary>
-        /// Intentionally empty on this platform.
+        /// Shown as the other messages are: a custom toast.
         /// </summary>
         public void ShowSuccessullActivityCompleted(string message = null, ToastDuration duration = ToastDuration.Normal,
             CancellationToken? dismiss = null)
         {
+            Toast(message, duration: duration, dismiss: dismiss, dismissAction: null);
         }
 
         private RelativeLayout _loadingView;
@@ -90,9 +91,21 @@ namespace VELDAZA.Mobile.Droid
             });
         }
 
+        /// <summary>
+        /// A dialog with the two buttons: okButton answers true, cancelButton false.
+        /// </summary>
         public void Confirm(string message, Action<bool> answer, string title = null, string okButton = "OK",
             string cancelButton = "Cancel")
         {
+            CurrentActivity.RunOnUiThread(() =>
+            {
+                new Android.App.AlertDialog.Builder(CurrentActivity)
+                    .SetTitle(title)
+                    .SetMessage(message)
+                    .SetPositiveButton(okButton, (s, e) => answer(true))
+                    .SetNegativeButton(cancelButton, (s, e) => answer(false))
+                    .Show();
+            });
         }
 
         /// <summary>

@@ -3,6 +3,7 @@
 //   - ExifInterface reads no EXIF tags: every picture reads as upright (Normal).
 //   - Google Cloud Messaging's InstanceID gives the install a token of its own, kept in the
 //     app's data folder; nothing is registered anywhere.
+//   - GcmListenerService receives only what a test's own AndroidHost.DeliverPushMessage hands it.
 using System;
 using System.IO;
 using Android.Content;
@@ -37,6 +38,12 @@ namespace Android.Gms.Gcm
 	public static class GoogleCloudMessaging
 	{
 		public const string InstanceIdScope = "GCM";
+	}
+
+	[Android.Runtime.Register ("com/google/android/gms/gcm/GcmListenerService")]
+	public abstract class GcmListenerService : Android.App.Service
+	{
+		public virtual void OnMessageReceived (string from, Android.OS.Bundle data) { }
 	}
 }
 

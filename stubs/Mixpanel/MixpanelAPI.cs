@@ -1,6 +1,7 @@
 // Plain stand-in for the Mixpanel analytics SDK binding (Mixpanel.Android), not the SDK itself:
-// only the members the app's code calls. Nothing is sent anywhere and no in-app notification or
-// survey is ever available. Compiled into 004's assembly, next to the type registrations that name
+// only the members the app's code calls. Nothing is sent anywhere and no survey is ever available;
+// an in-app notification is available only once a test's own OfferNotification sets one, and is
+// handed out once. Compiled into 004's assembly, next to the type registrations that name
 // these types. Inside namespace Mixpanel.Android.*, Android.X would mean Mixpanel.Android.X, so the
 // platform types are written global::Android.X.
 using System.Collections.Generic;
@@ -24,6 +25,11 @@ namespace Mixpanel.Android.MpMetrics
 		}
 
 		public IPeople People => people;
+
+		static InAppNotification offered;
+
+		/// <summary>A test's own call: People.NotificationIfAvailable hands this notification once. None otherwise.</summary>
+		public static void OfferNotification (InAppNotification notification) => offered = notification;
 
 		public void Identify (string distinctId)
 		{
@@ -59,7 +65,7 @@ namespace Mixpanel.Android.MpMetrics
 
 		public class PeopleImpl : IPeople
 		{
-			public InAppNotification NotificationIfAvailable => null;
+			public InAppNotification NotificationIfAvailable => System.Threading.Interlocked.Exchange (ref offered, null);
 
 			public void ShowNotificationIfAvailable (global::Android.App.Activity activity)
 			{

@@ -36,10 +36,22 @@ namespace VELDAZA.Mobile.Droid.Views
                 SetContentView(ResourceId);
         }
 
+        /// <summary>
+        /// True while one of the app's screens is in front (resumed).
+        /// </summary>
+        public static bool IsInFront { get; private set; }
+
         protected override void OnResume()
         {
             base.OnResume();
             ((UserInteraction)UIInteraction).CurrentActivity = this;
+            IsInFront = true;
+        }
+
+        protected override void OnPause()
+        {
+            base.OnPause();
+            IsInFront = false;
         }
 
         public int GetStatusBarHeight()

@@ -14,6 +14,9 @@
 // Intents that name no activity (camera, file picker, share sheet) are printed, and answered only as
 // a test's own AnswerNextIntent says. DataDirectory is
 // the app's data folder (shared preferences, files).
+// A push message reaches the app's GcmListenerService only through a test's own DeliverPushMessage;
+// notifications posted are printed and kept in Notifications. PressHome sends the app to the
+// background (the top activity paused and stopped).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,11 +41,13 @@ namespace Android.App
 		static readonly List<string> toasts = new List<string> ();
 		static readonly List<AlertDialog> dialogs = new List<AlertDialog> ();
 		static readonly List<string> urls = new List<string> ();
+		static readonly List<Notification> notifications = new List<Notification> ();
 		// Copies, as the app's background work may record while a caller reads.
 		public static IReadOnlyList<string> Screens { get { lock (screens) return screens.ToList (); } }
 		public static IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList (); } }
 		public static IReadOnlyList<AlertDialog> Dialogs { get { lock (dialogs) return dialogs.ToList (); } }
 		public static IReadOnlyList<string> Urls { get { lock (urls) return urls.ToList (); } }
+		public static IReadOnlyList<Notification> Notifications { get { lock (notifications) return notifications.ToList (); } }
 		public static event EventHandler<string> ScreenShown;
 
 		public static string DataDirectory {
@@ -58,7 +63,7 @@ namespace Android.App
 			lock (stack)
 				stack.Clear ();
 			nextAnswer = null;
-			foreach (var list in new System.Collections.IList [] { screens, toasts, dialogs, urls })
+			foreach (var list in new System.Collections.IList [] { screens, toasts, dialogs, urls, notifications })
 				lock (list)
 					list.Clear ();
 			var assemblies = LoadAll ();
@@ -120,6 +125,35 @@ namespace Android.App
 			lock (dialogs)
 				dialogs.Add (dialog);
 			Print ("dialog: " + dialog);
+		}
+
+		internal static void Record (Notification notification)
+		{
+			lock (notifications)
+				notifications.Add (notification);
+			Print ("notification: " + notification);
+		}
+
+		/// <summary>A test's own call: Google Cloud Messaging hands a push message to the app's GcmListenerService (OnMessageReceived, on the caller's thread). No message arrives otherwise.</summary>
+		public static void DeliverPushMessage (string from, Bundle data)
+		{
+			var type = LoadAll ().SelectMany (Types).First (t => t.IsSubclassOf (typeof (Android.Gms.Gcm.GcmListenerService)) && !t.IsAbstract);
+			var service = (Android.Gms.Gcm.GcmListenerService) Activator.CreateInstance (type, true);
+			service.OnCreate ();
+			service.OnMessageReceived (from, data);
+			service.OnDestroy ();
+		}
+
+		/// <summary>The user presses Home: the activity on top is paused and stopped, the app is in the background.</summary>
+		public static void PressHome ()
+		{
+			var top = CurrentActivity;
+			if (top != null && top.resumed) {
+				top.resumed = false;
+				top.OnPause ();
+			}
+			if (top != null)
+				Stop (top);
 		}
 
 		internal static void OpenUrl (string url)

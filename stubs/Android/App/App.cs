@@ -14,7 +14,7 @@ namespace Android.App
 	public enum Result { Canceled = 0, Ok = -1 }
 
 	[Flags]
-	public enum PendingIntentFlags { UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
+	public enum PendingIntentFlags { OneShot = 0x40000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
 
 	[AttributeUsage (AttributeTargets.Class)]
 	public sealed class ActivityAttribute : Attribute
@@ -66,6 +66,13 @@ namespace Android.App
 		public virtual void OnCreate () { }
 		public virtual StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
 		public virtual void OnDestroy () { }
+	}
+
+	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class IntentFilterAttribute : Attribute
+	{
+		public IntentFilterAttribute (string[] actions) { Actions = actions; }
+		public string[] Actions { get; }
 	}
 
 	public enum StartCommandResult { Sticky = 1, NotSticky = 2 }
@@ -221,6 +228,9 @@ namespace Android.App
 			public Builder (Context context) { dialog = new AlertDialog (context); }
 			public Builder SetTitle (string title) { dialog.title = title; return this; }
 			public Builder SetItems (string[] items, EventHandler<DialogClickEventArgs> handler) { dialog.items = items; dialog.itemsHandler = handler; return this; }
+			public Builder SetMessage (string message) { dialog.message = message; return this; }
+			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons [DialogButtonType.Positive] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>> (text, handler); return this; }
+			public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons [DialogButtonType.Negative] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>> (text, handler); return this; }
 			public AlertDialog Create () => dialog;
 			public AlertDialog Show () { dialog.Show (); return dialog; }
 		}
@@ -231,10 +241,44 @@ namespace Android.App
 	[Register ("android/app/PendingIntent")]
 	public sealed class PendingIntent : Java.Lang.Object
 	{
-		PendingIntent (Intent intent) { Intent = intent; }
+		readonly Context context;
+		PendingIntent (Context context, Intent intent) { this.context = context; Intent = intent; }
 		internal Intent Intent { get; }
 		public IntentSender IntentSender { get; } = new IntentSender ();
-		public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent);
+		public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (context, intent);
+		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (context, intent);
+
+		/// <summary>What a tap on a notification does with its content intent: starts the activity it names.</summary>
+		public void Send () => AndroidHost.Start (context, Intent, -1);
+	}
+
+	/// <summary>A notification the stand-in prints and records (AndroidHost.Notifications); a test taps it with ContentIntent.Send().</summary>
+	[Register ("android/app/Notification")]
+	public class Notification : Java.Lang.Object
+	{
+		public string Title { get; private set; }
+		public string Text { get; private set; }
+		public PendingIntent ContentIntent { get; set; }
+
+		public override string ToString () => Title + ": " + Text;
+
+		public class Builder : Java.Lang.Object
+		{
+			readonly Notification notification = new Notification ();
+			public Builder (Context context) { }
+			public Builder SetSmallIcon (int icon) => this;
+			public Builder SetAutoCancel (bool autoCancel) => this;
+			public Builder SetContentTitle (string title) { notification.Title = title; return this; }
+			public Builder SetContentText (string text) { notification.Text = text; return this; }
+			public Builder SetContentIntent (PendingIntent intent) { notification.ContentIntent = intent; return this; }
+			public Notification Build () => notification;
+		}
+	}
+
+	[Register ("android/app/NotificationManager")]
+	public class NotificationManager : Java.Lang.Object
+	{
+		public void Notify (int id, Notification notification) => AndroidHost.Record (notification);
 	}
 }
 

@@ -24,6 +24,7 @@ namespace Android.Content
 		public const string InputMethodService = "input_method";
 		public const string LayoutInflaterService = "layout_inflater";
 		public const string WindowService = "window";
+		public const string NotificationService = "notification";
 
 		protected Context () { }
 		protected Context (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
@@ -39,6 +40,7 @@ namespace Android.Content
 			InputMethodService => new Views.InputMethods.InputMethodManager (),
 			LayoutInflaterService => LayoutInflater.From (this),
 			WindowService => new WindowManager (),
+			NotificationService => new NotificationManager (),
 			_ => null,
 		};
 
@@ -118,6 +120,7 @@ namespace Android.Content
 		public Intent PutExtra (string name, long value) { Ensure ().PutLong (name, value); return this; }
 		public Intent PutExtra (string name, Bundle value) { Ensure ().PutBundle (name, value); return this; }
 		public Intent PutExtra (string name, Java.Lang.Object value) { Ensure ().Put (name, value); return this; }
+		public Intent PutExtras (Bundle extras) { Ensure ().PutAll (extras); return this; }
 		public bool HasExtra (string name) => extras != null && extras.ContainsKey (name);
 		public string GetStringExtra (string name) => extras?.GetString (name);
 		public int GetIntExtra (string name, int defaultValue) => extras == null ? defaultValue : extras.GetInt (name, defaultValue);

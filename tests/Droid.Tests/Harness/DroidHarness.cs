@@ -7,7 +7,8 @@
 //   app.Click(Resource.Id.getStartedLoginButton);                   // a view of the top activity
 //   await app.SignInAsync(email, password);                         // through GetStarted and LoginView
 //   FacebookSdk.SetDeviceUser("10001", "sam.lee@example.com");      // the Facebook stand-in's user
-//   AndroidHost.Screens / Dialogs / Urls; DroidHarness.WaitUntil(() => ...)
+//   AndroidHost.Screens / Dialogs / Urls / Notifications; app.Answered (the server's requests and statuses)
+//   AndroidHost.DeliverPushMessage(from, data); AndroidHost.PressHome(); DroidHarness.WaitUntil(() => ...)
 //
 // Each Start is a fresh launch: a new server with the seed's state on a free loopback port
 // (VELDAZA_SERVER_URL), a new data folder (AndroidHost.DataDirectory), no Facebook user, the app's
@@ -48,6 +49,10 @@ namespace Droid.Tests.Harness
 
         public string ServerUrl { get; private set; }
 
+        private readonly System.Collections.Generic.List<string> _answered = new System.Collections.Generic.List<string>();
+        /// <summary>The requests the server has answered, as "POST /v1/notifications/7/receipt 204".</summary>
+        public string[] Answered { get { lock (_answered) return _answered.ToArray(); } }
+
         public static DroidHarness Start(string signInEmail = null, string signInPassword = null)
         {
             var harness = new DroidHarness { ServerUrl = "http://127.0.0.1:" + FreePort() };
@@ -56,7 +61,11 @@ namespace Droid.Tests.Harness
             {
                 Interlocked.Increment(ref harness._requests);
                 try { await next(); }
-                finally { harness._lastRequestEnd = Environment.TickCount64; Interlocked.Decrement(ref harness._requests); }
+                finally
+                {
+                    lock (harness._answered) harness._answered.Add(context.Request.Method + " " + context.Request.Path + " " + context.Response.StatusCode);
+                    harness._lastRequestEnd = Environment.TickCount64; Interlocked.Decrement(ref harness._requests);
+                }
             });
             harness._server.StartAsync().Wait();
             Environment.SetEnvironmentVariable("VELDAZA_SERVER_URL", harness.ServerUrl);
