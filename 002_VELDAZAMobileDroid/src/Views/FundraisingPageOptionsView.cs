@@ -33,6 +33,11 @@ namespace VELDAZA.Mobile.Droid.Views
             FindViewById<Button>(Resource.Id.options_extend_week).Click += (sender, e) => OptionsViewModel.ExtendPageByPeriod.Execute(ExtensionPeriod.Week);
             FindViewById<Button>(Resource.Id.options_extend_month).Click += (sender, e) => OptionsViewModel.ExtendPageByPeriod.Execute(ExtensionPeriod.Month);
             FindViewById<Button>(Resource.Id.options_extend_year).Click += (sender, e) => OptionsViewModel.ExtendPageByPeriod.Execute(ExtensionPeriod.Year);
+            FindViewById<Button>(Resource.Id.options_extend_date).Click += (sender, e) =>
+            {
+                var expiry = OptionsViewModel.FundraisingPage.ExpiryDate;
+                new DatePickerDialog(this, (s, d) => OptionsViewModel.ExtendPageByDate.Execute(d.Date), expiry.Year, expiry.Month - 1, expiry.Day).Show();
+            };
 
             var offlineAmount = FindViewById<EditText>(Resource.Id.options_offline_amount);
             FindViewById<Button>(Resource.Id.options_update_offline_amount).Click += (sender, e) =>

@@ -146,6 +146,9 @@ namespace VELDAZA.Mobile.Droid.Views
 				Toolbar?.Menu?.FindItem(Resource.Id.action_post_update)?.SetVisible(_ownPage);
 				Toolbar?.Menu?.FindItem(Resource.Id.action_edit)?.SetVisible(_ownPage);
 				Toolbar?.Menu?.FindItem(Resource.Id.action_edit_offline_total)?.SetVisible(_ownPage);
+				Toolbar?.Menu?.FindItem(Resource.Id.action_page_options)?.SetVisible(_ownPage);
+				var page = FundraisingViewModel?.FundraisingPage;
+				Toolbar?.Menu?.FindItem(Resource.Id.action_reopen_page)?.SetVisible(_ownPage && page != null && (page.Status != FundraisingPageStatus.Active || page.ExpiryDate.Date < DateTime.Today));
 			}
 		}
 
@@ -456,7 +459,30 @@ namespace VELDAZA.Mobile.Droid.Views
 		   FundraisingViewModel.DonationCompleted += DonationCompleted;
 		   FundraisingViewModel.PostedFundraisingUpdate -= PostedFundraisingUpdate;
 		   FundraisingViewModel.PostedFundraisingUpdate += PostedFundraisingUpdate;
+		   FundraisingViewModel.PageDeleted -= PageDeleted;
+		   FundraisingViewModel.PageDeleted += PageDeleted;
+		   FundraisingViewModel.PageReopened -= PageReopened;
+		   FundraisingViewModel.PageReopened += PageReopened;
    		}
+
+		private void PageDeleted(object sender, EventArgs e) =>
+			base.Activity?.RunOnUiThread(() => FragmentManager?.PopBackStackImmediate());
+
+		private void PageReopened(object sender, PageReopendEventArgs e)
+		{
+			if (!e.Success)
+				return;
+			Toolbar?.Menu?.FindItem(Resource.Id.action_reopen_page)?.SetVisible(false);
+			UserInteraction.Toast("Your page is open again.", ToastStyle.Notice, ToastDuration.Long);
+		}
+
+		private void ReopenPageDialog_Click(object sender, DialogClickEventArgs e)
+		{
+			if (e.Which < 3)
+				FundraisingViewModel?.ReopenPageByExtension?.Execute(new[] { ExtensionPeriod.Week, ExtensionPeriod.Month, ExtensionPeriod.Year }[e.Which]);
+			else if (e.Which == 3)
+				new DatePickerDialog(Context, (s, d) => FundraisingViewModel?.ReopenPageBySpecificDate?.Execute(d.Date), DateTime.Today.Year, DateTime.Today.Month - 1, DateTime.Today.Day).Show();
+		}
 
 		private void PostedFundraisingUpdate(object s, EventArgs e) =>
 			_listAdapter.FundraisingViewModelContext = FundraisingViewModelContext.Updates;
@@ -629,6 +655,15 @@ namespace VELDAZA.Mobile.Droid.Views
 
 			if(e.Item.ItemId == Resource.Id.action_notification_preferences)
 				FundraisingViewModel?.EditNotificationsCommand?.Execute("editNotificationsBarButton");
+
+			if(e.Item.ItemId == Resource.Id.action_page_options)
+				FundraisingViewModel?.ShowPageOptionsCommand?.Execute(null);
+
+			if(e.Item.ItemId == Resource.Id.action_reopen_page)
+				new AlertDialog.Builder(Context)
+					.SetTitle("Reopen your page")
+					.SetItems(new string[] { "For a week", "For a month", "For a year", "Until a date", "Cancel" }, ReopenPageDialog_Click)
+					.Show();
 
 			if(e.Item.ItemId == Resource.Id.action_edit_title)
 			{

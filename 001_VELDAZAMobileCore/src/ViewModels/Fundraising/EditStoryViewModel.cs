@@ -88,7 +88,10 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
 
                     FinishedSavingStory?.Invoke(this, new StorySaveResultArgs { Success = success });
                     if (success)
+                    {
+                        Messenger.Publish(new Messages.UI.Fundraising.FundraisingPageUpdatedMessage(this) { PageShortName = PageShortName });
                         Close(this);
+                    }
                 });
             }
         }

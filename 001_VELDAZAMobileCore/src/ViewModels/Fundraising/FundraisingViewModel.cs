@@ -30,6 +30,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
         private MvxSubscriptionToken _imageDeletedToken;
         private MvxSubscriptionToken _galleryDismissedToken;
         private MvxSubscriptionToken _defaultImageUpdatedToken;
+        private MvxSubscriptionToken _storySavedToken;
 
         public event EventHandler PageNotRefreshed;
         public event EventHandler PostedFundraisingUpdate;
@@ -790,6 +791,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                     Messenger?.Publish(analyticsEvent);
 
                     ShowViewModel<EditStoryViewModel>(new { pageShortName = PageShortName, story = Story });
+                    // The story screen tells of a saved story; the page reloads to show it.
+                    _storySavedToken = Messenger.Subscribe<Messages.UI.Fundraising.FundraisingPageUpdatedMessage>(m => { if (m.Sender is EditStoryViewModel && m.PageShortName == PageShortName) RefreshPage.Execute(null); });
                 });
             }
         }
