@@ -38,6 +38,7 @@ namespace Droid.Tests
             var edit = await app.WaitFor<EditProfileView>();
             var firstName = edit.FindViewById<EditText>(Resource.Id.edit_profile_first_name);
             await DroidHarness.WaitUntil(() => firstName.Text == "Jane");
+            await app.Quiet(); // the screen has loaded the account from the server too
             firstName.Text = "Janet";
             app.Click(Resource.Id.edit_profile_save);
 

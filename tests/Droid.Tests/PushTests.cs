@@ -31,6 +31,7 @@ namespace Droid.Tests
             await DroidHarness.WaitUntil(() => home.FindViewById(VELDAZA.Mobile.Droid.Resource.Id.feed_start_fundraising) != null);
 
             // The app in the background: the push message is posted as a notification, and its tap opens the page.
+            await app.Quiet();
             AndroidHost.PressHome();
             AndroidHost.DeliverPushMessage("sender", DonationPush());
             Assert.Empty(AndroidHost.Dialogs);

@@ -40,9 +40,9 @@ namespace Droid.Tests
             var id = await DonateOnTheWebsite(app, new JObject { ["PageShortName"] = "jane-runs-london", ["Amount"] = 12, ["Message"] = "Go go Jane" });
             donation.WebView.Navigate(ExitUrl(donation.Url));
 
-            var again = await Loaded<FundraisingView>(home, f => f != page && ((FundraisingViewModel)f.ViewModel).Donations != null);
+            // The page opens afresh and, once its donations are fetched, lists the new one.
+            var again = await Loaded<FundraisingView>(home, f => f != page && ((FundraisingViewModel)f.ViewModel).Donations?.Donations.Any(d => d.Donation.Id == id) == true);
             Assert.Equal("jane-runs-london", ((FundraisingViewModel)again.ViewModel).PageShortName);
-            Assert.Contains(((FundraisingViewModel)again.ViewModel).Donations.Donations, d => d.Donation.Id == id);
         }
 
         [Fact]
@@ -58,9 +58,8 @@ namespace Droid.Tests
             var id = await DonateOnTheWebsite(app, new JObject { ["CharityId"] = 2002, ["Amount"] = 30 });
             donation.WebView.Navigate(ExitUrl(donation.Url));
 
-            var again = await Loaded<CharityProfileView>(home, f => f != charity && f.ViewModel?.Donations != null);
+            var again = await Loaded<CharityProfileView>(home, f => f != charity && f.ViewModel?.Donations?.Donations.Any(d => d.Donation.Id == id) == true);
             Assert.Equal(2002, again.ViewModel.CharityId);
-            Assert.Contains(again.ViewModel.Donations.Donations, d => d.Donation.Id == id);
         }
 
         private static async Task<T> Loaded<T>(TabbedHomeView home, Func<T, bool> loaded) where T : class
