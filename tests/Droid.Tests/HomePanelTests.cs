@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Android.App;
@@ -68,8 +67,7 @@ namespace Droid.Tests
             app.Click(Resource.Id.home_subscribe_notifications_button);
 
             await DroidHarness.WaitUntil(() => card.Visibility == ViewStates.Gone);
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(DroidHarness.Email + ":" + DroidHarness.Password)));
+            using var http = DroidHarness.Client();
             var subscriptions = await http.GetStringAsync(app.ServerUrl + "/v1/notifications/subscriptions/11111111-1111-1111-1111-111111111111");
             Assert.Contains("[1,2,3]", subscriptions);
         }

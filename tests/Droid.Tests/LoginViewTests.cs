@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Android.App;
@@ -75,7 +74,7 @@ namespace Droid.Tests
             passwordField.OnEditorAction(ImeAction.Done);
 
             await app.WaitFor<TabbedHomeView>();
-            using var http = Client(email, password);
+            using var http = DroidHarness.Client(email, password);
             var account = JObject.Parse(await http.GetStringAsync(app.ServerUrl + "/v1/account"));
             var categories = JArray.Parse(await http.GetStringAsync(app.ServerUrl + "/v1/notifications/categories")).Select(c => (long)c["Id"]).OrderBy(id => id);
             var subscriptions = app.ServerUrl + "/v1/notifications/subscriptions/" + account["UserId"];
@@ -97,7 +96,7 @@ namespace Droid.Tests
             await app.Quiet();
 
             // The password is changed elsewhere: the app's credentials are no longer good.
-            using (var http = Client(DroidHarness.Email, DroidHarness.Password))
+            using (var http = DroidHarness.Client(DroidHarness.Email, DroidHarness.Password))
             {
                 var change = JsonConvert.SerializeObject(new { Email = DroidHarness.Email, CurrentPassword = DroidHarness.Password, NewPassword = "Changed1!" });
                 var answer = await http.PutAsync(app.ServerUrl + "/v1/account/password", new StringContent(change, Encoding.UTF8, "application/json"));
@@ -112,13 +111,6 @@ namespace Droid.Tests
             Assert.Single(AndroidHost.Toasts, "Please log in to continue");
             Assert.IsType<GetStartedView>(app.Current);
             Assert.Null(Mvx.Resolve<ITokenService>().GetToken());
-        }
-
-        private static HttpClient Client(string email, string password)
-        {
-            var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(email + ":" + password)));
-            return http;
         }
     }
 }

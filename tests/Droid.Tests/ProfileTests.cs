@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Android.App;
@@ -51,8 +50,7 @@ namespace Droid.Tests
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
             var home = await OpenProfileAsync(app);
             await DroidHarness.WaitUntil(() => Titles(home).Contains("Jane runs London"));
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(DroidHarness.Email + ":" + DroidHarness.Password)));
+            using var http = DroidHarness.Client();
             (await http.PutAsync(app.ServerUrl + "/v1/fundraising/pages/jane-runs-london/title", new StringContent("{\"Title\":\"Jane runs Paris\"}", Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
 
             home.FindViewById<JgSwipeRefreshLayout>(Resource.Id.pullToRefresh).PullToRefresh();
@@ -111,17 +109,7 @@ namespace Droid.Tests
             return home;
         }
 
-        private static List<string> Titles(Activity home) => Texts(home.FindViewById<ListView>(Resource.Id.profile_event_list_view));
-
-        private static List<string> Texts(View view)
-        {
-            var texts = new List<string>();
-            if (view is TextView text) texts.Add(text.Text);
-            if (view is ViewGroup group)
-                for (var i = 0; i < group.ChildCount; i++)
-                    texts.AddRange(Texts(group.GetChildAt(i)));
-            return texts;
-        }
+        private static List<string> Titles(Activity home) => DroidHarness.Texts(home.FindViewById<ListView>(Resource.Id.profile_event_list_view));
 
         private static int? HeaderPhotoWidth(Activity home) => (home.FindViewById<JgImageView>(Resource.Id.profile)?.Drawable as BitmapDrawable)?.Bitmap?.Width;
     }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Android.App;
@@ -43,8 +42,7 @@ namespace Droid.Tests
 
             // The home screen registered the device with the server (J49): the server can remove it.
             var token = InstanceID.GetInstance(home).GetToken(Mvx.Resolve<IAppPlatformConfigurationSettings>().GCSSenderId, GoogleCloudMessaging.InstanceIdScope, null);
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(DroidHarness.Email + ":" + DroidHarness.Password)));
+            using var http = DroidHarness.Client();
             var device = app.ServerUrl + "/v1/notifications/devices/11111111-1111-1111-1111-111111111111?token=" + Uri.EscapeDataString(token);
             await DroidHarness.WaitUntil(() => http.DeleteAsync(device).Result.StatusCode == HttpStatusCode.NoContent);
         }

@@ -25,15 +25,12 @@ namespace Droid.Tests
             search.View.FindViewById<Android.Widget.SearchView>(Resource.Id.search_input).SetQuery(query, true);
             var results = search.View.FindViewById<ListView>(Resource.Id.search_results);
             var row = -1;
-            await DroidHarness.WaitUntil(() => (row = Enumerable.Range(0, results.ChildCount).FirstOrDefault(i => Texts(results.GetChildAt(i)).Contains(name), -1)) >= 0);
+            await DroidHarness.WaitUntil(() => (row = Enumerable.Range(0, results.ChildCount).FirstOrDefault(i => DroidHarness.Texts(results.GetChildAt(i)).Contains(name), -1)) >= 0);
             results.PerformItemClick(results.GetChildAt(row), row, row);
             T opened = null;
             await DroidHarness.WaitUntil(() => (opened = home.SupportFragmentManager.Fragments.LastOrDefault() as T) != null);
             return opened;
         }
-
-        private static string[] Texts(View view) => view is TextView text ? new[] { text.Text }
-            : view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Texts(group.GetChildAt(i))).ToArray() : new string[0];
 
         [Fact] // J24
         public async Task TheCharitysMyDonationsTabListsOnlyTheUsersOwnDonations()
@@ -69,7 +66,7 @@ namespace Droid.Tests
             VELDAZA.Mobile.Droid.SearchView search = null;
             await DroidHarness.WaitUntil(() => (search = home.SupportFragmentManager.Fragments.LastOrDefault() as VELDAZA.Mobile.Droid.SearchView) != null);
             search.View.FindViewById<Android.Widget.SearchView>(Resource.Id.search_input).SetQuery("zzzz no such thing", true);
-            await DroidHarness.WaitUntil(() => Texts(search.View).Contains("No results found"));
+            await DroidHarness.WaitUntil(() => DroidHarness.Texts(search.View).Contains("No results found"));
         }
 
         [Fact] // J23

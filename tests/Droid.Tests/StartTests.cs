@@ -36,7 +36,7 @@ namespace Droid.Tests
             var home = await app.WaitFor<TabbedHomeView>();
             var feed = home.SupportFragmentManager.Fragments.OfType<HomeView>().Single().View.FindViewById<ListView>(Resource.Id.feed_list);
             // Tom's page and Jane's page with Sam's and Tom's donations, the seed's feed cards.
-            await DroidHarness.WaitUntil(() => new[] { "Tom cycles to Paris", "Jane runs London", "Sam and 1 other friend donated" }.All(Texts(feed).Contains));
+            await DroidHarness.WaitUntil(() => new[] { "Tom cycles to Paris", "Jane runs London", "Sam and 1 other friend donated" }.All(DroidHarness.Texts(feed).Contains));
         }
 
         [Fact]
@@ -83,16 +83,6 @@ namespace Droid.Tests
             Assert.Null(Mvx.Resolve<ITokenService>().GetToken());
             // Messages to the user show on the get-started screen.
             Assert.Same(app.Current, ((UserInteraction)Mvx.Resolve<IUserInteraction>()).CurrentActivity);
-        }
-
-        private static List<string> Texts(View view)
-        {
-            var texts = new List<string>();
-            if (view is TextView text) texts.Add(text.Text);
-            if (view is ViewGroup group)
-                for (var i = 0; i < group.ChildCount; i++)
-                    texts.AddRange(Texts(group.GetChildAt(i)));
-            return texts;
         }
     }
 }

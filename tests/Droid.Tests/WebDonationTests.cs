@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Droid.Tests.Harness;
@@ -79,8 +78,7 @@ namespace Droid.Tests
         /// <summary>What the website does when Tom pays: the donation reaches the server.</summary>
         private static async Task<int> DonateOnTheWebsite(DroidHarness app, JObject donation)
         {
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(Tom + ":" + TomPassword)));
+            using var http = DroidHarness.Client(Tom, TomPassword);
             var answer = await http.PostAsync(app.ServerUrl + "/v1/donations", new StringContent(donation.ToString(), Encoding.UTF8, "application/json"));
             return (int)JObject.Parse(await answer.EnsureSuccessStatusCode().Content.ReadAsStringAsync())["Id"];
         }

@@ -321,8 +321,8 @@ namespace Android.Views
 		}
 	}
 
-	[Register ("android/view/ViewStub")]
 	/// <summary>As on a device: gone until shown; shown, it is replaced by its layout (none: it throws), which then takes its visibility.</summary>
+	[Register ("android/view/ViewStub")]
 	public sealed class ViewStub : View
 	{
 		View inflated;

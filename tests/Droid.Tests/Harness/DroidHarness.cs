@@ -17,10 +17,14 @@
 // optionally a sign-in through the app's AuthenticationService, then AndroidHost.Start().
 // Tests run one at a time (the host is static), see the attribute below.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
@@ -134,6 +138,25 @@ namespace Droid.Tests.Harness
             for (var waited = 0; waited < 5000 && !IsQuiet(200); waited += 20)
                 Thread.Sleep(20);
             _server?.StopAsync().Wait();
+        }
+
+        /// <summary>A client of the server signed in with Basic credentials, as the app's own calls are.</summary>
+        public static HttpClient Client(string email = Email, string password = Password)
+        {
+            var http = new HttpClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(email + ":" + password)));
+            return http;
+        }
+
+        /// <summary>The texts of a view and of every view inside it, in order.</summary>
+        public static List<string> Texts(Android.Views.View view)
+        {
+            var texts = new List<string>();
+            if (view is TextView text) texts.Add(text.Text);
+            if (view is Android.Views.ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    texts.AddRange(Texts(group.GetChildAt(i)));
+            return texts;
         }
 
         private static int FreePort()
