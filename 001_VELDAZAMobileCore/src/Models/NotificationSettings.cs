@@ -89,7 +89,7 @@ namespace VELDAZA.Mobile.Core.Models
                      {
                          if (_notificationSubscriptionsSettings.ContainsKey(kv.Key))
                          {
-                             _notificationSubscriptions[kv.Key] = kv.Value;
+                             _notificationSubscriptionsSettings[kv.Key] = kv.Value;
                          }
                          else
                          {
