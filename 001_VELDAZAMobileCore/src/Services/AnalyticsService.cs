@@ -294,10 +294,14 @@ namespace VELDAZA.Mobile.Core.Services
         public async Task SetUserPropertiesAsync()
         {
             Interlocked.Increment(ref _accountRetieveRetryCount);
-            // The counter is reset only after an account is found. Once it passes 5, every later
-            // call returns at once.
+            // The counter is reset after an account is found. Once it passes 5, the call returns
+            // and the counter is reset, so the next call starts again from zero.
             if (_accountRetieveRetryCount > 5)
             {
+                lock (_lock)
+                {
+                    _accountRetieveRetryCount = 0;
+                }
                 return;
             }
             // The lookup is keyed by the id given to SetUserIdentity. If that was never called,
