@@ -48,7 +48,10 @@ namespace VELDAZA.Mobile.Core.Services
                 // hours.
                 if (currenciesFromDB == null || (DateTime.UtcNow - _lastUpdatedTime).Hours >= 24)
                 {
-                    _currencies = await GetCurrenciesFromAPI();
+                    var currenciesFromAPI = await GetCurrenciesFromAPI();
+                    if (currenciesFromAPI.Count == 0)
+                        return currenciesFromAPI;
+                    _currencies = currenciesFromAPI;
                 }
                 else
                 {
@@ -63,7 +66,7 @@ namespace VELDAZA.Mobile.Core.Services
 
         private async Task<List<Currency>> GetCurrenciesFromAPI()
         {
-            // Any failure yields an empty list, which GetCurrenciesAsync then keeps in memory.
+            // Any failure yields an empty list, which GetCurrenciesAsync does not keep in memory.
             var currencies = new List<Currency>();
             try
             {
@@ -128,6 +131,8 @@ namespace VELDAZA.Mobile.Core.Services
                 return _currencyMap;
 
             var currencies = await GetCurrenciesAsync();
+            if (currencies.Count == 0)
+                return new Dictionary<string, string>();
             // ToDictionary throws on duplicate currency codes; the map is built once and never
             // refreshed.
             _currencyMap = currencies.ToDictionary(x=> x.CurrencyCode, x=> x.CurrencySymbol);
