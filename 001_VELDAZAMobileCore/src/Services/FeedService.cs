@@ -124,13 +124,13 @@ namespace VELDAZA.Mobile.Core.Services
 	            }
 
 	            // PageNumber is the last server page actually read, which may be past the
-	            // requested page; TotalPages uses integer division, so 65 results give 2.
+	            // requested page; TotalPages rounds up, so 65 results give 3.
 	            feedExcludingUnwanteditems.Pagination = new Pagination()
 	            {
 	                PageNumber = loadingPage,
 	                PageSizeRequested = feedPageSize,
 	                PageSizeReturned = feedItemsCountExcludingUnwanted,
-	                TotalPages = (feedExcludingUnwanteditems.TotalCount/feedPageSize),
+	                TotalPages = ((feedExcludingUnwanteditems.TotalCount + feedPageSize - 1)/feedPageSize),
 	                TotalResults = feedExcludingUnwanteditems.TotalCount
 	            };
 
