@@ -50,8 +50,8 @@ namespace VELDAZA.Mobile.Core.Services
             _messenger.Publish(new ShowNetworkActivityIndicatorMessage(this));
             IHttpClientResponse<bool> response = await _jgApiClient.FundraisingPageShortNameExistsCheckAsync(pageShortName).ConfigureAwait(false);
             _messenger.Publish(new HideNetworkActivityIndicatorMessage(this));
-            // This ignores response.Success and returns Data as it is, so a failed check comes
-            // back as the default bool value.
+            // A failed check comes back as an error response rather than a bool value.
+            if (!response.Success) return new ServiceResponse<bool>("ShortName check", response.ErrorText);
             return new ServiceResponse<bool>(response.Data);
         }
 
