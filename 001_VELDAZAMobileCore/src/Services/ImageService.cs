@@ -214,8 +214,8 @@ namespace VELDAZA.Mobile.Core.Services
 				// just intercept this so it doesn't crash the app
                 messenger.Publish(new SendExceptionToRaygunAndXamarinInsightsMessage(this, e));
 
-				// This early return skips the hide message, so the activity indicator shown above
-				// stays up after a failed download.
+				// The activity indicator shown above is hidden before this early return.
+				messenger.Publish(new HideNetworkActivityIndicatorMessage(this));
 				return null;
 			}
 
