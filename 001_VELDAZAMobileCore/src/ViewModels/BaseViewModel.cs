@@ -41,7 +41,7 @@ namespace VELDAZA.Mobile.Core.ViewModels
             // Seeded from the current state before subscribing, so IsNetworkAvailable holds a real
             // value before the first change event.
             IsNetworkAvailable = _networkReachabilityService.IsNetworkAvailable;
-            _networkReachabilityService.ReachabilityChanged += HandleReachabilityChanged;
+            _networkReachabilityService.ReachabilityChanged += new ReachabilityRelay(this, _networkReachabilityService).Handle;
 
             // The handler runs on the main thread, so the check-and-set of the static flag happens
             // on that thread.
@@ -76,6 +76,27 @@ namespace VELDAZA.Mobile.Core.ViewModels
             var handler = NetworkReachabilityChanged;
             if (handler != null)
                 handler(this, e);
+        }
+
+        private sealed class ReachabilityRelay
+        {
+            private readonly WeakReference<BaseViewModel> _target;
+            private readonly INetworkReachabilityService _service;
+
+            public ReachabilityRelay(BaseViewModel target, INetworkReachabilityService service)
+            {
+                _target = new WeakReference<BaseViewModel>(target);
+                _service = service;
+            }
+
+            public void Handle(object sender, ConnectivityChangedEventArgs e)
+            {
+                BaseViewModel target;
+                if (_target.TryGetTarget(out target))
+                    target.HandleReachabilityChanged(sender, e);
+                else
+                    _service.ReachabilityChanged -= Handle;
+            }
         }
 
         /// <summary>
