@@ -20,7 +20,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Crowdfunding
 {
     public class CrowdfundingViewModel : BaseViewModel, ICrowdfundingViewModel, ISharable
     {
-        private static MvxSubscriptionToken _refreshDonationsToken;
+        private MvxSubscriptionToken _refreshDonationsToken;
         private readonly IEnvironmentConfigurationSettings _config;
         private readonly ICrowdfundingService _crowdfundingService;
         private readonly IAccountService _accountService;
@@ -105,9 +105,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Crowdfunding
         {
             get
             {
-                // A null collection makes this throw even when no activities have loaded. A null
-                // total makes the comparison false, so the "show more" row is hidden.
-                return (_crowdFundingPageActivities.Count < _crowdFundingActivities?.TotalCount);
+                // A null collection or a null total makes the comparison false, so the "show more"
+                // row is hidden.
+                return (_crowdFundingPageActivities?.Count < _crowdFundingActivities?.TotalCount);
             }
         }
 
@@ -248,9 +248,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Crowdfunding
             get
             {
                 // Owner ids are compared as strings, so the account's numeric id is formatted
-                // first. This dereferences CrowdfundingPage.Owner, so it must only be read once a
-                // page is loaded.
-                return _account != null && _account.UserId.ToString() == CrowdfundingPage.Owner.UserId;
+                // first. Without a loaded page or owner this is false.
+                return _account != null && _account.UserId.ToString() == CrowdfundingPage?.Owner?.UserId;
             }
         }
 
@@ -466,8 +465,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Crowdfunding
         {
             lock (_subscriptionLock)
             {
-                // The token is stored in a static field, so it is shared by every instance of this
-                // view model. Subscribing again overwrites the previous token.
+                // The token belongs to this instance, so other CrowdfundingViewModels keep their
+                // subscriptions. Subscribing again overwrites the previous token.
                 _refreshDonationsToken = Messenger.Subscribe<CrowdFundingDonationCompletedMessage>(HandeDonationCompletedMessage);
             }
         }
@@ -551,6 +550,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Crowdfunding
                             if (activitiesResponse != null && activitiesResponse.Success)
                             {
                                 _crowdFundingActivities = activitiesResponse.Data;
+                                _pageIndex = 1;
                                 // The refreshed first page replaces any pages loaded through
                                 // ShowMoreCommand.
                                 CrowdFundingPageActivities = new ObservableCollection<CrowdfundingActivity>(_crowdFundingActivities.Activities);
