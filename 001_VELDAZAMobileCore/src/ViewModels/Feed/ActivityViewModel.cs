@@ -88,9 +88,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
                         uniqueDonations.Insert(0, currentUserDonation);
                     }
 
-                    // This throws when Donations is an empty list. When Donations is null,
-                    // PrimaryDonation is left unset and WhoDonated fails.
-                    PrimaryDonation = currentUserDonation ?? Activity.Donations[0];
+                    // This is null when Donations is an empty list. When Donations is null,
+                    // PrimaryDonation is left unset. Without it WhoDonated is empty.
+                    PrimaryDonation = currentUserDonation ?? Activity.Donations.FirstOrDefault();
                     NumberOfUniqueDonations = uniqueDonations.Count;
                 }
 
@@ -153,6 +153,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
         {
             get
             {
+                if (PrimaryDonation == null)
+                    return string.Empty;
+
                 // A user's own primary donation is shown as "You". Otherwise only the first name
                 // is used.
                 string donatorName = PrimaryDonation.IsOwnDonation(_currentUserGuid) ? "You" : PrimaryDonation.Donator.FirstName;
