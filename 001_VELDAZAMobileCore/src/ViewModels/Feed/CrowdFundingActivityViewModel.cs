@@ -81,10 +81,10 @@ namespace VELDAZA.Mobile.Core.ViewModels.Feed
 					messenger.Publish<AnalyticsEventMessage>(analyticsEvent);
 
 
-					// Project and Pitch must be non-null when the command runs, as TargetAmount is
-					// read again without a check.
+					// Project must be non-null when the command runs; a missing Pitch gives an
+					// empty target amount.
 					ShowViewModel<CrowdfundingViewModel>(new { projectShortName = Activity.Project.ProjectShortName, 
-						summary = Summary, primaryImage = PrimaryImage, targetAmount = Activity.Project.Pitch.TargetAmount.ToString("#"), pitchFor = PitchFor, ownerFullName = OwnerFullName
+						summary = Summary, primaryImage = PrimaryImage, targetAmount = Activity.Project.Pitch != null ? Activity.Project.Pitch.TargetAmount.ToString("#") : string.Empty, pitchFor = PitchFor, ownerFullName = OwnerFullName
 					});
 				});
 			}
