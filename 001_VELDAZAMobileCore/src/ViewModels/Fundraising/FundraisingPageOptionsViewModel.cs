@@ -498,16 +498,17 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
         /// <returns></returns>
         public async void Init(string fundraisingPage)
         {
-            if (!IsNetworkAvailable)
-            {
-                Messenger.Publish(new NoNetworkErrorMessage(this, "Please make sure you're connected before trying again."));
-                return;
-            }
-
             try
             {
 
                 this.FundraisingPage = _serializationHelper.DeserializeObject<FundraisingPageDetails>(fundraisingPage);
+
+                if (!IsNetworkAvailable)
+                {
+                    Messenger.Publish(new NoNetworkErrorMessage(this, "Please make sure you're connected before trying again."));
+                    return;
+                }
+
                 var thankYouMessageTask = _fundraisingService.GetThankYouMessage(this.FundraisingPage.PageShortName);
 
                 // A failed response leaves the thank-you message null without any error shown to
@@ -606,28 +607,37 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                         return;
                     }
 
-                    // No try/catch here, so an exception from the service escapes the async lambda
-                    // rather than showing an error.
-                    var response = await _fundraisingService.UpdateNotificationPreferences(FundraisingPage.PageShortName, preferences);
-
-                    if (response.Success)
+                    // An exception from the service is caught below and handled like a failed
+                    // response.
+                    try
                     {
-                        var analyticsMessage = new AnalyticsEventMessage(this, AnalyticsEvent.Fundraising_Page_Email_Notification_Preferences_Updated);
-                        analyticsMessage.EventProperties["pageShortName"] = this.fundraisingPage.PageShortName;
-                        analyticsMessage.EventProperties["DonationAlerts"] = preferences.DonationAlerts.ToString();
-                        analyticsMessage.EventProperties["FundraisingTips"] = preferences.FundraisingTips.ToString();
-                        analyticsMessage.EventProperties["RegularUpdates"] = preferences.RegularUpdates.ToString();
-                        Messenger.Publish(analyticsMessage);
+                        var response = await _fundraisingService.UpdateNotificationPreferences(FundraisingPage.PageShortName, preferences);
 
-                        // The bound object, not the argument, becomes the new snapshot, so both
-                        // are expected to hold the same values.
-                        CopyToUnmodifiedNotificationPreferences(NotificationPreferences);
+                        if (response.Success)
+                        {
+                            var analyticsMessage = new AnalyticsEventMessage(this, AnalyticsEvent.Fundraising_Page_Email_Notification_Preferences_Updated);
+                            analyticsMessage.EventProperties["pageShortName"] = this.fundraisingPage.PageShortName;
+                            analyticsMessage.EventProperties["DonationAlerts"] = preferences.DonationAlerts.ToString();
+                            analyticsMessage.EventProperties["FundraisingTips"] = preferences.FundraisingTips.ToString();
+                            analyticsMessage.EventProperties["RegularUpdates"] = preferences.RegularUpdates.ToString();
+                            Messenger.Publish(analyticsMessage);
+
+                            // The bound object, not the argument, becomes the new snapshot, so both
+                            // are expected to hold the same values.
+                            CopyToUnmodifiedNotificationPreferences(NotificationPreferences);
+                        }
+                        else
+                        {
+                            Messenger.Publish(new ErrorRaisedMessage(this));
+                            // Does nothing if preferences were never loaded, because the snapshot is
+                            // then null.
+                            CopyTodNotificationPreferences(_unmodifiedNotificationPreferences);
+                        }
                     }
-                    else
+                    catch (Exception ex)
                     {
+                        this.LogException(ex);
                         Messenger.Publish(new ErrorRaisedMessage(this));
-                        // Does nothing if preferences were never loaded, because the snapshot is
-                        // then null.
                         CopyTodNotificationPreferences(_unmodifiedNotificationPreferences);
                     }
                 }
