@@ -46,12 +46,12 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
         private object _subscriptionLock = new object();
         private MvxSubscriptionToken _pageOptionsToken;
         /// <summary>
-        /// These tokens are static, so only the most recently subscribed instance keeps its tokens.
-        /// An earlier instance's subscriptions can no longer be removed through them.
+        /// These tokens belong to this instance, so each instance keeps and removes only its own
+        /// subscriptions.
         /// </summary>
-        private static MvxSubscriptionToken _refreshUpdatesToken;
-        private static MvxSubscriptionToken _refreshDonationsToken;
-        private static MvxSubscriptionToken _dismissSubscribeNotificationsPromptToken;
+        private MvxSubscriptionToken _refreshUpdatesToken;
+        private MvxSubscriptionToken _refreshDonationsToken;
+        private MvxSubscriptionToken _dismissSubscribeNotificationsPromptToken;
 
         private readonly ICurrencyService _currencyService;
         private readonly IUserInteraction _userInteraction;
@@ -1474,8 +1474,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
 			PageTitleFromExternalSource = pageTitle;
 
             // Unsubscribing first prevents duplicate handlers when Init runs again on the same
-            // instance. The tokens are static and shared by all instances, so this also drops
-            // subscriptions made by any other FundraisingViewModel.
+            // instance. The tokens belong to this instance, so other FundraisingViewModels keep
+            // their subscriptions.
             UnsubscribeFromMessages();
             SubscribeToMessages();
 
@@ -1529,6 +1529,8 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
                     HideActivityIndicator();
                 }
             }
+            else
+                HideActivityIndicator();
             
             // A cancelled page is recognised only by this exact error text. Processing stops here,
             // so no updates, donations, notification prompt or currencies are loaded for it.
@@ -1558,9 +1560,16 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
 
                 if (FundraisingPage.Charity != null && FundraisingPage.Charity.Id.HasValue)
                 {
-                    var socialNetworksResponse = await _charityService.GetCharitySocialNetworksAsync(FundraisingPage.Charity.Id.Value);
-                    if (socialNetworksResponse.Success && socialNetworksResponse.Data != null)
-                        FundraisingPage.Charity.SocialNetworkList = socialNetworksResponse.Data;
+                    try
+                    {
+                        var socialNetworksResponse = await _charityService.GetCharitySocialNetworksAsync(FundraisingPage.Charity.Id.Value);
+                        if (socialNetworksResponse.Success && socialNetworksResponse.Data != null)
+                            FundraisingPage.Charity.SocialNetworkList = socialNetworksResponse.Data;
+                    }
+                    catch (Exception ex)
+                    {
+                        LogException(ex);
+                    }
                 }
             }
                 
@@ -1590,7 +1599,15 @@ namespace VELDAZA.Mobile.Core.ViewModels.Fundraising
 
             // Both prompt flags come from one check. The in-donations prompt is shown only to the
             // page owner, and is false when ownership is unknown.
-            var showNotificationPrompt = await _pushNotificationService.CanPromptSubscribeNotifications();
+            var showNotificationPrompt = false;
+            try
+            {
+                showNotificationPrompt = await _pushNotificationService.CanPromptSubscribeNotifications();
+            }
+            catch (Exception ex)
+            {
+                LogException(ex);
+            }
             ShowNotificationPromptAfterDonation = showNotificationPrompt;
             if (OwnPage.HasValue)
             {
