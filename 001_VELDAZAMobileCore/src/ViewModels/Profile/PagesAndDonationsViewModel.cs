@@ -294,7 +294,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Profile
 				LogException(ex);
 			}
 			
-            if (newDonations != null)
+            if (newDonations != null && newDonations.Success && newDonations.Data != null)
 			{
 				var newDonationViewModels = CreateDonationViewModels(newDonations.Data);
 				// New items are appended. Pagination is replaced by that of the latest page
