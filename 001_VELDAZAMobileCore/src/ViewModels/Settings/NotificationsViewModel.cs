@@ -120,11 +120,18 @@ namespace VELDAZA.Mobile.Core.ViewModels.Settings
             _succeededAtRegisteringForNotificationsToken =
                 messenger.Subscribe<SuccessfullySubscribedToNotificationsMessage>(async msg =>
             {
-                await _pushNotificationService.SetUserNotificationSubscriptionsAsync(GetSubscribedNotificationCategoryIds(), _mobilePlatform);
+                try
+                {
+                    await _pushNotificationService.SetUserNotificationSubscriptionsAsync(GetSubscribedNotificationCategoryIds(), _mobilePlatform);
 
-                Messenger.Publish<DismissSubscribeNotificationsPromptMessage>(new DismissSubscribeNotificationsPromptMessage(this));
+                    Messenger.Publish<DismissSubscribeNotificationsPromptMessage>(new DismissSubscribeNotificationsPromptMessage(this));
 
-                _originalSubscriptions = await GetUserNotificationSubscriptionsAsDictionary();
+                    _originalSubscriptions = await GetUserNotificationSubscriptionsAsDictionary();
+                }
+                catch (Exception ex)
+                {
+                    LogException(ex);
+                }
             });
         }
 
