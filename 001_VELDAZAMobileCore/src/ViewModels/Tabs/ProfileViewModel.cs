@@ -92,9 +92,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                 {
                     try
                     {
-                        // All three requests start at once; if any fails, WhenAll throws and
-                        // DataRefreshComplete is not raised, so the view's refresh indicator stays
-                        // on.
+                        // All three requests start at once; if any fails, WhenAll throws and the
+                        // exception is logged before DataRefreshComplete is raised, so the view's
+                        // refresh indicator is turned off.
                         var updates = new List<Task>
                         {
                             ProfileHeaderViewModel.UpdateProfileInfoFromAPI(),
@@ -108,6 +108,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                     catch (Exception ex)
                     {
                         this.LogException(ex);
+                        DataRefreshComplete?.Invoke(this, EventArgs.Empty);
                     }
                 }
                 );
@@ -166,7 +167,14 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
         /// <param name="msg"></param>
         private async void HandleFundraisingPageCreated(FundraisingPageCreatedMessage msg)
         {
-            await this.PagesAndDonationsViewModel.UpdatePagesFromAPI();
+            try
+            {
+                await this.PagesAndDonationsViewModel.UpdatePagesFromAPI();
+            }
+            catch (Exception ex)
+            {
+                this.LogException(ex);
+            }
 
             DataRefreshComplete?.Invoke(this, EventArgs.Empty);
         }
@@ -181,7 +189,14 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
             // running when DataRefreshComplete is raised.
             ProfileHeaderViewModel.UpdateProfileImageFromAPICommand.Execute(null);
 
-            await ProfileHeaderViewModel.UpdateProfileInfoFromAPI();
+            try
+            {
+                await ProfileHeaderViewModel.UpdateProfileInfoFromAPI();
+            }
+            catch (Exception ex)
+            {
+                this.LogException(ex);
+            }
 
             DataRefreshComplete?.Invoke(this, EventArgs.Empty);
         }
