@@ -415,6 +415,7 @@ namespace VELDAZA.Mobile.Droid.Adapters
             //// Setup controls
             if (string.IsNullOrWhiteSpace(viewModel?.CrowdfundingActivity?.ProfileImage))
             {
+                holder.ProfileImage.ImageUrl = null;
                 holder.ProfileImage.DefaultImageResourceId = Resource.Drawable.image_profile;
             }
             else
@@ -486,6 +487,7 @@ namespace VELDAZA.Mobile.Droid.Adapters
             //// Setup controls
             if (string.IsNullOrWhiteSpace(viewModel?.CrowdfundingActivity?.ProfileImage))
             {
+                holder.ProfileImage.ImageUrl = null;
                 holder.ProfileImage.DefaultImageResourceId = Resource.Drawable.image_profile;
             }
             else
