@@ -25,6 +25,8 @@ namespace VELDAZA.Mobile.Droid.Adapters
     {
 
         private ProfileViewModelContext _profileViewModelContext;
+
+        private JgProgressBar _imageLoading;
         /// <summary>
         /// Setting this always raises ProfileViewModelContextChanged, even when the value is
         /// unchanged.
@@ -174,25 +176,14 @@ namespace VELDAZA.Mobile.Droid.Adapters
 					holder.ProfileImage.ImageResourceId = Resource.Drawable.placeholder_latest;
 				}
 
-				// A fresh handler is added on every bind and none is removed, so each bind of a
-				// recycled header adds another subscriber to the upload events.
-				viewModel.ProfileViewModel.ProfileHeaderViewModel.ProfileImageStartUploading += (sender, e) =>
-				{
-					((Activity)Context).RunOnUiThread(() =>
-					{
-						if (imageLoading.Visibility != ViewStates.Visible)
-							imageLoading.Visibility = ViewStates.Visible;
-					});
-				};
+				// Remove then add so each bind of a recycled header keeps a single subscriber to
+				// the upload events.
+				_imageLoading = imageLoading;
+				viewModel.ProfileViewModel.ProfileHeaderViewModel.ProfileImageStartUploading -= ProfileImage_StartUploading;
+				viewModel.ProfileViewModel.ProfileHeaderViewModel.ProfileImageStartUploading += ProfileImage_StartUploading;
 
-				viewModel.ProfileViewModel.ProfileHeaderViewModel.ProfileImageFinishUploading += (sender, e) =>
-				{
-					((Activity)Context).RunOnUiThread(() =>
-					{
-						if (imageLoading.Visibility != ViewStates.Invisible)
-							imageLoading.Visibility = ViewStates.Invisible;
-					});
-				};
+				viewModel.ProfileViewModel.ProfileHeaderViewModel.ProfileImageFinishUploading -= ProfileImage_FinishUploading;
+				viewModel.ProfileViewModel.ProfileHeaderViewModel.ProfileImageFinishUploading += ProfileImage_FinishUploading;
 
 				var tabs = view.FindViewById<View>(Resource.Id.tabs);
 				RefreshTabStyle(tabs);
@@ -244,16 +235,18 @@ namespace VELDAZA.Mobile.Droid.Adapters
                 }
                 else if (viewModel.DonationSource == Core.Models.DonationSource.PersonalFundraisingPageManuallyAdded || viewModel.DonationSource == Core.Models.DonationSource.ManuallyAdded || viewModel.DonationSource == Core.Models.DonationSource.Other)
                 {
+                    holder.ProfileImage.ImageUrl = null;
                     holder.ProfileImage.SetImageBitmap(null);
                 }
                 else
                 {
+                    holder.ProfileImage.ImageUrl = null;
                     holder.ProfileImage.ImageResourceId = Resource.Drawable.placeholder_latest;
                 }
 
-                // Rows without both amount and gift aid return early and keep whatever Amount text
-                // the recycled view already showed.
-                if (viewModel?.GiftAidWithCurrency == null)
+                // Rows without an amount return early and keep whatever Amount text the recycled
+                // view already showed; rows without gift aid show the amount alone.
+                if (viewModel?.AmountWithCurrency == null)
                 {
                     return view;
                 }
@@ -265,6 +258,7 @@ namespace VELDAZA.Mobile.Droid.Adapters
 
                 if (viewModel.GiftAidWithCurrency == null)
                 {
+                    holder.Amount.Text = $"{viewModel.AmountWithCurrency.CurrencySymbol}{viewModel.AmountWithCurrency.Amount.ToString("N2")}";
                     return view;
                 }
 
@@ -298,6 +292,24 @@ namespace VELDAZA.Mobile.Droid.Adapters
 		void MyDonations_Click(object sender, EventArgs e)
 		{
 			ProfileViewModelContext = ProfileViewModelContext.MyDonations;
+		}
+
+		private void ProfileImage_StartUploading(object sender, EventArgs e)
+		{
+			((Activity)Context).RunOnUiThread(() =>
+			{
+				if (_imageLoading.Visibility != ViewStates.Visible)
+					_imageLoading.Visibility = ViewStates.Visible;
+			});
+		}
+
+		private void ProfileImage_FinishUploading(object sender, EventArgs e)
+		{
+			((Activity)Context).RunOnUiThread(() =>
+			{
+				if (_imageLoading.Visibility != ViewStates.Invisible)
+					_imageLoading.Visibility = ViewStates.Invisible;
+			});
 		}
 
 		void ProfileImage_Click(object sender, EventArgs e)
