@@ -48,8 +48,7 @@ namespace VELDAZA.Mobile.Droid.Controls
         {
             _context = context;
 
-            // Every MvxBind source value is read as a URL, a resource id, a max width and a circle
-            // flag from the same attribute.
+            // The MvxBind source value is read as a URL, or as a resource id when it references one.
             var ta = context.ObtainStyledAttributes(attrs, MvxAndroidBindingResource.Instance.ImageViewStylableGroupId);
 
             for (var i = 0; i < ta.IndexCount; ++i)
@@ -59,9 +58,7 @@ namespace VELDAZA.Mobile.Droid.Controls
                 if (attribute == MvxAndroidBindingResource.Instance.SourceBindId)
                 {
                     ImageUrl = ta.GetString(attribute);
-                    ImageResourceId = ta.GetInt(attribute, 0);
-                    MaxWidth = ta.GetInt(attribute, 600);
-                    Circle = ta.GetBoolean(attribute, false);
+                    ImageResourceId = ta.GetResourceId(attribute, 0);
                 }              
             }
 
