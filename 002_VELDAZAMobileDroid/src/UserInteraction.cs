@@ -37,7 +37,7 @@ namespace VELDAZA.Mobile.Droid
 
         /// <summary>
         /// Always shows a long toast whatever style, duration or position is passed, and returns
-        /// null rather than a Task, so callers must not await the result.
+        /// an already completed Task.
         /// </summary>
         public Task Toast(string text, ToastStyle style = ToastStyle.Normal, ToastDuration duration = ToastDuration.Normal, ToastPosition position = ToastPosition.Middle, int positionOffset = 20, CancellationToken? dismiss = null, Action dismissAction = null)
         {
@@ -59,7 +59,7 @@ namespace VELDAZA.Mobile.Droid
                 _toast.View = layout;
                 _toast.Show();
             });
-            return null;
+            return Task.CompletedTask;
             
         }
 
@@ -146,7 +146,7 @@ namespace VELDAZA.Mobile.Droid
         }
 
         /// <summary>
-        /// Any exception is swallowed and null is returned instead of a Task.
+        /// Any exception is swallowed and an already completed Task is returned.
         /// </summary>
         public Task Alert(string message, string title = "", string okButton = "OK")
         {
@@ -171,7 +171,7 @@ namespace VELDAZA.Mobile.Droid
             }
             catch (Exception ex) { }
 
-            return null;
+            return Task.CompletedTask;
         }
 
         public Task<string> Input(string message, string defaultValue = null, string placeholder = null, string title = null,
@@ -194,7 +194,9 @@ namespace VELDAZA.Mobile.Droid
 
         public Task ActivityIndicator(CancellationToken dismiss, string message = null, double? apparitionDelay = null, uint? argbColor = null)
         {
-            return this.ShowActivityIndicator(message, apparitionDelay, argbColor);
+            var task = this.ShowActivityIndicator(message, apparitionDelay, argbColor);
+            dismiss.Register(() => CurrentActivity?.RunOnUiThread(() => HideActivityIndicator()));
+            return task;
         }
 
         public Task<int> Menu(CancellationToken dismiss, bool userCanDismiss, string title, string cancelButton, string destroyButton, params string[] otherButtons)
@@ -314,19 +316,25 @@ namespace VELDAZA.Mobile.Droid
             {
                 // Detached first because a view can only have one parent; adding it again while
                 // attached would throw.
-                _loadingView.Visibility = ViewStates.Invisible;
-                (_loadingView?.Parent as ViewGroup)?.RemoveView(_loadingView);
+                CurrentActivity?.RunOnUiThread(() =>
+                {
+                    _loadingView.Visibility = ViewStates.Invisible;
+                    (_loadingView?.Parent as ViewGroup)?.RemoveView(_loadingView);
+                });
             }
-
-            _loadingView.Visibility = ViewStates.Visible;
-            // Alpha is reset because hiding fades it to 0.
-            _loadingView.Alpha = 1.0f;
-            // Looked up by id 3 so a reused overlay shows the new message.
-            _loadingView.FindViewById<TextView>(3).Text = message;
 
             var lp = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent, RelativeLayout.LayoutParams.MatchParent);
 
-            CurrentActivity?.RunOnUiThread(() => CurrentActivity.AddContentView(_loadingView, lp));
+            CurrentActivity?.RunOnUiThread(() =>
+            {
+                (_loadingView.Parent as ViewGroup)?.RemoveView(_loadingView);
+                _loadingView.Visibility = ViewStates.Visible;
+                // Alpha is reset because hiding fades it to 0.
+                _loadingView.Alpha = 1.0f;
+                // Looked up by id 3 so a reused overlay shows the new message.
+                _loadingView.FindViewById<TextView>(3).Text = message;
+                CurrentActivity.AddContentView(_loadingView, lp);
+            });
 
             // A short completed delay is returned only so callers have a Task to await.
             return Task.Delay(1);
