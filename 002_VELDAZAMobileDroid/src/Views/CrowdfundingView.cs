@@ -188,7 +188,7 @@ namespace VELDAZA.Mobile.Droid.Views
             // Only the Android BrowserService needs the Activity as its context. Other
             // implementations are skipped.
             _browserService = CrowdfundingViewModel.BrowserService as BrowserService;
-            if (_browserService != null)
+            if (_browserService != null && CrowdfundingViewModel.CrowdfundingPage != null)
             {
                 _browserService.Context = Activity;
                 _browserService.SetupForCrowdfundingDonation(CrowdfundingViewModel.CrowdfundingPage.Name);
