@@ -268,6 +268,8 @@ namespace VELDAZA.Mobile.Droid.Views
                 return;
             }
             e.Handled = true;
+            if (e.Event.Action != KeyEventActions.Down)
+                return;
             if (EmailValid && !string.IsNullOrWhiteSpace(_passwordField.Text))
             {
                 ((LoginViewModel)ViewModel).LoginCommand.Execute(null);
@@ -282,7 +284,8 @@ namespace VELDAZA.Mobile.Droid.Views
         {
             if (e.KeyCode == Keycode.Enter)
             {
-                ((LoginViewModel)ViewModel).LoginCommand.Execute(null);
+                if (e.Event.Action == KeyEventActions.Down)
+                    ((LoginViewModel)ViewModel).LoginCommand.Execute(null);
                 e.Handled = true;
                 return;
             }

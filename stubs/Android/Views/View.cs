@@ -31,7 +31,7 @@ namespace Android.Views
 
 	public enum Keycode { Enter = 66, Tab = 61, Search = 84 }
 
-	public enum KeyEventActions { Up = 1 }
+	public enum KeyEventActions { Down = 0, Up = 1 }
 
 	public enum MotionEventActions { Up = 1, Move = 2, Cancel = 3 }
 
