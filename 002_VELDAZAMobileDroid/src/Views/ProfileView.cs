@@ -234,6 +234,8 @@ namespace VELDAZA.Mobile.Droid.Views
 
         private void ProfileDataRefreshComplete(object sender, EventArgs e)
         {
+            // A pull to refresh reloads the donations from their first page.
+            if (_pullToRefresh.Refreshing) _currentDonationsPageNumber = 1;
             _pullToRefresh.Refreshing = false;
         }
 
