@@ -217,7 +217,7 @@ namespace VELDAZA.Mobile.Droid.Views
                         try
                         {
                             var fileSystemService = Mvx.Resolve<IFileSystemService>() as FileSystemService;
-                            var bitmap = await Android.Graphics.BitmapFactory.DecodeByteArrayAsync(imageBinary, 0, imageBinary.Length).ConfigureAwait(false);
+                            var bitmap = await Android.Graphics.BitmapFactory.DecodeByteArrayAsync(imageBinary, 0, imageBinary.Length);
                             bitmap = fileSystemService.ScaleBitmapDownIfTooBig(bitmap);
 
                             // The content URI is resolved to a file path only on API 19 and above.
@@ -285,17 +285,17 @@ namespace VELDAZA.Mobile.Droid.Views
                         {
                             // The last fundraising fragment in the manager is treated as the page
                             // on screen.
-                            var fragments = _viewPresenter.FragmentManager.Fragments.Cast<MvxFragment>();
+                            var fragments = _viewPresenter.FragmentManager.Fragments.OfType<MvxFragment>();
                             if (fragments != null && fragments.Any())
                             {
                                 var fundraisingViewModel = fragments
-                                    .LastOrDefault(f => f.ViewModel.GetType() == typeof(FundraisingViewModel)).ViewModel as FundraisingViewModel;
+                                    .LastOrDefault(f => f.ViewModel?.GetType() == typeof(FundraisingViewModel))?.ViewModel as FundraisingViewModel;
 
                                 var currentUser = await Mvx.Resolve<IUserService>().GetCurrentUser();
                                 // Gallery images are added only when the signed-in user owns the
                                 // page. If the user is missing or the IDs differ, the photo is
                                 // silently dropped.
-                                if (currentUser != null && currentUser.ConsumerId == fundraisingViewModel.FundraisingPage.ConsumerId)
+                                if (currentUser != null && fundraisingViewModel != null && currentUser.ConsumerId == fundraisingViewModel.FundraisingPage.ConsumerId)
                                 {
                                     fundraisingViewModel?.AddImagesToGalleryCommand?.Execute(new System.Collections.Generic.List<byte[]> {photoBinary});
                                 }
@@ -331,7 +331,7 @@ namespace VELDAZA.Mobile.Droid.Views
 
                         try
                         {
-                            var bitmap = await Android.Graphics.BitmapFactory.DecodeByteArrayAsync(imageBinary, 0, imageBinary.Length).ConfigureAwait(false);
+                            var bitmap = await Android.Graphics.BitmapFactory.DecodeByteArrayAsync(imageBinary, 0, imageBinary.Length);
                             bitmap = fileSystemService.ScaleBitmapDownIfTooBig(bitmap);
 
                             if ((int)Build.VERSION.SdkInt >= 19)
@@ -367,14 +367,14 @@ namespace VELDAZA.Mobile.Droid.Views
 
                         if (imageBinary != null)
                         {
-                            var fragments = _viewPresenter.FragmentManager.Fragments.Cast<MvxFragment>();
+                            var fragments = _viewPresenter.FragmentManager.Fragments.OfType<MvxFragment>();
                             if (fragments != null && fragments.Any())
                             {
                                 var fundraisingViewModel = fragments
-                                    .LastOrDefault(f => f.ViewModel.GetType() == typeof(FundraisingViewModel)).ViewModel as FundraisingViewModel;
+                                    .LastOrDefault(f => f.ViewModel?.GetType() == typeof(FundraisingViewModel))?.ViewModel as FundraisingViewModel;
 
                                 var currentUser = await Mvx.Resolve<IUserService>().GetCurrentUser();
-                                if (currentUser != null && currentUser.ConsumerId == fundraisingViewModel.FundraisingPage.ConsumerId)
+                                if (currentUser != null && fundraisingViewModel != null && currentUser.ConsumerId == fundraisingViewModel.FundraisingPage.ConsumerId)
                                 {
                                     fundraisingViewModel?.AddImagesToGalleryCommand?.Execute(
                                         new System.Collections.Generic.List<byte[]>
