@@ -847,6 +847,7 @@ namespace VELDAZA.Mobile.Droid.Adapters
 
             if (string.IsNullOrWhiteSpace(viewModel?.DonorImage))
             {
+                holder.ProfileImage.ImageUrl = null;
                 holder.ProfileImage.DefaultImageResourceId = Resource.Drawable.avatar_default;
             }
             else
