@@ -101,6 +101,7 @@ namespace VELDAZA.Mobile.Droid.Adapters
 			//// Setup controls
 			if (string.IsNullOrWhiteSpace(viewModel?.DonorImage))
 			{				
+				holder.ProfileImage.ImageUrl = null;
 				holder.ProfileImage.DefaultImageResourceId = Resource.Drawable.image_profile;
 			}
 			else
