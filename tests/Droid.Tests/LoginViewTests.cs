@@ -20,7 +20,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>LoginView from the start: an unknown e-mail leads to sign-up (J4, J7), a wrong password says why (J5), a sign-up subscribes the new account (J7), a refused session logs out once (J9).</summary>
+    /// <summary>LoginView from the start: an unknown e-mail leads to sign-up (J4, J7), a wrong password says why (J5), Enter signs in once (J5), a sign-up subscribes the new account (J7), a refused session logs out once (J9).</summary>
     public class LoginViewTests
     {
         [Fact]
@@ -53,6 +53,27 @@ namespace Droid.Tests
             Assert.Equal(ViewStates.Visible, message.Visibility);
             Assert.False(string.IsNullOrWhiteSpace(message.Text));
             Assert.Same(login, app.Current);
+        }
+
+        [Fact]
+        public async Task OnePressOfEnterInThePasswordFieldSignsInOnce()
+        {
+            using var app = DroidHarness.Start();
+            await app.WaitFor<GetStartedView>();
+            app.Click(Resource.Id.getStartedLoginButton);
+            var login = await app.WaitFor<LoginView>();
+            var email = login.FindViewById<EditText>(Resource.Id.loginEmailField);
+            email.Text = DroidHarness.Email;
+            email.OnEditorAction(ImeAction.Next);
+            var password = login.FindViewById<EditText>(Resource.Id.loginPasswordField);
+            await DroidHarness.WaitUntil(() => password.Visibility == ViewStates.Visible);
+            password.Text = DroidHarness.Password;
+            password.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, Keycode.Enter));
+            password.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, Keycode.Enter));
+
+            await app.WaitFor<TabbedHomeView>();
+            await app.Quiet();
+            Assert.Single(app.Answered, a => a.StartsWith("GET /v1/account/validate"));
         }
 
         [Fact]

@@ -19,10 +19,11 @@ using VELDAZA.Mobile.Droid.Views;
 using Xamarin.Facebook;
 using Xamarin.Facebook.Share.Widget;
 using Xunit;
+using Strings = VELDAZA.Mobile.Core.Strings;
 
 namespace Droid.Tests
 {
-    /// <summary>The profile tab (J44): its header's name (J13) and photo (J14), pull to refresh, start fundraising (J41); settings' invite friends (J45).</summary>
+    /// <summary>The profile tab (J44): its header's name (J13) and photo (J14), pull to refresh, start fundraising (J41); settings' invite friends (J45) and a refused password change (J10).</summary>
     public class ProfileTests
     {
         [Fact]
@@ -99,6 +100,27 @@ namespace Droid.Tests
 
             Assert.Equal("https://play.google.com/store/apps/details?id=com.braneno.app", AppInviteDialog.Shown.Last().ApplinkUrl);
             await DroidHarness.WaitUntil(() => sent);
+        }
+
+        [Fact]
+        public async Task ARefusedPasswordChangeTakesTheSavingOverlayAway()
+        {
+            using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
+            await OpenProfileAsync(app);
+            app.Click(Resource.Id.btnSettings);
+            await app.WaitFor<SettingsView>();
+            app.Click(Resource.Id.settings_edit_details);
+            await app.WaitFor<EditDetailsView>();
+            app.Click(Resource.Id.edit_details_password);
+            var change = await app.WaitFor<ChangePasswordView>();
+            change.FindViewById<EditText>(Resource.Id.change_password_old).Text = "not it";
+            change.FindViewById<EditText>(Resource.Id.change_password_new).Text = "N3wSecret";
+            change.FindViewById<EditText>(Resource.Id.change_password_retype).Text = "N3wSecret";
+            app.Click(Resource.Id.change_password_save);
+
+            await DroidHarness.WaitUntil(() => AndroidHost.Toasts.Contains(Strings.Change_Password_Error_Incorrect_OldPassword));
+            await DroidHarness.WaitUntil(() => !DroidHarness.Texts(change.Window.DecorView).Contains(Strings.Saving_Changes));
+            Assert.Same(change, app.Current);
         }
 
         private static async Task<TabbedHomeView> OpenProfileAsync(DroidHarness app)

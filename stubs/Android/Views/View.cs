@@ -150,6 +150,14 @@ namespace Android.Views
 			return Click != null || clickListener != null;
 		}
 
+		/// <summary>A key going down or up: raises KeyPress, as the key listener is called.</summary>
+		public virtual bool DispatchKeyEvent (KeyEvent e)
+		{
+			var args = new KeyEventArgs (true, e.KeyCode, e);
+			KeyPress?.Invoke (this, args);
+			return KeyPress != null && args.Handled;
+		}
+
 		public bool RequestFocus ()
 		{
 			if (!IsFocused) {
