@@ -160,7 +160,7 @@ namespace VELDAZA.Mobile.Droid.Adapters
             public JgThermometerProgressBar ProgressBar { get; set; }
             public TextView PageTitle { get; set; }
             public JgImageView PageTitleEdit { get; set; }
-            public JgImageView PageTargeshare_tatEdit { get; set; }
+            public JgImageView PageTargetEdit { get; set; }
             public TextView TargetAmount { get; set; }
         }
 
