@@ -735,7 +735,8 @@ namespace VELDAZA.Mobile.Droid.Adapters
 
         /// <summary>
         /// The positions follow the dialog items: 0 is Take photo, 1 is Choose existing photo, 2 is
-        /// Cancel. The request codes 102 and 103 are passed both to the permission check and to
+        /// Cancel. The request codes RequestCodeFundraisingPictureCamera and
+        /// RequestCodeFundraisingPictureChooser are passed both to the permission check and to
         /// StartActivityForResult, so the Activity's result handling must use the same values.
         /// </summary>
         private void HandleFundraisingImageDialog(object sender, DialogClickEventArgs args)
@@ -744,17 +745,17 @@ namespace VELDAZA.Mobile.Droid.Adapters
             switch (args.Which)
             {
                 case 0:   
-                    if (pcs.CheckPermission(Context, 102))
+                    if (pcs.CheckPermission(Context, (int)IntentRequestCode.RequestCodeFundraisingPictureCamera))
                     {
                         Intent intent = IntentFactory.CreateCameraChooserIntent();
-                        ((Activity)this.Context).StartActivityForResult(intent, 102);
+                        ((Activity)this.Context).StartActivityForResult(intent, (int)IntentRequestCode.RequestCodeFundraisingPictureCamera);
                     }
                     break;
                 case 1:
-                    if (pcs.CheckPermission(Context, 103))
+                    if (pcs.CheckPermission(Context, (int)IntentRequestCode.RequestCodeFundraisingPictureChooser))
                     {
                         Intent intent = IntentFactory.CreateFileChooserIntent();
-                        ((Activity)this.Context).StartActivityForResult(Intent.CreateChooser (intent, "Select Picture"), 103);
+                        ((Activity)this.Context).StartActivityForResult(Intent.CreateChooser (intent, "Select Picture"), (int)IntentRequestCode.RequestCodeFundraisingPictureChooser);
                     }
                     break;
                 case 2:

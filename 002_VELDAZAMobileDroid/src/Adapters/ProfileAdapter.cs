@@ -334,21 +334,21 @@ namespace VELDAZA.Mobile.Droid.Adapters
 			switch (args.Which)
 			{
 			case 0:
-				// The same code 100 is used for the permission request and the activity result, so
+				// The same code is used for the permission request and the activity result, so
 				// the activity must handle both under this code.
-				if (permissionChecker.CheckPermission(Context, 100))
+				if (permissionChecker.CheckPermission(Context, (int)IntentRequestCode.RequestCodeProfilePictureCamera))
 				{
 					// create a chooser as the camera image intent
 					Intent intent = IntentFactory.CreateCameraChooserIntent();
-					((Activity)Context).StartActivityForResult(intent, 100);
+					((Activity)Context).StartActivityForResult(intent, (int)IntentRequestCode.RequestCodeProfilePictureCamera);
 				}
 				break;
 			case 1:
-				// Code 101 pairs the gallery permission request with the image picker result.
-				if (permissionChecker.CheckPermission(Context, 101))
+				// One code pairs the gallery permission request with the image picker result.
+				if (permissionChecker.CheckPermission(Context, (int)IntentRequestCode.RequestCodeProfilePictureChooser))
 				{
 					Intent intent = IntentFactory.CreateFileChooserIntent();
-					((Activity)Context).StartActivityForResult(Intent.CreateChooser(intent, "Select Picture"), 101);
+					((Activity)Context).StartActivityForResult(Intent.CreateChooser(intent, "Select Picture"), (int)IntentRequestCode.RequestCodeProfilePictureChooser);
 				}
 				break;
 			case 2:

@@ -175,7 +175,7 @@ namespace VELDAZA.Mobile.Droid.Views
                 base.OnActivityResult(requestCode, resultCode, data);
 
                 // Add new cover photo result
-                if (requestCode == 100 && resultCode == Result.Ok)
+                if (requestCode == (int)IntentRequestCode.RequestCodeProfilePictureCamera && resultCode == Result.Ok)
                 {
                     try
                     {
@@ -199,7 +199,7 @@ namespace VELDAZA.Mobile.Droid.Views
                 }
 
                 // Change cover photo from file
-                if (requestCode == 101 && resultCode == Result.Ok && data?.Data != null)
+                if (requestCode == (int)IntentRequestCode.RequestCodeProfilePictureChooser && resultCode == Result.Ok && data?.Data != null)
                 {
                     try
                     {
@@ -276,7 +276,7 @@ namespace VELDAZA.Mobile.Droid.Views
                 }
                 
                 // Add images to gallery from camera
-                if (requestCode == 102 && resultCode == Result.Ok)
+                if (requestCode == (int)IntentRequestCode.RequestCodeFundraisingPictureCamera && resultCode == Result.Ok)
                 {
                     try
                     {
@@ -314,7 +314,7 @@ namespace VELDAZA.Mobile.Droid.Views
                 }
 
                 // Add images to gallery from file
-                if (requestCode == 103 && resultCode == Result.Ok && data?.Data != null)
+                if (requestCode == (int)IntentRequestCode.RequestCodeFundraisingPictureChooser && resultCode == Result.Ok && data?.Data != null)
                 {
                     try
                     {
@@ -397,7 +397,7 @@ namespace VELDAZA.Mobile.Droid.Views
                 }
 
                 // open Fundraising page
-                if (requestCode == 200 && resultCode == Result.Ok)
+                if (requestCode == (int)IntentRequestCode.RequestBrowserForFundraisingDonation && resultCode == Result.Ok)
                 {
                     if (data?.Extras != null)
                     {
@@ -416,7 +416,7 @@ namespace VELDAZA.Mobile.Droid.Views
                 }
 
                 // open Charity page
-                if (requestCode == 300 && resultCode == Result.Ok)
+                if (requestCode == (int)IntentRequestCode.RequestBrowserForCharityDonation && resultCode == Result.Ok)
                 {
                     if (data?.Extras != null)
                     {
@@ -445,7 +445,7 @@ namespace VELDAZA.Mobile.Droid.Views
 
             switch (requestCode)
             {
-                case 100: case 102:
+                case (int)IntentRequestCode.RequestCodeProfilePictureCamera: case (int)IntentRequestCode.RequestCodeFundraisingPictureCamera:
                     // A single denied permission cancels the request without any message. An empty
                     // result array, as when the permission request is interrupted, has nothing to
                     // deny, so the chooser still opens.
@@ -462,7 +462,7 @@ namespace VELDAZA.Mobile.Droid.Views
                     StartActivityForResult(IntentFactory.CreateCameraChooserIntent(), requestCode);
                     break;
 
-                case 101: case 103:
+                case (int)IntentRequestCode.RequestCodeProfilePictureChooser: case (int)IntentRequestCode.RequestCodeFundraisingPictureChooser:
                     foreach (var result in grantResults)
                     {
                         if (result == Android.Content.PM.Permission.Denied)
