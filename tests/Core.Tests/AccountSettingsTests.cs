@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J10-J13: the settings screens that change the signed-in account.</summary>
+    /// <summary>The settings screens that change the signed-in account.</summary>
     public class AccountSettingsTests
     {
         private static async Task<bool> CanSignIn(CoreHarness h, string email, string password)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J24, J25: a charity's profile as the request factory opens it, and donating to it.</summary>
+    /// <summary>A charity's profile as the request factory opens it, and donating to it.</summary>
     public class CharityProfileTests
     {
         [Fact]

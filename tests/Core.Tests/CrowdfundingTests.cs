@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J39 through CrowdfundingViewModel, as CrowdfundingView and its adapter use it.</summary>
+    /// <summary>A crowdfunding project through CrowdfundingViewModel, as CrowdfundingView and its adapter use it.</summary>
     public class CrowdfundingTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J42, J43: donating opens the page's donation link in the browser.</summary>
+    /// <summary>Donating opens the page's donation link in the browser.</summary>
     public class DonateTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J18: a feed card hands the page it opens the values that page's Init takes.</summary>
+    /// <summary>A feed card hands the page it opens the values that page's Init takes.</summary>
     public class FeedCardTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using VELDAZA.Mobile.Core.ViewModels.Tabs;
 using Xunit;
 namespace Core.Tests
 {
-    /// <summary>J18: a feed card's donations open on their own screen.</summary>
+    /// <summary>A feed card's donations open on their own screen.</summary>
     public class FeedDonationsTests
     {
         [Fact]

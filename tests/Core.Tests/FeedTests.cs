@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>The home feed (J15-J17, J19-J21) through HomeViewModel, as HomeView and TabbedHomeView use it.</summary>
+    /// <summary>The home feed through HomeViewModel, as HomeView and TabbedHomeView use it.</summary>
     public class FeedTests
     {
         private static async Task<HomeViewModel> LoadHomeAsync(CoreHarness h, List<LoginTokenEventArgs> tokens = null)
@@ -22,7 +22,7 @@ namespace Core.Tests
             return home;
         }
 
-        [Fact] // J16, J17
+        [Fact]
         public async Task TheFeedShowsTheServersCardsAndARefreshKeepsThem()
         {
             using var h = await CoreHarness.StartAsync();
@@ -39,7 +39,7 @@ namespace Core.Tests
             Assert.False(home.AdditionalFeedItemsAvailable);
         }
 
-        [Fact] // J21
+        [Fact]
         public async Task TheHomeTabHandsOnTheWebsitesSignOnToken()
         {
             using var h = await CoreHarness.StartAsync();
@@ -51,7 +51,7 @@ namespace Core.Tests
             Assert.False(string.IsNullOrEmpty(tokens[0].JgWebsiteRoot));
         }
 
-        [Fact] // J19, J41
+        [Fact]
         public async Task TheCreatePagePromptOpensPageCreationOnTheWebsite()
         {
             using var h = await CoreHarness.StartAsync();
@@ -66,7 +66,7 @@ namespace Core.Tests
             Assert.Equal("toms-new-page", h.Dispatcher.Shown.Last().ParameterValues["pageShortName"]);
         }
 
-        [Fact] // J20
+        [Fact]
         public async Task TheEmptyFeedsCallToActionShowsSearchResultsOnTheSearchTab()
         {
             using var h = await CoreHarness.StartAsync();
@@ -80,7 +80,7 @@ namespace Core.Tests
             Assert.NotEmpty(search.SearchGroups.SelectMany(g => g.Results));
         }
 
-        [Fact] // J15
+        [Fact]
         public async Task TheFacebookCardLinksTheAccountAndFacebookSignsInFromThen()
         {
             using var h = await CoreHarness.StartAsync();

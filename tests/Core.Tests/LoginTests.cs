@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J4, J5, J7, J8: the login screen's view model as GetStartedViewModel opens it.</summary>
+    /// <summary>The login screen's view model as GetStartedViewModel opens it.</summary>
     public class LoginTests
     {
         private static async Task<LoginViewModel> CheckedEmail(CoreHarness h, string email)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J50: a push notification opens the page it names.</summary>
+    /// <summary>A push notification opens the page it names.</summary>
     public class PushTests
     {
         [Fact]

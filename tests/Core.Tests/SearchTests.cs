@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J22: the search tab, as the tab host loads it and as the home screen hands it a term.</summary>
+    /// <summary>The search tab, as the tab host loads it and as the home screen hands it a term.</summary>
     public class SearchTests
     {
         [Fact]

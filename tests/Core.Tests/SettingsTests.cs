@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>J45, J3, J46-J48: the settings screen, the web pages it opens, and the notification choices.</summary>
+    /// <summary>The settings screen, the web pages it opens, and the notification choices.</summary>
     public class SettingsTests
     {
         private static async Task<long[]> ServerSubscriptions(CoreHarness h)

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>J40, J43: a campaign, as a campaign push's request opens it; the campaign screen hands its page's links on.</summary>
+    /// <summary>A campaign, as a campaign push's request opens it; the campaign screen hands its page's links on.</summary>
     public class CampaignTests
     {
         [Fact]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>J18: a supporter-donation card's donors line lists those donations; the rest of the card opens the page at its donations.</summary>
+    /// <summary>A supporter-donation card's donors line lists those donations; the rest of the card opens the page at its donations.</summary>
     public class FeedCardTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>J52: Mixpanel's "Rate the app" notification is shown as a message whose "send us feedback" opens the feedback form.</summary>
+    /// <summary>Mixpanel's "Rate the app" notification is shown as a message whose "send us feedback" opens the feedback form.</summary>
     public class FeedbackTests
     {
         [Fact]

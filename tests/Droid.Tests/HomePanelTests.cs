@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>J15, J48, J19, J20: the panels the home tab shows beside the feed, and what their buttons do.</summary>
+    /// <summary>The panels the home tab shows beside the feed, and what their buttons do.</summary>
     public class HomePanelTests
     {
         private static async Task<View> PanelShown(TabbedHomeView home, int id)
@@ -37,7 +37,7 @@ namespace Droid.Tests
             return app;
         }
 
-        [Fact] // J15
+        [Fact]
         public async Task TheConnectCardLinksTheFacebookUserUnlessAnotherAccountHasIt()
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
@@ -58,7 +58,7 @@ namespace Droid.Tests
             Assert.Equal(ViewStates.Gone, card.Visibility);
         }
 
-        [Fact] // J48
+        [Fact]
         public async Task TheNotificationsCardSubscribesToEveryCategory()
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
@@ -72,7 +72,7 @@ namespace Droid.Tests
             Assert.Contains("[1,2,3]", subscriptions);
         }
 
-        [Fact] // J19
+        [Fact]
         public async Task AnAccountWithNoPagesIsPromptedToCreateOne()
         {
             using var app = await StartAsNewAccount();
@@ -83,7 +83,7 @@ namespace Droid.Tests
             await app.WaitFor<CreateFundraisingPageView>();
         }
 
-        [Fact] // J20
+        [Fact]
         public async Task TheEmptyFeedsButtonShowsSearchResultsOnTheSearchTab()
         {
             using var app = await StartAsNewAccount();

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>LoginView from the start: an unknown e-mail leads to sign-up (J4, J7), a wrong password says why (J5), Enter signs in once (J5), a sign-up subscribes the new account (J7), a refused session logs out once (J9).</summary>
+    /// <summary>LoginView from the start: an unknown e-mail leads to sign-up, a wrong password says why, Enter signs in once, a sign-up subscribes the new account, a refused session logs out once.</summary>
     public class LoginViewTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>J19, J41 on the screens: the feed's get-started card opens page creation, and the website's new-page address opens that page.</summary>
+    /// <summary>Page creation on the screens: the feed's get-started card opens page creation, and the website's new-page address opens that page.</summary>
     public class PageCreationTests
     {
         [Fact]

@@ -23,7 +23,7 @@ using Strings = VELDAZA.Mobile.Core.Strings;
 
 namespace Droid.Tests
 {
-    /// <summary>The profile tab (J44): its header's name (J13) and photo (J14), pull to refresh, start fundraising (J41); settings' invite friends (J45) and a refused password change (J10).</summary>
+    /// <summary>The profile tab: its header's name and photo, pull to refresh, start fundraising; settings' invite friends and a refused password change.</summary>
     public class ProfileTests
     {
         [Fact]

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>J49, J50: the home screen registers the device for push; a push message opens the page it names at its donations, from a tapped notification or, in the app, once confirmed.</summary>
+    /// <summary>The home screen registers the device for push; a push message opens the page it names at its donations, from a tapped notification or, in the app, once confirmed.</summary>
     public class PushTests
     {
         [Fact]
@@ -40,7 +40,7 @@ namespace Droid.Tests
             await DroidHarness.WaitUntil(() => page.FundraisingPage != null && page.Donations != null);
             await DroidHarness.WaitUntil(() => app.Answered.Contains("POST /v1/notifications/7/receipt 204"));
 
-            // The home screen registered the device with the server (J49): the server can remove it.
+            // The home screen registered the device with the server: the server can remove it.
             var token = InstanceID.GetInstance(home).GetToken(Mvx.Resolve<IAppPlatformConfigurationSettings>().GCSSenderId, GoogleCloudMessaging.InstanceIdScope, null);
             using var http = DroidHarness.Client();
             var device = app.ServerUrl + "/v1/notifications/devices/11111111-1111-1111-1111-111111111111?token=" + Uri.EscapeDataString(token);

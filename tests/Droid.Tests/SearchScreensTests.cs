@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>J22-J24, J39: what the Search tab finds opens, and the home fills the device's search index.</summary>
+    /// <summary>What the Search tab finds opens, and the home fills the device's search index.</summary>
     public class SearchScreensTests
     {
         /// <summary>Signed in as Jane: the Search tab, the query submitted, the result named tapped; returns the fragment opened.</summary>
@@ -32,7 +32,7 @@ namespace Droid.Tests
             return opened;
         }
 
-        [Fact] // J24
+        [Fact]
         public async Task TheCharitysMyDonationsTabListsOnlyTheUsersOwnDonations()
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
@@ -48,7 +48,7 @@ namespace Droid.Tests
             Assert.Equal(ViewStates.Gone, latest.Visibility);
         }
 
-        [Fact] // J39
+        [Fact]
         public async Task ACrowdfundingProjectHidesItsLoadingViewOnceLoaded()
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
@@ -57,7 +57,7 @@ namespace Droid.Tests
             await DroidHarness.WaitUntil(() => loading.Visibility == ViewStates.Gone);
         }
 
-        [Fact] // J22
+        [Fact]
         public async Task ASearchWithNoResultsShowsTheNoResultsText()
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
@@ -69,7 +69,7 @@ namespace Droid.Tests
             await DroidHarness.WaitUntil(() => DroidHarness.Texts(search.View).Contains("No results found"));
         }
 
-        [Fact] // J23
+        [Fact]
         public async Task TheHomeFillsTheDeviceSearchIndexWithTheUsersFeedPagesAndDonations()
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);

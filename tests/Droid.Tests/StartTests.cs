@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>The start (J1), get started (J2), log in with Facebook (J6) and log out (J9).</summary>
+    /// <summary>The start, get started, log in with Facebook and log out.</summary>
     public class StartTests
     {
         [Fact]

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Droid.Tests
 {
-    /// <summary>J42, J25/J43: Donate opens the website's donation page in the app; its exit URL brings the user back to the page or charity with fresh donations.</summary>
+    /// <summary>Donate opens the website's donation page in the app; its exit URL brings the user back to the page or charity with fresh donations.</summary>
     public class WebDonationTests
     {
         private const string Tom = "tom.smith@example.com", TomPassword = "Secret123";
