@@ -1,7 +1,7 @@
 // Plain stand-in for the Mixpanel analytics SDK binding (Mixpanel.Android), not the SDK itself:
 // only the members the app's code calls. Nothing is sent anywhere and no survey is ever available;
 // an in-app notification is available only once a test's own OfferNotification sets one, and is
-// handed out once. Compiled into 004's assembly, next to the type registrations that name
+// handed out once. Compiled into Java.Interop's assembly, next to the type registrations that name
 // these types. Inside namespace Mixpanel.Android.*, Android.X would mean Mixpanel.Android.X, so the
 // platform types are written global::Android.X.
 using System.Collections.Generic;
