@@ -256,15 +256,16 @@ namespace VELDAZA.Mobile.Droid.Adapters
                     return view;
                 }
 
-                if (viewModel.GiftAidWithCurrency == null)
-                {
-                    holder.Amount.Text = $"{viewModel.AmountWithCurrency.CurrencySymbol}{viewModel.AmountWithCurrency.Amount.ToString("N2")}";
-                    return view;
-                }
-
                 // N2 gives two decimals with group separators, e.g. 1234.5 with symbol £ gives
                 // £1,234.50.
                 var baseDonationParsedText = $"{viewModel.AmountWithCurrency.CurrencySymbol}{viewModel.AmountWithCurrency.Amount.ToString("N2")}";
+
+                if (viewModel.GiftAidWithCurrency == null)
+                {
+                    holder.Amount.Text = baseDonationParsedText;
+                    return view;
+                }
+
                 var donationGiftAid = $"{viewModel.GiftAidWithCurrency.CurrencySymbol}{viewModel.GiftAidWithCurrency.Amount.ToString("N2")}";
 
                 // Example: "£10.00 + £2.50 gift aid".
