@@ -103,13 +103,12 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                         };
 
                         await Task.WhenAll(updates);
-                        DataRefreshComplete?.Invoke(this, EventArgs.Empty);
                     }
                     catch (Exception ex)
                     {
                         this.LogException(ex);
-                        DataRefreshComplete?.Invoke(this, EventArgs.Empty);
                     }
+                    DataRefreshComplete?.Invoke(this, EventArgs.Empty);
                 }
                 );
             }
