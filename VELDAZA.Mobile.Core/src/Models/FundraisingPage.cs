@@ -19,8 +19,7 @@ namespace VELDAZA.Mobile.Core.Models
                 EventDate = pageDetails.EventDate;
                 this.Domain = pageDetails.Domain;
                 this.PageShortName = pageDetails.PageShortName;
-                // The status is always set to Active, whatever the status in the details says.
-                this.PageStatus = FundraisingPageStatus.Active;
+                this.PageStatus = pageDetails.Status;
                 this.PageTitle = pageDetails.Title;
                 // The raised amount excludes Gift Aid.
                 this.RaisedAmount = PageDetails.GrandTotalRaisedExcludingGiftAid;
