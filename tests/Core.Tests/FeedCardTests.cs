@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Core.Tests.Harness;
+using VELDAZA.Mobile.Core.Models;
 using VELDAZA.Mobile.Core.ViewModels;
 using VELDAZA.Mobile.Core.ViewModels.Feed;
 using VELDAZA.Mobile.Core.ViewModels.Tabs;
@@ -23,6 +24,8 @@ namespace Core.Tests
 
             var campaign = (CampaignViewModel)h.Load(h.Dispatcher.Shown.Last());
             Assert.EndsWith("/charity/riverside-rescue/winter-shelter", campaign.CampaignPageUrl);
+            await CoreHarness.WaitUntil(() => campaign.GetPageSharingDetails(SharingProvider.Email).Title != null);
+            Assert.Contains("Winter Shelter Appeal by Riverside Animal Rescue on", campaign.GetPageSharingDetails(SharingProvider.Email).Content);
         }
     }
 }

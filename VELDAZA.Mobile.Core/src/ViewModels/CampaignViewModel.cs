@@ -44,34 +44,42 @@ namespace VELDAZA.Mobile.Core.ViewModels
         }
 
         /// <summary>
-        /// pageUrl is expected as "charity/{name}/{campaign}" or "{name}/{campaign}". A bare name
-        /// is prefixed, so "acme/run" becomes "/charity/acme/run", and its split gives "",
-        /// "charity", "acme", "run", making index 2 the charity name and index 3 the campaign name.
-        /// Fewer segments make the indexing throw.
+        /// pageUrl is expected as "charity/{name}/{campaign}" or "{name}/{campaign}", with or
+        /// without a leading slash. Both become "/charity/{name}/{campaign}", so "acme/run" becomes
+        /// "/charity/acme/run", and its split gives "", "charity", "acme", "run", making index 2
+        /// the charity name and index 3 the campaign name. Fewer segments make the indexing throw.
+        /// The charity's name and address are those a feed card hands on; other callers leave
+        /// them null.
         /// </summary>
-        public void Init(string pageUrl, string campaignImageUrl)
+        public void Init(string pageUrl, string campaignImageUrl, string charityName, string charityUrl)
         {
             var builder = new UriBuilder(_config.CampaignsRootUrl);
+            _charityName = charityName;
+            _charityUrl = charityUrl;
 
-            // The check looks for "charity" anywhere in the string, not just as a prefix, so a
-            // name containing that word skips the prefix and shifts the split indexes.
-            if (!pageUrl.Contains("charity"))
+            pageUrl = "/" + pageUrl.TrimStart('/');
+            if (!pageUrl.StartsWith("/charity/"))
             {
-                pageUrl = "/charity/" + pageUrl;
+                pageUrl = "/charity" + pageUrl;
             }
 
             builder.Path = builder.Path + pageUrl;
-            var charityName = pageUrl.Split('/')[2];
+            var charityShortName = pageUrl.Split('/')[2];
             var campaignName = pageUrl.Split('/')[3];
 
             // The continuation is not awaited and runs on a thread-pool thread. The fields it sets
             // stay null until it completes, so sharing or donating earlier uses null title,
-            // summary and ids. A faulted task throws on Result inside the continuation and is not
-            // observed.
-            _campaignService.GetCampaignDetails(charityName, campaignName)
+            // summary and ids. A failed or empty details request is reported to the user, and
+            // those fields stay null.
+            _campaignService.GetCampaignDetails(charityShortName, campaignName)
                 .ContinueWith(campaign =>
                 {
                     _campaignImageUrl = campaignImageUrl;
+                    if (campaign.Exception != null || campaign.Result.Data == null)
+                    {
+                        PublishStandardErrorMessage();
+                        return;
+                    }
                     _campaignTitle = campaign.Result.Data.CampaignPageName;
                     _campaignSummary = campaign.Result.Data.Description;
                     _charityId = campaign.Result.Data.CharityId.ToString();
@@ -94,8 +102,8 @@ namespace VELDAZA.Mobile.Core.ViewModels
         }
 
         /// <summary>
-        /// _charityName and _charityUrl are never assigned here, so these read null, and the
-        /// sharing text formatted with _charityName gets an empty slot.
+        /// Null when the caller handed on no charity name, and then the sharing text formatted
+        /// with _charityName gets an empty slot.
         /// </summary>
         public string CharityName
         {
