@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Core.Tests.Harness;
+using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json;
 using VELDAZA.Mobile.Core.Services;
 using VELDAZA.Mobile.Core.ViewModels.Feed;
 using VELDAZA.Mobile.Core.ViewModels.PageCreation;
@@ -37,6 +40,52 @@ namespace Core.Tests
 
             Assert.Equal(count, home.ItemsSource.Count);
             Assert.False(home.AdditionalFeedItemsAvailable);
+        }
+
+        [Fact]
+        public async Task LoadingMoreShowsTheNextPageInTheListAndAFailedPageIsAskedForAgain()
+        {
+            using var h = await CoreHarness.StartAsync();
+            await h.SignInAsync();
+            var skips = new List<int>();
+            h.Answer = async context =>
+            {
+                if (context.Request.Path != "/v1/feed")
+                    return false;
+                var skip = int.Parse(context.Request.Query["skip"]);
+                if (skip > 0)
+                {
+                    skips.Add(skip);
+                    // The first request for a further page fails.
+                    if (skips.Count == 1)
+                    {
+                        context.Response.StatusCode = 500;
+                        return true;
+                    }
+                }
+                var cards = Enumerable.Range(skip, Math.Min(30, 35 - skip)).Select(i => new
+                {
+                    ActivityType = "FRP", ActivityDate = DateTime.UtcNow.AddHours(-i), CardId = "c" + i,
+                    Page = new { PageId = "4003", Title = "Card " + i, Url = "tom-cycles", Images = new string[0], Creator = new { FirstName = "Tom" } },
+                    Cause = new { Name = "Hope Cancer Trust", CharityId = "2002" }
+                });
+                await context.Response.WriteAsync(JsonConvert.SerializeObject(new { Activities = cards, TotalCount = 35 }));
+                return true;
+            };
+            var home = await LoadHomeAsync(h);
+            var raised = new List<string>();
+            var loads = 0;
+            home.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            home.StopAnimatingLoadingMoreActivityIndicator += (s, e) => loads++;
+
+            home.LoadMoreFeedItems.Execute(null);
+            await CoreHarness.WaitUntil(() => loads == 1);
+            home.LoadMoreFeedItems.Execute(null);
+            await CoreHarness.WaitUntil(() => loads == 2);
+
+            Assert.Equal(new[] { 30, 30 }, skips);
+            Assert.Contains(nameof(home.ItemsSource), raised);
+            Assert.Equal(35, home.ItemsSource.OfType<FundraisingActivityViewModel>().Count());
         }
 
         [Fact]

@@ -8,6 +8,7 @@
 //   h.Resolve<IFundraisingService>() ... ; h.Ui.Alerts, h.Ui.Toasts, h.Ui.ConfirmAnswer = false;
 //   h.Dispatcher.Shown (requests the view models showed), h.Dispatcher.Closed; h.Facebook.SignIn(...)
 //   await CoreHarness.WaitUntil(() => vm.SomethingLoaded);   // for work started without await
+//   h.Answer = async context => ...;                        // answers a request in the server's place
 //
 // Tests run one at a time (the IoC is static), see the attribute below.
 using System;
@@ -46,6 +47,8 @@ namespace Core.Tests.Harness
         public TestFacebookService Facebook { get; } = new TestFacebookService();
         public InMemorySecureStorage SecureStorage { get; } = new InMemorySecureStorage();
         public TestPlatform Platform { get; } = new TestPlatform();
+        /// <summary>When set, sees each request first and answers it in the server's place when it returns true.</summary>
+        public Func<Microsoft.AspNetCore.Http.HttpContext, Task<bool>> Answer { get; set; }
         private WebApplication _server;
         private int _requests;
         private long _lastRequestEnd;
@@ -60,7 +63,7 @@ namespace Core.Tests.Harness
                 harness._server.Use(async (context, next) =>
                 {
                     Interlocked.Increment(ref harness._requests);
-                    try { await next(); }
+                    try { if (harness.Answer == null || !await harness.Answer(context)) await next(); }
                     finally { harness._lastRequestEnd = Environment.TickCount64; Interlocked.Decrement(ref harness._requests); }
                 });
                 await harness._server.StartAsync();

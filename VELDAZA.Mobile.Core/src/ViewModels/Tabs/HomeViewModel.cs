@@ -311,8 +311,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                     {
                         StartAnimatingLoadingMoreActivityIndicator?.Invoke(this, null);
 
-                        // Advanced before the request. When the response carries Pagination, the
-                        // server's page number replaces it.
+                        // Advanced before the request and moved back when the request fails, so
+                        // the same page is asked for again. When the response carries Pagination,
+                        // the server's page number replaces it.
                         _currentFeedPage++;
 
                         try
@@ -335,11 +336,15 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                                         FeedActivities.Add(activity);
                                     }
                                     RaisePropertyChanged(() => FeedActivities);
+                                    RaisePropertyChanged(() => ItemsSource);
                                 }
                             }
+                            else
+                                _currentFeedPage--;
                         }
                         catch (Exception e)
                         {
+                            _currentFeedPage--;
                             LogException(e);
                         }
 
@@ -704,7 +709,7 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                     var analyticsEvent = new AnalyticsEventMessage(this, AnalyticsEvent.Subscribe_Notification_Prompt_Feed_Card_Displayed);
                     // The reported count includes this display: a stored count of 2 is sent as
                     // "3". With no settings it is sent as "1".
-                    analyticsEvent.EventProperties.Add("Displayed Count", $"{(user?.Settings?.NotificationSettings.NotificationPromptFeedCardDisplayedCount ?? 0) + 1}");
+                    analyticsEvent.EventProperties.Add("Displayed Count", $"{(user?.Settings?.NotificationSettings?.NotificationPromptFeedCardDisplayedCount ?? 0) + 1}");
                     Messenger.Publish(analyticsEvent);
 
                     // Not awaited, so building the list does not wait for the user save.
