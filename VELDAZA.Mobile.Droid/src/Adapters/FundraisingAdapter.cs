@@ -967,7 +967,7 @@ namespace VELDAZA.Mobile.Droid.Adapters
             int marginValue = layoutParams.LeftMargin;
 
             Color activeTextColor = new Color(ContextCompat.GetColor(Context, Resource.Color.org_s3_common_light_orange));
-            Color greyTextColor = new Color(ContextCompat.GetColor(Context, 2131230828));
+            Color greyTextColor = new Color(ContextCompat.GetColor(Context, Resource.Color.grey_darker));
             
             if (this.FundraisingViewModelContext == FundraisingViewModelContext.MyDonations)
             {
