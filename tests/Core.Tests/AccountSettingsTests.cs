@@ -160,6 +160,7 @@ namespace Core.Tests
             await h.SignInAsync();
             var vm = h.Load<EditProfileViewModel>();
             await CoreHarness.WaitUntil(() => vm.FirstName == "Jane");
+            await h.Quiet(); // the names are loaded from the server too
             NamesValidationEventArgs failed = null;
             vm.ValidationFailed += (s, e) => failed = e;
 

@@ -63,6 +63,7 @@ namespace Droid.Tests
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
             var card = await PanelShown(await app.WaitFor<TabbedHomeView>(), Resource.Id.home_subscribe_notifications);
+            await app.Quiet(); // the start has registered the device that the subscriptions belong to
 
             app.Click(Resource.Id.home_subscribe_notifications_button);
 

@@ -51,6 +51,7 @@ namespace Droid.Tests
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
             var home = await OpenProfileAsync(app);
             await DroidHarness.WaitUntil(() => Titles(home).Contains("Jane runs London"));
+            await app.Quiet(); // the profile's own first load has run its course
             using var http = DroidHarness.Client();
             (await http.PutAsync(app.ServerUrl + "/v1/fundraising/pages/jane-runs-london/title", new StringContent("{\"Title\":\"Jane runs Paris\"}", Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
 

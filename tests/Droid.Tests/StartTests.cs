@@ -76,6 +76,8 @@ namespace Droid.Tests
         {
             using var app = DroidHarness.Start(DroidHarness.Email, DroidHarness.Password);
             await app.WaitFor<TabbedHomeView>();
+            // The home has loaded: a request of its own answered 401 after the sign-out would clear the stack to get started once more.
+            await app.Quiet();
             var settings = (SettingsViewModel)Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(new MvxViewModelRequest(typeof(SettingsViewModel), null, null, MvxRequestedBy.UserAction), null);
             settings.LogoutCommand.Execute(null);
             await app.WaitFor<GetStartedView>();

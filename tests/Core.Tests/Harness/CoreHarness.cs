@@ -8,6 +8,7 @@
 //   h.Resolve<IFundraisingService>() ... ; h.Ui.Alerts, h.Ui.Toasts, h.Ui.ConfirmAnswer = false;
 //   h.Dispatcher.Shown (requests the view models showed), h.Dispatcher.Closed; h.Facebook.SignIn(...)
 //   await CoreHarness.WaitUntil(() => vm.SomethingLoaded);   // for work started without await
+//   await h.Quiet();                                        // until the app's requests have run their course
 //   h.Answer = async context => ...;                        // answers a request in the server's place
 //
 // Tests run one at a time (the IoC is static), see the attribute below.
@@ -101,6 +102,13 @@ namespace Core.Tests.Harness
                 if (waited > 10000) throw new TimeoutException("The condition did not come true.");
                 await Task.Delay(20);
             }
+        }
+
+        /// <summary>Waits (up to 5 s) until the app's requests have been quiet for a while: the work they started has run its course.</summary>
+        public async Task Quiet()
+        {
+            for (var waited = 0; waited < 5000 && (_requests > 0 || Environment.TickCount64 - _lastRequestEnd < 200); waited += 20)
+                await Task.Delay(20);
         }
 
         /// <summary>Ends once the app's requests have been quiet for a while, so its work left running does not reach the next test.</summary>

@@ -430,6 +430,9 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
             // GetFeed call and to each activity view model.
             _currentUserId =  account == null ? Guid.Empty : account.UserId;
 
+            // Awaited before GenerateLoginToken below can advance the date that both read.
+            await UpdateLocalSearchIndex();
+
             // The prompt stays hidden unless a successful response shows the user has no pages. A
             // failed or throwing request leaves it false.
             ShowCreatePagePrompt = false;
@@ -455,7 +458,6 @@ namespace VELDAZA.Mobile.Core.ViewModels.Tabs
                 LogException(e);
             }
             #pragma warning disable 4014
-            UpdateLocalSearchIndex();
 
             if (DataRefreshStarted != null)
                 DataRefreshStarted(this, EventArgs.Empty);
