@@ -107,14 +107,16 @@ namespace Core.Tests.Harness
         /// <summary>Waits (up to 5 s) until the app's requests have been quiet for a while: the work they started has run its course.</summary>
         public async Task Quiet()
         {
-            for (var waited = 0; waited < 5000 && (_requests > 0 || Environment.TickCount64 - _lastRequestEnd < 200); waited += 20)
+            for (var waited = 0; waited < 5000 && !IsQuiet(); waited += 20)
                 await Task.Delay(20);
         }
+
+        private bool IsQuiet() => _requests == 0 && Environment.TickCount64 - _lastRequestEnd >= 200;
 
         /// <summary>Ends once the app's requests have been quiet for a while, so its work left running does not reach the next test.</summary>
         public void Dispose()
         {
-            for (var waited = 0; _server != null && waited < 5000 && (_requests > 0 || Environment.TickCount64 - _lastRequestEnd < 200); waited += 20)
+            for (var waited = 0; _server != null && waited < 5000 && !IsQuiet(); waited += 20)
                 Thread.Sleep(20);
             _server?.StopAsync().Wait();
             Platform.Dispose();
